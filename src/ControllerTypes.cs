@@ -1,0 +1,20 @@
+using Microsoft.Xna.Framework.Input;
+
+namespace ProjAlpha
+{
+    /// <summary>
+    /// Keyboard keys for confirm and cancel, Enter and Backspace.
+    /// </summary>
+    public class ControllerTypes
+    {
+        private static Keys Confirm()
+        {
+            return Keys.Enter;
+        }
+
+        private static Keys Cancel()
+        {
+            return Keys.Back;
+        }
+    }
+}

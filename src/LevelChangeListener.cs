@@ -1,0 +1,12 @@
+namespace ProjAlpha
+{
+    /// <summary>
+    /// Called whenever the level changes.
+    /// </summary>
+    interface LevelChangeListener
+    {
+
+        void OnLevelChange();
+
+    }
+}

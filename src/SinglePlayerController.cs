@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework;
+using ProjAlpha;
+using Microsoft.Xna.Framework.Input;
+
+namespace ProjAlpha {
+    /// <summary>
+    /// Reads one input device into the movement and signal flags each frame.
+    /// </summary>
+    public class SinglePlayerController : PlayerController
+    {
+        private Boolean m_isListeningForSignal; //stops holding the button down from flicking the signal repeatedly
+
+        protected Game1 m_game;
+        private InputDevice m_id;
+        public SinglePlayerController(Game1 game, InputDevice id)
+        {
+            m_game = game;
+            m_id = id;
+        }
+
+        public override void update(GameTime time, List<string> eventList)
+        {
+            // The last-frame copy must be taken before the current flags are overwritten.
+            movingDownLast = movingDown;
+            movingUpLast = movingUp;
+            movingLeftLast = movingLeft;
+            movingRightLast = movingRight;
+
+            newSignal = false;
+            
+            // Pause returns early, so the movement flags keep last frame's values for this frame.
+            if (m_id.OnEscape())
+            {
+                eventList.Add("player_onPause");
+                return;
+            }
+
+            if (m_id.IsUpPressed())
+            {
+                movingUp = true;
+            }
+            else
+            {
+                movingUp = false;
+            }
+
+            if (m_id.IsDownPressed())
+            {
+                movingDown = true;
+            }
+            else
+            {
+                movingDown = false;
+            }
+
+            if (m_id.IsLeftPressed())
+            {
+                movingLeft = true;
+            }
+            else
+            {
+                movingLeft = false;
+            }
+
+            if (m_id.IsRightPressed())
+            {
+                movingRight = true;
+            }
+            else
+            {
+                movingRight = false;
+            }
+
+            // The interact button is used here as a slow-walk modifier.
+            if (m_id.IsInteractPressed())
+            {
+                movingSlow = true;
+            }
+            else
+            {
+                movingSlow = false;
+            }
+
+         
+            // Each signal button toggles: type 2 melt, 1 signal, 3 launch. A button only acts when
+            // all three were released first, so holding one fires it once. newSignal was cleared
+            // at the top of the frame, so within one frame the first pressed button wins.
+            if (m_id.OnMelt() && m_isListeningForSignal)
+            {
+                m_isListeningForSignal = false;
+                if (newSignal)
+                {
+                    newSignal = false;
+                    signalType = -1;
+                }
+                else
+                {
+                    newSignal = true;
+                    signalType = 2;
+                }
+            }
+
+            if (m_id.OnSignal() && m_isListeningForSignal)
+            {
+                m_isListeningForSignal = false;
+                if (newSignal)
+                {
+                    newSignal = false;
+                    signalType = -1;
+                }
+                else
+                {
+                    newSignal = true;
+                    signalType = 1;
+                }
+            }
+
+            if (m_id.OnLaunch() && m_isListeningForSignal)
+            {
+                m_isListeningForSignal = false;
+                if (newSignal)
+                {
+                    newSignal = false;
+                    signalType = -1;
+                }
+                else
+                {
+                    newSignal = true;
+                    signalType = 3;
+                }
+            }
+
+            // Only releasing all three buttons re-arms the listener.
+            if (!m_id.IsSignalPressed() && !m_id.IsMeltPressed() && !m_id.IsLaunchPressed())
+            {
+                m_isListeningForSignal = true;
+                newSignal = false;
+                signalType = -1;
+            }
+        }
+    }
+}
