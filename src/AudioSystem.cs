@@ -177,6 +177,7 @@ namespace ProjAlpha
 
         public void Update()
         {
+            m_audioEngine.Update();
         }
 
         /// <summary>

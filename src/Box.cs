@@ -121,8 +121,7 @@ namespace ProjAlpha
         {
             // Vertex colors are swapped before each draw because fill and border share the same
             // vertex array.
-            graphicsDevice.RenderState.AlphaBlendEnable = false;
-            graphicsDevice.RenderState.AlphaBlendEnable = true;
+            graphicsDevice.BlendState = BlendState.NonPremultiplied;
            //2 Triangles per rectangle.
 
             for (int i = 0; i < m_points.Length; i++)

@@ -7,12 +7,12 @@ namespace ProjAlpha
     /// </summary>
     public class ControllerTypes
     {
-        private static Keys Confirm()
+        public static Keys Confirm()
         {
             return Keys.Enter;
         }
 
-        private static Keys Cancel()
+        public static Keys Cancel()
         {
             return Keys.Back;
         }

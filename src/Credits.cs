@@ -155,7 +155,7 @@ namespace ProjAlpha
             m_game.RegisterButtonListener(this);
             // The path is read straight from disk relative to the working directory; the content
             // manager is not used for it.
-            LoadFile(m_game.Content, "content\\credits.txt");
+            LoadFile(m_game.Content, Path.Combine("Content", "credits.txt"));
 
             m_l = new Logo(game.Content, "intro\\wingame",
                     game.GetScreenRect(), 1.0f, new Vector2(), false, true, null);

@@ -151,7 +151,7 @@ namespace ProjAlpha
         public void SetDialogFilename(string dialogFilename)
         {
             m_dialogFilename = dialogFilename;
-            string _dialogsFile = "Content\\dialogs\\dialogs.dlgs";
+            string _dialogsFile = System.IO.Path.Combine("Content", "dialogs", "dialogs.dlgs");
 
             if (dialogFilename.EndsWith(".txt"))
             {

@@ -96,7 +96,7 @@ namespace ProjAlpha
             // Each line is trimmed before it is stored, so a name only matches when it equals a
             // representation name exactly once surrounding spaces are removed.
             List<string> lines = Utils.LoadLinesFromFile(
-                m_contentManager.RootDirectory + @"\representationsThatDoNotGetUnloaded.txt");
+                Path.Combine(m_contentManager.RootDirectory, "representationsThatDoNotGetUnloaded.txt"));
 
             foreach (string line in lines)
             {
@@ -176,14 +176,14 @@ namespace ProjAlpha
                 return;
 
 
-            string win8Path = m_game.Content.RootDirectory +
-                @"\..\..\..\..\..\ProjAlpha\Content\" + 
-                path +
-                ".rep";
+            string win8Path = Path.Combine(m_game.Content.RootDirectory,
+                "..", "..", "..", "..", "..", "src", "Content",
+                path.Replace('\\', Path.DirectorySeparatorChar) +
+                ".rep");
 
-            string win7Path = m_game.Content.RootDirectory +
-                @"\" + path +
-                ".rep";
+            string win7Path = Path.Combine(m_game.Content.RootDirectory,
+                path.Replace('\\', Path.DirectorySeparatorChar) +
+                ".rep");
 
             string[] paths = new string[] { win7Path,
                                             win8Path };
@@ -460,7 +460,7 @@ namespace ProjAlpha
         /// </summary>
         public void LoadRepresentationsFromOneFile()
         {
-            string file = this.m_contentManager.RootDirectory + @"\representations.rcn";
+            string file = Path.Combine(this.m_contentManager.RootDirectory, "representations.rcn");
             XDocument doc =  XDocument.Load(file);
             foreach( XElement element in doc.Descendants("representation"))
             {
@@ -493,7 +493,7 @@ namespace ProjAlpha
         {
             Dictionary<int, string> pathDict = new Dictionary<int, string>();
             List<string> lines = Utils.LoadLinesFromFile(
-                m_contentManager.RootDirectory + @"\replist.txt");
+                Path.Combine(m_contentManager.RootDirectory, "replist.txt"));
 
             
             foreach (string stringLine in lines)
@@ -504,7 +504,7 @@ namespace ProjAlpha
                 {
                     // Blank lines are skipped. Keys run 0, 1, 2 and so on in file order, and each
                     // path is prefixed with "Content\\".
-                    pathDict[pathDict.Count] = "Content\\" + line;
+                    pathDict[pathDict.Count] = Path.Combine("Content", line);
                 }
             }
 
@@ -797,7 +797,7 @@ namespace ProjAlpha
                 if (path.Length - 1 == lastIndOfThingInPath)
                 {
                     List<string> lines = Utils.LoadLinesFromFile(
-                        "Content\\" + path + @"\frames.txt");
+                        Path.Combine("Content", path.Replace('\\', Path.DirectorySeparatorChar), "frames.txt"));
                     foreach (string line in lines)
                     {
                         framesInCurrSequence++;

@@ -1617,9 +1617,7 @@ namespace ProjAlpha
 		// and game logic. With GameSpeed_Slow (1/3), a 16.67 ms frame becomes about 5.56 ms.
 		// Overlay, input-override and credits updates still get the unscaled gameTime, so fades
 		// run at full speed.
-		GameTime gt2 = new GameTime(gameTime.TotalRealTime,
-									new TimeSpan(gameTime.ElapsedGameTime.Ticks * m_gameSpeedNominator / m_gameSpeedDenominator),
-									gameTime.TotalGameTime,
+		GameTime gt2 = new GameTime(gameTime.TotalGameTime,
 									new TimeSpan(gameTime.ElapsedGameTime.Ticks * m_gameSpeedNominator / m_gameSpeedDenominator));
 		
 		UpdateAudioSystem(gt2);
@@ -1702,7 +1700,7 @@ namespace ProjAlpha
             // sets it.
             if (m_startTime == 0.0f)
             {
-                m_startTime = gameTime.TotalRealTime.TotalMilliseconds;
+                m_startTime = gameTime.TotalGameTime.TotalMilliseconds;
             }
         }
 		
@@ -1805,7 +1803,7 @@ namespace ProjAlpha
 			m_currentLevel.setLevel(eManager, rManager, gameTime, m_gameFont, m_progressInfo, false);
 			OnLevelChange();
 
-            m_startTime = gameTime.TotalRealTime.TotalMilliseconds;
+            m_startTime = gameTime.TotalGameTime.TotalMilliseconds;
 			
 			if (m_gameMode == GameModes.Multi)
 			{

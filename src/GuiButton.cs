@@ -4,24 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace ProjAlpha
 {
-    class GoalEntity : Entity
-    {
-        public GoalEntity(String name)
-            : base(name)
-        {
-        }
-
-        /// <summary>
-        /// Copies as a new entity of the same name, then carries the attributes across.
-        /// </summary>
-        public override Entity MakeCopy()
-        {
-            GoalEntity copy = new GoalEntity(name);
-            CopyAttributesFromAtoB(this, copy);
-            return copy;
-        }
-    }
-
     /// <summary>
     /// Clickable rectangle with a colour and texture; a click goes to the event it was given.
     /// </summary>

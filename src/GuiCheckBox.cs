@@ -9,7 +9,7 @@ namespace ProjAlpha
     /// </summary>
     class GuiCheckBox : GuiBase
     {
-        protected Microsoft.Xna.Framework.Graphics.Color m_color;
+        protected Color m_color;
         protected Microsoft.Xna.Framework.Graphics.Texture2D m_texture;
         /// <summary>
         /// OnClick forwards to this event; passing null would make OnClick throw.

@@ -265,6 +265,11 @@ namespace ProjAlpha
                     m_devices[m_devices.Count] = new XboxInputDevice(m_registerableControllers[i]);
                 }					
             }
+            if (!m_isKeyboardRegistered)
+            {
+                m_isKeyboardRegistered = true;
+                m_devices[m_devices.Count] = new KeyboardInputDevice();
+            }
         }
 
         // main update for input manager

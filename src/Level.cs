@@ -266,12 +266,12 @@ namespace ProjAlpha
             // The level is written twice: once to the project's content folder, several
             // directories above the runtime content root, and once to the content folder the game
             // runs from. Each write overwrites any existing file with the same name.
-            string pathToMyContent = game.Content.RootDirectory + "\\..\\..\\..\\..\\..\\ProjAlpha\\Content\\levels\\";
-            string pathToBasicContent = game.Content.RootDirectory + "\\levels\\";
+            string pathToMyContent = Path.Combine(game.Content.RootDirectory, "..", "..", "..", "..", "..", "src", "Content", "levels");
+            string pathToBasicContent = Path.Combine(game.Content.RootDirectory, "levels");
             string filename = this.GetName();
             string xmlfilename = filename + ".lvl";
-            string thePath = pathToMyContent + xmlfilename;
-            string thePathBasic = pathToBasicContent + xmlfilename;
+            string thePath = Path.Combine(pathToMyContent, xmlfilename);
+            string thePathBasic = Path.Combine(pathToBasicContent, xmlfilename);
 
             // This saves the live entities held by the game's entity manager, not
             // m_initialEntities. Whatever is currently in play is what gets written.
@@ -321,7 +321,7 @@ namespace ProjAlpha
                 return;
             // The path is relative to the working directory, but the textures are loaded through
             // the content manager using a "Cutscenes\\" asset prefix.
-            string pathToScreen = Path.Combine("Content\\Cutscenes\\", m_openScenePath);
+            string pathToScreen = Path.Combine("Content", "Cutscenes", m_openScenePath);
             if (File.Exists(pathToScreen))
             {
                 m_openSceneScreens = new List<Texture2D>();
@@ -362,7 +362,7 @@ namespace ProjAlpha
         {
             if (m_endGamePath == null)
                 return;
-            string pathToScreen = Path.Combine("Content\\Cutscenes\\", m_endGamePath);
+            string pathToScreen = Path.Combine("Content", "Cutscenes", m_endGamePath);
             if (File.Exists(pathToScreen))
             {
                 m_endGameScreens = new List<Texture2D>();
@@ -543,7 +543,7 @@ namespace ProjAlpha
             // a four-character extension such as ".lvl". For example, "levels\\lab1.lvl" gives
             // "lab1". A name with no backslash still works, because LastIndexOf returns -1 and the
             // start index becomes 0.
-            m_levelName = m_filename.Substring(m_filename.LastIndexOf('\\') + 1, m_filename.Length - (m_filename.LastIndexOf('\\') + 5));
+            m_levelName = m_filename.Substring(m_filename.LastIndexOf(Path.DirectorySeparatorChar) + 1, m_filename.Length - (m_filename.LastIndexOf(Path.DirectorySeparatorChar) + 5));
             Console.WriteLine("Loading level ");
             Console.WriteLine(m_levelName);
             // Attributes that are missing fall back to 0 or null. An attribute that is present but
@@ -968,7 +968,7 @@ namespace ProjAlpha
             setLevel(eManager, rManager, data, checkReload);
             
             //add the timer for levels that need one
-            if (m_numToRescue > 0 && Singletons.Instance.Game.GetGameMode() == GameModes.Story)
+            if (m_numToRescue > 0 && Singletons.Instance.Game.GetGameMode() == GameModes.Single)
             {
                 //add the timer 
                 LevelTimerEntity timer = new LevelTimerEntity("timer", startTime);

@@ -28,7 +28,7 @@ namespace ProjAlpha
         /// </summary>
         public void findLevels()
         {
-            string[] names = Directory.GetFiles(Content.RootDirectory, "levels\\*.lvl");
+            string[] names = Directory.GetFiles(Path.Combine(Content.RootDirectory, "levels"), "*.lvl");
             library = new Dictionary<string, Level>();
             Level toSet;
             foreach (string name in names)
@@ -36,7 +36,7 @@ namespace ProjAlpha
                 toSet = new Level(m_game, name);
                 // Key is the file name without path or the four-character .lvl extension, so a
                 // level at levels\\intro.lvl gets the key intro; duplicate names throw.
-                library.Add(name.Substring(name.LastIndexOf('\\') + 1, name.Length - (name.LastIndexOf('\\') + 5)), toSet);
+                library.Add(name.Substring(name.LastIndexOf(Path.DirectorySeparatorChar) + 1, name.Length - (name.LastIndexOf(Path.DirectorySeparatorChar) + 5)), toSet);
             }
         }
 

@@ -958,7 +958,7 @@ namespace ProjAlpha
                 Utils.PlayMenuClick();
                 OnHover(next);
             }
-            if (ButtonListenerTypes.A == type)
+            if (ButtonListenerTypes.Confirm == type)
             {
                 // A with an empty option list would throw on this lookup.
                 m_options[m_onHoverItem].OnAction();

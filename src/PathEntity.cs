@@ -41,7 +41,7 @@ namespace ProjAlpha
             m_filePath = pathFilename;
             m_directionList.Clear();
             m_directionIndex = -1;
-            String filename = "Content\\Paths\\" + pathFilename;
+            String filename = Path.Combine("Content", "Paths", pathFilename);
             StreamReader reader = null;
             try
             {

@@ -20,7 +20,7 @@ namespace ProjAlpha
         protected float currentSpeed; //Player's speed
         protected PlayerType m_playerType; //The type of player that this player is (first or second)
         public PlayerEntityRepresentation m_myRepresentation;
-        protected PlayerCollidesWithEntity m_collidesWithPlayer; //To trigger
+        protected PlayerTalksWithEntity m_collidesWithPlayer; //To trigger
         private double m_timeToStep; //Time until footstep sounds
 
         //Subclass of PlayerEntity should have this member
@@ -97,7 +97,7 @@ namespace ProjAlpha
             }
             // The notifier exists only in normal mode, so later code checks for null before using
             // it.
-            if (m_progressNotifier == null && Singletons.Instance.Game.GetGameMode() == GameMode.NORMAL)
+            if (m_progressNotifier == null && Singletons.Instance.Game.GetGameMode() == GameModes.Single)
             {
                 Rectangle r = Singletons.Instance.Game.GetSafeDrawRectangle();
                 m_progressNotifier = new ProgressNotifier(m_game.GetContent(), new Vector2(r.X + r.Width - Singletons.Instance.Globals.NotifierOffset, r.Y + 20));
@@ -114,7 +114,7 @@ namespace ProjAlpha
             // Rebuilt from the saved progress on every call, so keys 1 to 3 always exist and
             // powers gained in earlier levels return.
             m_allowedPowers = new Dictionary<int, bool>();
-            if (m_game.GetGameMode() == GameMode.NORMAL)
+            if (m_game.GetGameMode() == GameModes.Single)
             {
                 if (m_game.getProgress().ControllerUnlocked)
                 {
@@ -386,7 +386,7 @@ namespace ProjAlpha
                         {
                             if (e.HasDialog())
                             {
-                                m_collidesWithPlayer = new PlayerCollidesWithEntity(m_game, e, this);
+                                m_collidesWithPlayer = new PlayerTalksWithEntity(m_game, e, this);
                             }
                         }
                     }

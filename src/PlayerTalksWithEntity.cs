@@ -32,6 +32,16 @@ namespace ProjAlpha
     }
 
     /// <summary>
+    /// Uses the same inflated test that found the entity, so the dialog stays while the player
+    /// stands beside it.
+    /// </summary>
+    public bool IsPlayerStillInside()
+    {
+      return m_game.GetEntityManager().getEntitiesThatCollideWithInflated(m_player,
+        Singletons.Instance.Globals.DialogDiameterInflation + Singletons.Instance.Globals.PlayerBorderForRegularBlocks).Contains(m_entity);
+    }
+
+    /// <summary>
     /// The dialog is cleared only if it still shows this text, so a newer dialog is not removed.
     /// </summary>
     public void OnDestroy()

@@ -21,7 +21,7 @@ namespace ProjAlpha
 
         public void Start(GameTime t)
         {
-            m_start = t.TotalRealTime.TotalMilliseconds;
+            m_start = t.TotalGameTime.TotalMilliseconds;
             // Turns the duration into an absolute end time; calling Start twice pushes the end
             // further out.
             m_end += m_start;
@@ -44,7 +44,7 @@ namespace ProjAlpha
 
         public void Update(GameTime dt)
         {
-            m_now = dt.TotalRealTime.TotalMilliseconds;
+            m_now = dt.TotalGameTime.TotalMilliseconds;
         }
 
         public bool HasExpired()

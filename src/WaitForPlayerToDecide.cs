@@ -28,7 +28,7 @@ namespace ProjAlpha
         {
             m_game.killAllEntityCues();
 
-            if( game.GetGameMode() == GameMode.Standard )
+            if( game.GetGameMode() == GameModes.Single )
             {
                 if (beatLevel || openScene)
                 {

@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using ProjAlpha;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ProjAlpha.Tests
+{
+    /// <summary>
+    /// Runs the real Game1 one frame at a time, with saves in a folder of the test's own.
+    /// </summary>
+    public sealed class GameDriver : IDisposable
+    {
+        public Game1 Game;
+        public string SaveRoot;
+
+        public GameDriver(string saveRoot = null)
+        {
+            SaveRoot = saveRoot ?? Path.Combine(Path.GetTempPath(), "projalpha-test-" + Guid.NewGuid());
+            Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", SaveRoot);
+            Game = new Game1();
+            Game.RunOneFrame();
+        }
+
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Game.RunOneFrame();
+            }
+        }
+
+        /// <summary>
+        /// Steps frames until the condition holds; fails the test after max frames.
+        /// </summary>
+        public void RunUntil(Func<bool> condition, int max = 600)
+        {
+            for (int i = 0; i < max && !condition(); i++)
+            {
+                Game.RunOneFrame();
+            }
+            Assert.True(condition(), "condition not reached in " + max + " frames");
+        }
+
+        /// <summary>
+        /// What a key press reaches: the active button listener.
+        /// </summary>
+        public void Press(ButtonListenerTypes type)
+        {
+            Game.GetActiveButtonListener().OnPressed(type);
+            Frames(1);
+        }
+
+        public void Dispose()
+        {
+            Game.Dispose();
+        }
+    }
+}
