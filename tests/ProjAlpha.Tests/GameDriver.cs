@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using Microsoft.Xna.Framework.Audio;
 using ProjAlpha;
 using Xunit;
 
@@ -52,9 +54,24 @@ namespace ProjAlpha.Tests
             Frames(1);
         }
 
+        /// <summary>
+        /// Game.Exit only asks the platform to end its run loop, which RunOneFrame never enters;
+        /// MonoGame 3.8.3 keeps that request in SdlGamePlatform._isExiting.
+        /// </summary>
+        public bool IsExitRequested()
+        {
+            object platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Game);
+            return (int)platform.GetType().GetField("_isExiting", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(platform) > 0;
+        }
+
+        /// <summary>
+        /// MonoGame shuts OpenAL down with the game but leaves its sound system marked as
+        /// initialised, so the next game in this process would get no sound; the mark is reset.
+        /// </summary>
         public void Dispose()
         {
             Game.Dispose();
+            typeof(SoundEffect).GetField("_systemState", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
         }
     }
 }
