@@ -48,6 +48,7 @@ namespace ProjAlpha
             // Keys come from the running Count, so options stay numbered from 0 with no gaps even
             // when the clear-save entry is left out.
             optionsList[optionsList.Count] = new MenuOption(Singletons.Instance.Globals.MainMenuSinglePlayerString, new OnSelectSinglePlayerGame(m_game));
+            optionsList[optionsList.Count] = new MenuOption(Singletons.Instance.Globals.MainMenuMultiplayerString, new OnSelectMultiPlayerGame(m_game, this));
 
             // Clearing save data is offered only when a save exists.
             if (m_game.HasSaveData())
