@@ -59,12 +59,17 @@ namespace ProjAlpha
 					int player = InputManager.Instance.GetLastConfirmPressed();
 					InputDevice device = InputManager.Instance.GetDevice(player);
 					// Only a press from a player index that has no device yet is bound as
-					// controller 2. Presses from devices already registered are ignored.
+					// controller 2. A press from a device already registered chose the waiting
+					// dialog's Cancel, so it ends the wait.
 					if (device == null)
 					{
 						m_game.m_keyboardIsUsedForBothPlayers = false;
 						InputManager.Instance.RegisterController(2, player);
 						Start();
+					}
+					else
+					{
+						m_game.SetInputOverride(null);
 					}
 				}
 			}

@@ -356,8 +356,8 @@ namespace ProjAlpha
         {
             InputManager.Instance.ClearAndRegisterController(1, InputManager.Instance.GetLastConfirmPressed());
             m_ms.OnActivateConfirmDialog(m_confirmDialog);
-            // The override is set after the dialog is activated, so it takes precedence over the
-            // dialog's button listener.
+            // The dialog takes every device's confirm as Cancel; the override sees the same press
+            // on the next frame and joins a device no player holds, or ends the wait.
             m_game.SetInputOverride(new Game1.WaitingForPlayer2ToHitSomething(m_game, this));
         }
 

@@ -151,6 +151,25 @@ namespace ProjAlpha.Tests
             });
         }
 
+        [Fact]
+        public void CancelFromPlayerOnesDeviceEndsTheWait()
+        {
+            WithTwoPlayerChosen((d, one, two) =>
+            {
+                one.PressConfirm(d);
+                Assert.IsType<Menu>(d.Game.GetActiveButtonListener());
+
+                // Another device's confirm on the menu's Exit entry only asks to exit; it must no
+                // longer start a two-player game as well.
+                d.Press(ButtonListenerTypes.Up);
+                d.Press(ButtonListenerTypes.Up);
+                two.PressConfirm(d);
+                d.Frames(10);
+                Assert.IsType<ExitDialog>(d.Game.GetActiveButtonListener());
+                Assert.NotEqual(GameModes.Multi, d.Game.GetGameMode());
+            });
+        }
+
         /// <summary>
         /// The texture of the round's banner, on the dialog the decision state shows.
         /// </summary>
