@@ -439,10 +439,23 @@ namespace ProjAlpha
             m_gameMode = mode;
         }
 
+        /// <summary>
+        /// With the level editor on, the grid is drawn over the level and the editor panels are
+        /// built. The flag is read here rather than in Initialize, after every component has
+        /// initialised.
+        /// </summary>
         protected void LoadGuiContent()
         {
             GuiDialogCreator.Create(m_guiManager, this);
             m_textureClearer = new TextureClearer(m_whiteTexture);
+            m_isLevelEditorOn = Singletons.Instance.Globals.IsLevelEditorOn;
+            if (m_isLevelEditorOn)
+            {
+                LevelEditorGrid grid = new LevelEditorGrid(m_screenDimensions, new Vector2(m_blockSize, m_blockSize), eLibrary, eManager, rManager);
+                m_optionalRenderTargets.Add(grid);
+                m_guiManager.SetLevelEditorGrid(grid);
+                new GuiDebug(m_guiManager).Create(this, Content, eManager, eLibrary, grid);
+            }
         }
 
         //Allows the game to perform any initialization it needs to before starting to run.
@@ -459,7 +472,6 @@ namespace ProjAlpha
             Singletons.Instance.Initialize(this, eLibrary, rManager, eManager);
 
             m_isRenderingCollisionBoxes = Singletons.Instance.Globals.IsRenderingCollisionBoxes;
-            m_isLevelEditorOn = Singletons.Instance.Globals.IsLevelEditorOn;
             m_saveData = new Dictionary<string, CompletionData>();
 			triedToGetDevice = false;
 			
@@ -1453,6 +1465,12 @@ namespace ProjAlpha
 
             if (m_isLevelEditorOn)
             {
+                // The mouse edits the level only while it runs, and only with the GUI shown.
+                if (m_isGuiOn && GameStates.RunningGame == m_gameState)
+                {
+                    m_guiManager.Update();
+                }
+
                 KeyboardState state3 = Keyboard.GetState();
                 if (state3.IsKeyDown(Keys.D1))
                 {

@@ -37,10 +37,10 @@ namespace ProjAlpha
         // Level Editor
         public Vector2 LevelEditorDim = new Vector2(400, 720);
         /// <summary>
-        /// Screen position of the editor tool panel; with the 400-wide panel at X 1000 it spans to
-        /// X 1400.
+        /// Screen position of the editor tool panel; the 400-wide panel at X 880 ends at the right
+        /// edge of the 1280-wide screen.
         /// </summary>
-        public Vector2 LevelEditorPos = new Vector2(1000, 000);
+        public Vector2 LevelEditorPos = new Vector2(880, 000);
         public bool LevelEditorIsToolsMovable = true;
 
         //////////////////////////////////////////////////////

@@ -10,9 +10,11 @@ namespace ProjAlpha
     /// <summary>
     /// Holds the GUI elements and draws them through GuiCache* elements, which are rebuilt only
     /// when something marks the manager dirty. Shows dialog text page by page in the dialog
-    /// window, and keeps the level-editor panels by slot.
+    /// window, and keeps the level-editor panels by slot. Polls the mouse and keyboard once a
+    /// frame: clicks go to the element under the mouse, or to the level-editor grid off the GUI,
+    /// and typed keys to the focused text input.
     /// </summary>
-    public class GuiManager
+    public class GuiManager : MouseListener, KeyboardListener
     {
         protected Game1 m_game;
         protected ContentManager m_contentManager;
@@ -36,6 +38,19 @@ namespace ProjAlpha
         /// Border of the dialog box, in pixels; text and images sit inside it.
         /// </summary>
         protected int m_dialogPadding = 16;
+
+        private LevelEditorGrid m_grid;
+        private GuiEvent_OnMouseLeftClickGridAdd m_gridAdd;
+        private GuiEvent_OnMouseRightClickGridRemove m_gridRemove;
+        private GuiEvent_OnMouseMoveGridHighlight m_gridHighlight;
+        protected object m_propertyOwner;
+
+        protected MouseState m_prevMouse;
+        protected KeyboardState m_prevKeyboard;
+        protected GuiCacheTextInput m_focusedInput;
+        protected GuiCacheElement m_hovered;
+        protected GuiWindow m_draggedWindow;
+        protected Vector2 m_dragFrom;
 
         public GuiManager(Game1 game, ContentManager cm, Vector2 screenDim)
         {
@@ -84,6 +99,17 @@ namespace ProjAlpha
         }
 
         /// <summary>
+        /// Clicks and moves off the GUI go to this grid.
+        /// </summary>
+        internal void SetLevelEditorGrid(LevelEditorGrid grid)
+        {
+            m_grid = grid;
+            m_gridAdd = new GuiEvent_OnMouseLeftClickGridAdd(grid);
+            m_gridRemove = new GuiEvent_OnMouseRightClickGridRemove(grid);
+            m_gridHighlight = new GuiEvent_OnMouseMoveGridHighlight(grid);
+        }
+
+        /// <summary>
         /// The panels share one place on screen, so only the tools panel (slot 1) starts visible.
         /// </summary>
         public void AddLevelEditorWindow(int slot, GuiBase window)
@@ -95,13 +121,28 @@ namespace ProjAlpha
 
         /// <summary>
         /// Game1 sends the keys every frame while they are held, so nothing changes after the
-        /// first frame. D1-D4 show panel slots 0-3, D0 hides them all.
+        /// first frame. D1-D4 show panel slots 0-3, D9 shows the current level's fields in the
+        /// property window (slot 0), D0 hides them all. While a text input has focus the digits
+        /// are typed into it instead.
         /// </summary>
         public void OnSpecialKeyDown(Keys key)
         {
+            if (m_focusedInput != null)
+            {
+                return;
+            }
             if (key >= Keys.D1 && key <= Keys.D4)
             {
                 ShowLevelEditorWindow(key - Keys.D1);
+            }
+            else if (key == Keys.D9 && m_game.GetCurrentLevel() != null)
+            {
+                if (m_propertyOwner != m_game.GetCurrentLevel())
+                {
+                    m_propertyOwner = m_game.GetCurrentLevel();
+                    FillWindow(m_propertyWindow, GetLevelRows(m_game.GetCurrentLevel()));
+                }
+                ShowLevelEditorWindow(0);
             }
             else if (key == Keys.D0)
             {
@@ -119,6 +160,336 @@ namespace ProjAlpha
                     SetIsDirty();
                 }
             }
+        }
+
+        /// <summary>
+        /// Turns this frame's mouse and keyboard states into the listener calls: a move first, so
+        /// a window dragged up to a release lands where the mouse was let go, then button edges,
+        /// then newly pressed keys.
+        /// </summary>
+        public void Update()
+        {
+            MouseState ms = Mouse.GetState();
+            if (ms.X != m_prevMouse.X || ms.Y != m_prevMouse.Y)
+            {
+                OnMouseMove(ms);
+            }
+            if (ms.LeftButton != m_prevMouse.LeftButton)
+            {
+                if (ms.LeftButton == ButtonState.Pressed)
+                {
+                    OnLeftMouseDown(ms);
+                }
+                else
+                {
+                    OnLeftMouseUp(ms);
+                }
+            }
+            if (ms.RightButton != m_prevMouse.RightButton)
+            {
+                if (ms.RightButton == ButtonState.Pressed)
+                {
+                    OnRightMouseDown(ms);
+                }
+                else
+                {
+                    OnRightMouseUp(ms);
+                }
+            }
+            if (ms.MiddleButton == ButtonState.Pressed && m_prevMouse.MiddleButton == ButtonState.Released)
+            {
+                OnMiddleMouseDown(ms);
+            }
+            m_prevMouse = ms;
+
+            KeyboardState ks = Keyboard.GetState();
+            foreach (Keys k in ks.GetPressedKeys())
+            {
+                if (m_prevKeyboard.IsKeyUp(k))
+                {
+                    OnKeyDown(k, ks);
+                }
+            }
+            m_prevKeyboard = ks;
+        }
+
+        /// <summary>
+        /// The topmost element under the mouse that takes clicks (windows do), or null when the
+        /// mouse is off the GUI.
+        /// </summary>
+        protected GuiCacheElement GetElementAt(MouseState ms)
+        {
+            if (m_isDirty)
+            {
+                RebuildCache();
+            }
+            for (int i = m_cache.Count - 1; i >= 0; i--)
+            {
+                if (m_cache[i].IsLeftClickable() && MathUtils.IsMouseInRect(ms, m_cache[i].GetRect()))
+                {
+                    return m_cache[i];
+                }
+            }
+            return null;
+        }
+
+        protected void SetFocus(GuiCacheTextInput input)
+        {
+            if (m_focusedInput != null)
+            {
+                m_focusedInput.SetUnactive();
+            }
+            m_focusedInput = input;
+            if (input != null)
+            {
+                input.SetActive();
+            }
+        }
+
+        /// <summary>
+        /// Clicks a button or check box, focuses a text input, or starts dragging a window. Off
+        /// the GUI the click goes to the grid. A click that throws (a save row given bad text, a
+        /// block placed with no representation chosen) shows its message instead of ending the
+        /// game.
+        /// </summary>
+        public void OnLeftMouseDown(MouseState ms)
+        {
+            GuiCacheElement el = GetElementAt(ms);
+            SetFocus(el as GuiCacheTextInput);
+            try
+            {
+                if (el == null && m_grid != null)
+                {
+                    m_gridAdd.SetMouseState(ms);
+                    m_gridAdd.Update();
+                }
+                else if (el is GuiCacheButtonElement)
+                {
+                    (el.GetGuiElement() as GuiButton).OnClick();
+                }
+                else if (el is GuiCacheCheckBox)
+                {
+                    (el as GuiCacheCheckBox).OnClick();
+                    (el.GetGuiElement() as GuiCheckBox).OnClick();
+                }
+                else if (el is GuiCacheWindowElement && Singletons.Instance.Globals.LevelEditorIsToolsMovable)
+                {
+                    m_draggedWindow = el.GetGuiElement() as GuiWindow;
+                    m_dragFrom = new Vector2(ms.X, ms.Y);
+                }
+            }
+            catch (Exception e)
+            {
+                m_game.SetDialogText(e.Message);
+            }
+        }
+
+        public void OnLeftMouseUp(MouseState ms)
+        {
+            m_draggedWindow = null;
+        }
+
+        public void OnRightMouseDown(MouseState ms)
+        {
+            if (m_grid != null && GetElementAt(ms) == null)
+            {
+                m_gridRemove.SetMouseState(ms);
+                m_gridRemove.Update();
+            }
+        }
+
+        public void OnRightMouseUp(MouseState ms)
+        {
+        }
+
+        /// <summary>
+        /// A middle click on the level selects the entity in that cell: it becomes the copy
+        /// tool's source, and the property and representation windows show its fields.
+        /// </summary>
+        public void OnMiddleMouseDown(MouseState ms)
+        {
+            if (m_grid == null || GetElementAt(ms) != null)
+            {
+                return;
+            }
+            Entity e = m_grid.GetEntityAtPosition(new Vector2(ms.X, ms.Y));
+            if (e != null)
+            {
+                m_grid.SetCopyBlock(e);
+                m_propertyOwner = e;
+                FillWindow(m_propertyWindow, GetEntityRows(e));
+                FillWindow(m_representationWindow, GetRepresentationRows(e));
+            }
+        }
+
+        /// <summary>
+        /// Drags the window held down, kept on screen; a paginator's pages move together. Off the
+        /// GUI the grid highlights the cell under the mouse.
+        /// </summary>
+        public void OnMouseMove(MouseState ms)
+        {
+            if (m_draggedWindow != null)
+            {
+                Vector2 pos = m_draggedWindow.GetPosition() + MathUtils.VectorDifference(new Vector2(ms.X, ms.Y), m_dragFrom);
+                Vector2 dim = m_draggedWindow.GetDimensions();
+                pos = MathUtils.ConstrainVectToRect(pos, new Rectangle(0, 0, (int)(m_screenDim.X - dim.X), (int)(m_screenDim.Y - dim.Y)));
+                m_dragFrom = new Vector2(ms.X, ms.Y);
+                m_draggedWindow.SetPosition(pos);
+                foreach (GuiBase el in m_elements)
+                {
+                    if (el is GuiPaginator && (el as GuiPaginator).GetCurrentPage() == m_draggedWindow)
+                    {
+                        el.SetPosition(pos);
+                    }
+                }
+                SetIsDirty();
+                return;
+            }
+            GuiCacheElement over = GetElementAt(ms);
+            GuiCacheElement hovered = (over != null && over.IsHoverable()) ? over : null;
+            if (hovered != m_hovered)
+            {
+                if (m_hovered != null)
+                {
+                    m_hovered.OnMouseOut();
+                }
+                if (hovered != null)
+                {
+                    hovered.OnMouseOver();
+                }
+                m_hovered = hovered;
+            }
+            if (over == null && m_grid != null)
+            {
+                m_gridHighlight.SetMouseState(ms);
+                m_gridHighlight.Update();
+            }
+        }
+
+        public void OnKeyDown(Keys k, KeyboardState ks)
+        {
+            if (m_focusedInput != null)
+            {
+                m_focusedInput.OnKeyDown(k, ks);
+            }
+        }
+
+        /// <summary>
+        /// Replaces the window's contents with the rows and a Save button that saves them all.
+        /// FieldRow puts a row 12 px down per row number and its inputs are 24 px high, so the
+        /// rows take every third number.
+        /// </summary>
+        private void FillWindow(GuiWindow window, List<FieldRow> rows)
+        {
+            window.ClearChildren();
+            int row = 1;
+            foreach (FieldRow f in rows)
+            {
+                f.CreateAndAttach(window, row);
+                row += 3;
+            }
+            new FieldRowButton("Save", new FieldGroupSave(rows)).CreateAndAttach(window, row);
+            SetIsDirty();
+        }
+
+        /// <summary>
+        /// The level's own fields; the last row saves the level file.
+        /// </summary>
+        private List<FieldRow> GetLevelRows(Level l)
+        {
+            List<FieldRow> rows = new List<FieldRow>();
+            rows.Add(new FieldRow("Level", l.GetName(), new OnSaveLevelNameEvent(l)));
+            rows.Add(new FieldRow("Title", l.GetDisplayName(), new OnSaveLevelDisplayNameEvent(l)));
+            rows.Add(new FieldRow("To rescue", l.GetNumToRescue().ToString(), new OnSaveLevelNumToSaveEvent(l)));
+            rows.Add(new FieldRow("Tile", l.GetTileImageName(), new OnSaveTileName(l)));
+            rows.Add(new FieldRow("Music cue", l.GetMusicCue(), new OnSaveMusicCue(l)));
+            rows.Add(new FieldRow("Cut scene", l.getBeatLevelScreenPath(), new OnSaveCutScene(l)));
+            rows.Add(new FieldRow("Open scene", l.getOpenScenePath(), new OnSaveOpenScene(l)));
+            rows.Add(new FieldRow("Root level", l.GetRootLevelName(), new OnSaveLevelRootEvent(l)));
+            rows.Add(new FieldRow("World", l.GetWorldNum().ToString(), new OnSaveLevelWorldNum(l)));
+            rows.Add(new FieldRow("Scroll dir", l.GetScrollDir(), new OnSaveScrollDir(l)));
+            rows.Add(new FieldRow("Save level", "", new OnSaveLevelEvent(m_game), false));
+            return rows;
+        }
+
+        /// <summary>
+        /// The fields every entity has, then those of its type.
+        /// </summary>
+        private List<FieldRow> GetEntityRows(Entity e)
+        {
+            EntityRepresentation rep = e.getRepresentation();
+            List<FieldRow> rows = new List<FieldRow>();
+            rows.Add(new FieldRow("Name", e.name, new OnSaveEntityNameEvent(e)));
+            rows.Add(new FieldRow("Animation", rep.CurrentTextureName ?? "", new OnSaveEntityAnimationEvent(e)));
+            rows.Add(new FieldRow("Dialog", e.GetDialogFilename() ?? "", new OnSaveDialog(m_game, e)));
+            rows.Add(new FieldRow("Flip", rep.GetFlipEffect().ToString(), new OnSaveFlipEffect(m_game, e)));
+            rows.Add(new FieldRow("Z depth", rep.getZDepth().ToString(), new OnSaveZDepth(m_game, rep)));
+            if (e is LevelChangerEntity)
+            {
+                LevelChangerEntity lc = e as LevelChangerEntity;
+                rows.Add(new FieldRow("Destination", lc.GetLevelDestination(), new OnSaveLevelChangerEntityDestination(lc)));
+                rows.Add(new FieldRow("Title", lc.GetLevelDesinationDisplayName(), new OnSaveLevelChangerEntityDestinationDisplay(lc)));
+                rows.Add(new FieldRow("Required", lc.RequiredCompleted.ToString(), new OnSaveLevelChangerRequiredNum(lc)));
+                rows.Add(new FieldRow("From world", lc.RequiredWorld.ToString(), new OnSaveLevelChangerRequiredWorld(lc)));
+                rows.Add(new FieldRow("Play effect", lc.canPlayEffect().ToString(), new OnSaveCanPlayEvent(lc)));
+            }
+            if (e is ConveyorEntity)
+            {
+                rows.Add(new FieldRow("Direction", (e as ConveyorEntity).GetDirection(), new OnSaveConveyorDirection(m_game, e as ConveyorEntity)));
+                rows.Add(new FieldRow("Speed", (e as ConveyorEntity).GetSpeed().ToString(), new OnSaveConveyorSpeed(m_game, e as ConveyorEntity)));
+            }
+            if (e is PowerUnlockerEntity)
+            {
+                rows.Add(new FieldRow("Power", (e as PowerUnlockerEntity).getPowerNum().ToString(), new OnSavePowerNum(m_game, e as PowerUnlockerEntity)));
+            }
+            if (e is PowerLocker)
+            {
+                rows.Add(new FieldRow("Power", (e as PowerLocker).getPowerNum().ToString(), new OnSavePowerLockerNum(m_game, e as PowerLocker)));
+            }
+            if (e is PathEntity)
+            {
+                rows.Add(new FieldRow("Path file", (e as PathEntity).getPathFilename(), new OnSavePathFilename(m_game, e as PathEntity)));
+            }
+            if (e is TurretEntity)
+            {
+                rows.Add(new FieldRow("Facing", (e as TurretEntity).getFacing().ToString(), new OnSaveTurretFacingEvent(e as TurretEntity)));
+            }
+            if (e is ListenBehavior)
+            {
+                rows.Add(new FieldRow("Listens to", (e as ListenBehavior).GetTriggerName(), new OnSaveListensTo(m_game, e as ListenBehavior)));
+            }
+            return rows;
+        }
+
+        /// <summary>
+        /// The fields of the entity's representation (offsets and boxes of its first frame, where
+        /// it has them); the last row applies the representation and writes its file.
+        /// </summary>
+        private List<FieldRow> GetRepresentationRows(Entity e)
+        {
+            EntityRepresentation rep = e.getRepresentation();
+            List<FieldRow> rows = new List<FieldRow>();
+            if (rep.getCenterOffsets().Count > 0)
+            {
+                rows.Add(new FieldRow("Offset X", rep.GetOffsetAtIndex(0).X.ToString(), new OnSaveCollisionOffsetX(m_game, 0, rep)));
+                rows.Add(new FieldRow("Offset Y", rep.GetOffsetAtIndex(0).Y.ToString(), new OnSaveCollisionOffsetY(m_game, 0, rep)));
+            }
+            if (rep.getCollisionBoxes().Count > 0)
+            {
+                Rectangle box = rep.GetCollisionBoxAtIndex(0);
+                string[] labels = { "Box X", "Box Y", "Box width", "Box height" };
+                int[] values = { box.X, box.Y, box.Width, box.Height };
+                for (int i = 0; i < labels.Length; i++)
+                {
+                    rows.Add(new FieldRow(labels[i], values[i].ToString(), new OnSaveCollisionRect(m_game, 0, e, rep, i)));
+                }
+            }
+            rows.Add(new FieldRow("Frame rate", rep.getFramerateScale().ToString(), new OnSaveFramerateScale(m_game, e, rep)));
+            rows.Add(new FieldRow("Meltable", rep.getIsMeltable().ToString(), new OnSaveRepresentationIsMeltable(m_game, e, rep)));
+            rows.Add(new FieldRow("Melts into", rep.getMeltsIntoRep(), new OnSaveRepresentationMeltsIntoRep(m_game, e, rep)));
+            rows.Add(new FieldRow("Melts as", rep.getMeltsIntoBehavior(), new OnSaveRepresentationMeltsIntoBehavior(m_game, e, rep)));
+            rows.Add(new FieldRow("Name", rep.GetName(), new OnSaveEntityRepresentation(m_game, e, rep), false));
+            return rows;
         }
 
         /// <summary>
@@ -365,6 +736,10 @@ namespace ProjAlpha
             }
         }
 
+        /// <summary>
+        /// The new cache elements get their radio groups, and the focused input and the hovered
+        /// button stay so.
+        /// </summary>
         protected virtual void RebuildCache()
         {
             m_cache = new List<GuiCacheElement>();
@@ -373,6 +748,36 @@ namespace ProjAlpha
                 AddToCache(el);
             }
             m_isDirty = false;
+
+            GuiBase focused = m_focusedInput == null ? null : m_focusedInput.GetGuiElement();
+            GuiBase hovered = m_hovered == null ? null : m_hovered.GetGuiElement();
+            m_focusedInput = null;
+            m_hovered = null;
+            foreach (GuiCacheElement el in m_cache)
+            {
+                if (el.IsHoverable() && el.GetGuiElement() == hovered)
+                {
+                    el.OnMouseOver();
+                    m_hovered = el;
+                }
+                if (el is GuiCacheCheckBox)
+                {
+                    List<GuiCheckBox> group = (el.GetGuiElement() as GuiCheckBox).GetRadioBoxList();
+                    List<GuiCacheCheckBox> boxes = new List<GuiCacheCheckBox>();
+                    foreach (GuiCacheElement other in m_cache)
+                    {
+                        if (other is GuiCacheCheckBox && group != null && group.Contains(other.GetGuiElement() as GuiCheckBox))
+                        {
+                            boxes.Add(other as GuiCacheCheckBox);
+                        }
+                    }
+                    (el as GuiCacheCheckBox).SetList(boxes);
+                }
+                if (el is GuiCacheTextInput && el.GetGuiElement() == focused)
+                {
+                    SetFocus(el as GuiCacheTextInput);
+                }
+            }
         }
 
         public void Render(SpriteBatch batch, GameTime gameTime)

@@ -17,11 +17,15 @@ namespace ProjAlpha.Tests
         public Game1 Game;
         public string SaveRoot;
 
-        public GameDriver(string saveRoot = null)
+        public GameDriver(string saveRoot = null, bool isLevelEditorOn = false)
         {
             SaveRoot = saveRoot ?? Path.Combine(Path.GetTempPath(), "projalpha-test-" + Guid.NewGuid());
             Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", SaveRoot);
             Game = new Game1();
+            if (isLevelEditorOn)
+            {
+                Game.Components.Add(new LevelEditorSwitch(Game));
+            }
             Game.RunOneFrame();
         }
 

@@ -1,0 +1,250 @@
+using System.Collections.Generic;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using ProjAlpha;
+using Xunit;
+
+namespace ProjAlpha.Tests
+{
+    /// <summary>
+    /// Turns the level editor on as Globals.cs does. Game1.Initialize builds Globals afresh; a
+    /// component initialises after that and before LoadContent, where Game1 reads the flag.
+    /// </summary>
+    internal class LevelEditorSwitch : GameComponent
+    {
+        public LevelEditorSwitch(Game game) : base(game)
+        {
+        }
+
+        public override void Initialize()
+        {
+            Singletons.Instance.Globals.IsLevelEditorOn = true;
+            base.Initialize();
+        }
+    }
+
+    /// <summary>
+    /// Drives the editor as the designer does, through the GuiManager's mouse and keyboard
+    /// handlers at screen positions: the panels sit at the screen's right edge, the tools and
+    /// representation panels have a row every 32 px, the property windows a row every 36 px.
+    /// </summary>
+    public class LevelEditorTests
+    {
+        const int PanelX = 880;
+
+        static GameDriver StartEditor()
+        {
+            GameDriver d = new GameDriver(null, true);
+            StartTests.BootToMenu(d);
+            d.Game.GetActiveButtonListener().OnPressed(ButtonListenerTypes.Confirm);
+            InputManager.Instance.ClearAndRegisterController(1, 4);
+            d.RunUntil(() => d.Game.GetGameState() == GameStates.RunningGame && d.Game.GetCurrentLevel() != null);
+            return d;
+        }
+
+        static MouseState Mouse(int x, int y, ButtonState left)
+        {
+            return new MouseState(x, y, 0, left, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
+        }
+
+        static void Click(GameDriver d, int x, int y)
+        {
+            d.Game.GetGuiManager().OnLeftMouseDown(Mouse(x, y, ButtonState.Pressed));
+            d.Game.GetGuiManager().OnLeftMouseUp(Mouse(x, y, ButtonState.Released));
+        }
+
+        static void Key(GameDriver d, Keys k)
+        {
+            d.Game.GetGuiManager().OnSpecialKeyDown(k);
+        }
+
+        static Entity At(GameDriver d, int x, int y)
+        {
+            return d.Game.GetEntityManager().getEntityAtPosition(new Vector2(x / 60 * 60 + 30, y / 60 * 60 + 30));
+        }
+
+        /// <summary>
+        /// D2 shows the tools: the factories, then delete and copy, from Y 64.
+        /// </summary>
+        static void ChooseTool(GameDriver d, string tool)
+        {
+            List<string> tools = d.Game.GetEntityLibrary().GetListOfPossibleEntities();
+            tools.Add("delete");
+            tools.Add("copy");
+            Key(d, Keys.D2);
+            Click(d, PanelX + 12, (tools.IndexOf(tool) + 2) * 32 + 8);
+        }
+
+        /// <summary>
+        /// D3 shows the representation pages: under the arrow buttons, the names from Y 96.
+        /// </summary>
+        static int RepresentationRowY(GameDriver d, string rep)
+        {
+            return (d.Game.GetEntityLibrary().GetListOfPossibleRepresentations().IndexOf(rep) + 3) * 32 + 8;
+        }
+
+        static void ChooseRepresentation(GameDriver d, string rep)
+        {
+            Key(d, Keys.D3);
+            Click(d, PanelX + 12, RepresentationRowY(d, rep));
+        }
+
+        static void Use(GameDriver d, string tool, int x, int y)
+        {
+            ChooseTool(d, tool);
+            Key(d, Keys.D0);
+            Click(d, x, y);
+        }
+
+        static void Place(GameDriver d, string tool, string rep, int x, int y)
+        {
+            ChooseRepresentation(d, rep);
+            Use(d, tool, x, y);
+        }
+
+        static void Select(GameDriver d, int x, int y)
+        {
+            d.Game.GetGuiManager().OnMiddleMouseDown(new MouseState(x, y, 0, ButtonState.Released, ButtonState.Pressed,
+                ButtonState.Released, ButtonState.Released, ButtonState.Released));
+        }
+
+        static int RowY(int row)
+        {
+            return 12 + 36 * row + 10;
+        }
+
+        /// <summary>
+        /// Clicks a row's input, clears it with Ctrl+Backspace (the cursor starts at the end) and
+        /// types the text.
+        /// </summary>
+        static void Type(GameDriver d, int row, string text)
+        {
+            GuiManager gm = d.Game.GetGuiManager();
+            Click(d, PanelX + 120, RowY(row));
+            gm.OnKeyDown(Keys.Back, new KeyboardState(Keys.LeftControl));
+            foreach (char c in text)
+            {
+                Keys k = char.IsDigit(c) ? Keys.D0 + (c - '0') : c == '.' ? Keys.OemPeriod : (Keys)char.ToUpper(c);
+                gm.OnKeyDown(k, new KeyboardState(k));
+            }
+        }
+
+        /// <summary>
+        /// Runs the test, then deletes the file it saved in the output folder, where later runs
+        /// would find it.
+        /// </summary>
+        static void Saving(string file, System.Action test)
+        {
+            try
+            {
+                test();
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        static string DialogText(GameDriver d)
+        {
+            return (d.Game.GetActiveButtonListener() as Paginator).GetText();
+        }
+
+        [Fact]
+        public void PanelKeysSwitchPanelsAndTheRepresentationPagesTurn()
+        {
+            using (GameDriver d = StartEditor())
+            {
+                ChooseTool(d, "normal_block");
+                ChooseRepresentation(d, "wall");
+                // The previous-page button wraps to the last page, which is empty.
+                Click(d, PanelX + 20, 70);
+                Click(d, PanelX + 12, RepresentationRowY(d, "playerBlock"));
+                Key(d, Keys.D0);
+                Click(d, 330, 210);
+                Assert.Equal("wall", At(d, 330, 210).getRepresentation().GetName());
+
+                Key(d, Keys.D3);
+                Click(d, PanelX + 90, 70);
+                Click(d, PanelX + 12, RepresentationRowY(d, "playerBlock"));
+                Key(d, Keys.D0);
+                Click(d, 390, 210);
+                Assert.Equal("playerBlock", At(d, 390, 210).getRepresentation().GetName());
+
+                foreach (Keys k in new Keys[] { Keys.D1, Keys.D2, Keys.D3, Keys.D4 })
+                {
+                    Key(d, k);
+                    Click(d, 1250, 690);
+                    Assert.Null(At(d, 1250, 690));
+                }
+                Key(d, Keys.D0);
+                Click(d, 1250, 690);
+                Assert.NotNull(At(d, 1250, 690));
+            }
+        }
+
+        [Fact]
+        public void ToolsPlaceRemoveDeleteAndCopy()
+        {
+            using (GameDriver d = StartEditor())
+            {
+                Place(d, "teleporter_block", "wall", 330, 210);
+                Assert.IsType<LevelChangerEntity>(At(d, 330, 210));
+                d.Game.GetGuiManager().OnRightMouseDown(new MouseState(330, 210, 0, ButtonState.Released, ButtonState.Released,
+                    ButtonState.Pressed, ButtonState.Released, ButtonState.Released));
+                Assert.Null(At(d, 330, 210));
+
+                Click(d, 330, 210);
+                Entity source = At(d, 330, 210);
+                Select(d, 330, 210);
+                Use(d, "copy", 450, 210);
+                Assert.IsType<LevelChangerEntity>(At(d, 450, 210));
+                Assert.NotSame(source, At(d, 450, 210));
+
+                Use(d, "delete", 330, 210);
+                Assert.Null(At(d, 330, 210));
+            }
+        }
+
+        [Fact]
+        public void ASelectedEntitysSavedFieldsChangeItAtOnce()
+        {
+            using (GameDriver d = StartEditor())
+            {
+                Place(d, "teleporter_block", "wall", 330, 210);
+                LevelChangerEntity teleporter = At(d, 330, 210) as LevelChangerEntity;
+                Select(d, 330, 210);
+                Key(d, Keys.D1);
+                Type(d, 5, "lab");
+                Click(d, PanelX + 120, RowY(10));
+                Assert.Equal("lab", teleporter.GetLevelDestination());
+
+                // A row that throws on bad text shows why, and the game goes on.
+                Type(d, 7, "x");
+                Click(d, PanelX + 120, RowY(10));
+                Assert.Contains("format", DialogText(d));
+                d.Frames(2);
+            }
+        }
+
+        [Fact]
+        public void APanelDragsAlongTheScreenEdgeWithItsRows()
+        {
+            using (GameDriver d = StartEditor())
+            {
+                GuiManager gm = d.Game.GetGuiManager();
+                Key(d, Keys.D2);
+                gm.OnLeftMouseDown(Mouse(1200, 20, ButtonState.Pressed));
+                gm.OnMouseMove(Mouse(1100, 400, ButtonState.Pressed));
+                gm.OnLeftMouseUp(Mouse(1100, 400, ButtonState.Released));
+                List<string> tools = d.Game.GetEntityLibrary().GetListOfPossibleEntities();
+                Click(d, PanelX - 100 + 12, (tools.IndexOf("normal_block") + 2) * 32 + 8);
+                ChooseRepresentation(d, "wall");
+                Key(d, Keys.D0);
+                Click(d, 330, 210);
+                Assert.Equal("normal_block", d.Game.GetEntityLibrary().GetEntityType(At(d, 330, 210)));
+            }
+        }
+    }
+}
