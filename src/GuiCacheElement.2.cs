@@ -503,12 +503,13 @@ namespace ProjAlpha
 					}
 					str += kStr;
 				}
+				// The typed text goes in at the cursor rather than at the end.
+				str = prevStr.Insert(m_index, str.Substring(prevStr.Length));
 			}
 
-			// Growth is added to the cursor while shrinkage is left alone, so typing at the end
-			// moves the cursor past the new text and Backspace handles its own step. A single-key
-			// Delete leaves the length one shorter and the cursor stays put. Typing always appends
-			// at the end, even when the cursor sits in the middle.
+			// Growth is added to the cursor while shrinkage is left alone, so typing moves the
+			// cursor past the new text and Backspace handles its own step. A single-key Delete
+			// leaves the length one shorter and the cursor stays put.
 			int diff = str.Length - prevStr.Length;
 			if (diff >= 0)
 			{

@@ -437,7 +437,7 @@ namespace ProjAlpha
             }
             catch (Exception)
             {
-                m_game.SetDialogText("Invalid speed - must be a valid path file.");
+                m_game.SetDialogText("Invalid path - must be a valid path file.");
             }
         }
     }
@@ -514,7 +514,7 @@ namespace ProjAlpha
             }
             catch (Exception)
             {
-                m_game.SetDialogText("Invalid representation depth.");
+                m_game.SetDialogText("Invalid collision offset Y.");
             }
         }
     }
@@ -548,7 +548,7 @@ namespace ProjAlpha
             }
             catch (Exception)
             {
-                m_game.SetDialogText("Invalid representation depth.");
+                m_game.SetDialogText("Invalid collision rectangle.");
             }
         }
     }

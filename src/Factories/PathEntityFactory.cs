@@ -16,9 +16,11 @@ namespace ProjAlpha.Factories
         public override Entity Create(string name, FactoryArgsIn argsIn)
         {
             PathEntity path = new PathEntity(name);
-            // argsIn is not checked for null here, so a path entity placed without arguments fails
-            // at this line.
-            path.SetPathFilename(argsIn.GetPathFilename());
+            // A path entity placed from the editor has no arguments, and so no path file.
+            if (argsIn != null)
+            {
+                path.SetPathFilename(argsIn.GetPathFilename());
+            }
             return path;
         }
     }

@@ -208,6 +208,16 @@ namespace ProjAlpha.Tests
         }
 
         [Fact]
+        public void APathEntityPlacedFromTheEditorStandsWithoutAPathFile()
+        {
+            using (GameDriver d = StartEditor())
+            {
+                Place(d, "path_entity", "wall", 330, 210);
+                Assert.Equal("path_entity", d.Game.GetEntityLibrary().GetEntityType(At(d, 330, 210)));
+            }
+        }
+
+        [Fact]
         public void ASelectedEntitysSavedFieldsChangeItAtOnce()
         {
             using (GameDriver d = StartEditor())
@@ -225,6 +235,25 @@ namespace ProjAlpha.Tests
                 Click(d, PanelX + 120, RowY(10));
                 Assert.Contains("format", DialogText(d));
                 d.Frames(2);
+            }
+        }
+
+        [Fact]
+        public void TypingGoesInAtTheCursorAndDigitsStayInTheField()
+        {
+            using (GameDriver d = StartEditor())
+            {
+                Place(d, "normal_block", "wall", 330, 210);
+                Entity block = At(d, 330, 210);
+                string name = block.name;
+                Select(d, 330, 210);
+                Key(d, Keys.D1);
+                Click(d, PanelX + 120, RowY(0));
+                d.Game.GetGuiManager().OnKeyDown(Keys.Home, new KeyboardState());
+                d.Game.GetGuiManager().OnKeyDown(Keys.D2, new KeyboardState(Keys.D2));
+                Key(d, Keys.D2);
+                Click(d, PanelX + 120, RowY(5));
+                Assert.Equal("2" + name, block.name);
             }
         }
 
