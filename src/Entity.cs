@@ -175,9 +175,8 @@ namespace ProjAlpha
                 // pointing at the image.
                 if (System.IO.File.Exists(_dialogsFile))
                 {
-                    // Extension is removed and the dialogs folder prefixed, e.g. intro.png becomes
-                    // dialogs\intro, as content assets are loaded by name without an extension.
-                    m_dialogFilename = "dialogs\\" + dialogFilename.Substring(0, dialogFilename.LastIndexOf("."));
+                    // The name is kept as given, so a saved level writes it back the same way;
+                    // PlayerTalksWithEntity loads it as the asset dialogs\<name>.
                     m_hasDialog = true;
                     m_dialog = "";
                 }

@@ -157,8 +157,8 @@ namespace ProjAlpha
 
         /// <summary>
         /// Writes the description to two .rep files: one under the content root and one five
-        /// directories above it under ProjAlpha\Content. It then registers er under its name,
-        /// replacing any earlier entry.
+        /// directories above it under src/Content, the source tree's, where that folder exists. It
+        /// then registers er under its name, replacing any earlier entry.
         /// </summary>
         public void SaveEntityRepresentation(ProjAlpha.EntityRepresentation er)
         {
@@ -191,6 +191,10 @@ namespace ProjAlpha
             System.Xml.XmlTextWriter writer;
             foreach (string p in paths)
             {
+                if (!Directory.Exists(Path.GetDirectoryName(p)))
+                {
+                    continue;
+                }
                 // Each file is created or overwritten. Passing null for the encoding makes the
                 // writer use UTF-8.
                 writer = new System.Xml.XmlTextWriter(p, null);
@@ -324,6 +328,10 @@ namespace ProjAlpha
             if ( pl != null)
             {
                 return "locker_entity";
+            }
+            if (e is HoverBlock)
+            {
+                return "hover_block";
             }
 
             // Any entity matching none of the types above has no type name, and the caller gets

@@ -263,9 +263,11 @@ namespace ProjAlpha
          */
         public void saveLevel(Game1 game)
         {
-            // The level is written twice: once to the project's content folder, several
-            // directories above the runtime content root, and once to the content folder the game
-            // runs from. Each write overwrites any existing file with the same name.
+            // The level is written twice: once to the source tree's content folder, five
+            // directories above the runtime content root (src/bin/Debug/net10.0/Content), and once
+            // to the content folder the game runs from. Each write overwrites any existing file
+            // with the same name. The first is skipped where there is no source tree above, as in
+            // the tests' output folder.
             string pathToMyContent = Path.Combine(game.Content.RootDirectory, "..", "..", "..", "..", "..", "src", "Content", "levels");
             string pathToBasicContent = Path.Combine(game.Content.RootDirectory, "levels");
             string filename = this.GetName();
@@ -275,7 +277,10 @@ namespace ProjAlpha
 
             // This saves the live entities held by the game's entity manager, not
             // m_initialEntities. Whatever is currently in play is what gets written.
-            saveTheLevel(game, thePath, m_levelName, m_entityLibrary, game.GetEntityManager(), m_levelName, m_displayName);
+            if (Directory.Exists(pathToMyContent))
+            {
+                saveTheLevel(game, thePath, m_levelName, m_entityLibrary, game.GetEntityManager(), m_levelName, m_displayName);
+            }
             saveTheLevel(game, thePathBasic, m_levelName, m_entityLibrary, game.GetEntityManager(), m_levelName, m_displayName);
         }
 

@@ -19,15 +19,15 @@ namespace ProjAlpha
       m_entity = e;
       m_game = game;
       m_text = e.GetDialogText();
-      // A dialog file ending in .txt is shown as text. Any other name is loaded as a texture
-      // content asset.
+      // A dialog file ending in .txt is shown as text. Any other name is an image, loaded as the
+      // content asset in dialogs\ with the extension removed: intro.png becomes dialogs\intro.
       if (e.GetDialogFilename().EndsWith(".txt"))
       {
         m_game.SetDialogText(m_text);
       }
       else
       {
-        m_game.SetDialogImage(m_game.Content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(e.GetDialogFilename()));
+        m_game.SetDialogImage(m_game.Content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("dialogs\\" + e.GetDialogFilename().Substring(0, e.GetDialogFilename().LastIndexOf("."))));
       }
     }
 

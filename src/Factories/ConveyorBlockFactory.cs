@@ -20,9 +20,8 @@ namespace ProjAlpha.Factories
             if (argsIn != null)
             {
                 block.SetDirection(argsIn.GetConveyorBeltDirection());
-                // The speed is converted to an int, so a fractional or out-of-range value is
-                // rounded or throws here.
-                block.SetSpeed(System.Convert.ToInt32(argsIn.GetConveyorBeltSpeed()));
+                // The speed is a float, as the level saves it.
+                block.SetSpeed(System.Convert.ToSingle(argsIn.GetConveyorBeltSpeed()));
             }
             return block;
         }

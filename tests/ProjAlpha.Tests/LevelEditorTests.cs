@@ -258,6 +258,96 @@ namespace ProjAlpha.Tests
         }
 
         [Fact]
+        public void ARepresentationsSavedFieldsAreRewrittenAndApplied()
+        {
+            string file = Path.Combine("Content", "representations.rep");
+            Saving(file, () =>
+            {
+                using (GameDriver d = StartEditor())
+                {
+                    Place(d, "normal_block", "playerBlock", 330, 210);
+                    Entity block = At(d, 330, 210);
+                    Select(d, 330, 210);
+                    Key(d, Keys.D4);
+                    Type(d, 4, "40");
+                    Click(d, PanelX + 120, RowY(11));
+                    Assert.Equal(40, block.getCollisionBox().Width);
+                    Assert.Contains("<width>40</width>", File.ReadAllText(file));
+
+                    Type(d, 1, "y");
+                    Click(d, PanelX + 120, RowY(11));
+                    Assert.Equal("Invalid collision offset Y.", DialogText(d));
+                    Type(d, 1, "0");
+                    Type(d, 2, "x");
+                    Click(d, PanelX + 120, RowY(11));
+                    Assert.Equal("Invalid collision rectangle.", DialogText(d));
+                }
+            });
+        }
+
+        [Fact]
+        public void LevelFieldsSaveAndANewStartLoadsEveryEntity()
+        {
+            string file = Path.Combine("Content", "levels", "editorsaved.lvl");
+            Saving(file, () =>
+            {
+                using (GameDriver d = StartEditor())
+                {
+                    Place(d, "hover_block", "wall", 330, 210);
+                    Place(d, "conveyor_block", "wall", 390, 210);
+                    Select(d, 390, 210);
+                    Key(d, Keys.D1);
+                    Type(d, 6, "1.5");
+                    Click(d, PanelX + 120, RowY(7));
+                    Place(d, "empty_block", "wall", 450, 210);
+                    Select(d, 450, 210);
+                    Key(d, Keys.D1);
+                    Type(d, 2, "sign.png");
+                    Click(d, PanelX + 120, RowY(5));
+
+                    Key(d, Keys.D9);
+                    Type(d, 0, "editorsaved");
+                    Type(d, 8, "3");
+                    Click(d, PanelX + 120, RowY(11));
+                    Assert.Equal("Level Saved: editorsaved", DialogText(d));
+                }
+                using (GameDriver d = new GameDriver())
+                {
+                    StartTests.BootToMenu(d);
+                    Level level = d.Game.getLevelData("editorsaved");
+                    level.setLevel(d.Game.GetEntityManager(), d.Game.GetRepresentationManager(), d.Game.getProgress(), false);
+                    Assert.Equal(3, level.GetWorldNum());
+                    Assert.IsType<HoverBlock>(At(d, 330, 210));
+                    Assert.Equal(1.5f, At(d, 390, 210).GetType().GetMethod("GetSpeed").Invoke(At(d, 390, 210), null));
+                    Assert.Equal("sign.png", At(d, 450, 210).GetDialogFilename());
+                    Assert.True(At(d, 450, 210).HasDialog());
+                }
+            });
+        }
+
+        [Fact]
+        public void ATeleporterToAMissingLevelCreatesAndSavesIt()
+        {
+            string file = Path.Combine("Content", "levels", "editornew.lvl");
+            Saving(file, () =>
+            {
+                using (GameDriver d = StartEditor())
+                {
+                    // The player stands at (600, 360); the cell up and left of it overlaps the player.
+                    Place(d, "teleporter_block", "wall", 550, 310);
+                    Select(d, 550, 310);
+                    Key(d, Keys.D1);
+                    Type(d, 5, "editornew");
+                    Click(d, PanelX + 120, RowY(10));
+                    d.RunUntil(() => d.Game.GetActiveButtonListener() is Paginator);
+                    d.Press(ButtonListenerTypes.Interact);
+                    d.RunUntil(() => d.Game.GetCurrentLevel().GetName() == "editornew");
+                    Assert.Contains("parentLevel=\"Foyer0\"", File.ReadAllText(file));
+                }
+            });
+        }
+
+        [Fact]
         public void APanelDragsAlongTheScreenEdgeWithItsRows()
         {
             using (GameDriver d = StartEditor())
