@@ -405,6 +405,8 @@ namespace ProjAlpha
             AddFactory(new PowerUnlockerFactory(this.m_game));
             AddFactory(new PowerLockerFactory(m_game));
             AddFactory(new HoverBlockFactory(m_game));
+            AddFactory(new DoorFactory(m_game));
+            AddFactory(new TriggerFactory(m_game));
         }
         
 

@@ -691,6 +691,7 @@ namespace ProjAlpha
             }
 
             m_currentLevel.setLevel(eManager, rManager, new GameTime(), m_gameFont, m_progressInfo, false);
+            UpdateTriggerListeners();
             InitializeLevel();
 
             // The opening scene plays only if it has not been watched and the level actually has
@@ -1172,6 +1173,7 @@ namespace ProjAlpha
         }
         protected void ResetLevel(GameTime gameTime){
             setLevel(false, gameTime); //Set Level to the current level...
+            UpdateTriggerListeners();
             m_framesToWaitAfterLoading = 0;
         }
 
@@ -1968,6 +1970,7 @@ namespace ProjAlpha
             DrawFloor(spriteBatch);
             rManager.render(gameTime, spriteBatch);
             spriteBatch.End();
+            RenderDialogBoxes();
 
             m_textureClearer.ClearTexture(spriteBatch);
 
