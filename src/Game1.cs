@@ -412,9 +412,16 @@ namespace ProjAlpha
             Console.WriteLine("LOADING " + loading + " ASSET " + m_loaded + " / " + m_numToLoad);
         }
 
+        /// <summary>
+        /// The inner 80 percent of the screen, the title safe area the Xbox 360 gave and the HUD is
+        /// laid out against. On the desktop TitleSafeArea is the whole viewport, which puts the
+        /// level timer and call counter below the screen.
+        /// </summary>
         public Rectangle GetSafeDrawRectangle()
         {
-            return GraphicsDevice.Viewport.TitleSafeArea;
+            Rectangle area = GraphicsDevice.Viewport.Bounds;
+            area.Inflate(-area.Width / 10, -area.Height / 10);
+            return area;
         }
 
         public MultiplayerTracker MultiPlayerTracker 

@@ -349,8 +349,10 @@ namespace ProjAlpha.Tests
             {
                 PlayerController c = Enter(d, 9, 2, "final");
                 EntityManager em = d.Game.GetEntityManager();
-                Assert.Single(em.getEntitiesOfType(typeof(LevelTimerEntity)));
-                CallCounterEntity counter = (CallCounterEntity)em.getEntitiesOfType(typeof(CallCounterEntity))[0];
+                Entity timer = Assert.Single(em.getEntitiesOfType(typeof(LevelTimerEntity)));
+                CallCounterEntity counter = (CallCounterEntity)Assert.Single(em.getEntitiesOfType(typeof(CallCounterEntity)));
+                Assert.True(d.Game.GetScreenRect().Contains(timer.getRepresentation().getPoint()));
+                Assert.True(d.Game.GetScreenRect().Contains(counter.getRepresentation().getPoint()));
                 LaunchBuddy(d, c);
 
                 Use(d, c, 1);
