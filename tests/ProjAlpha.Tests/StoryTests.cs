@@ -110,15 +110,23 @@ namespace ProjAlpha.Tests
         }
 
         /// <summary>
+        /// Steps frames for a span of real time, which fades, recharges and melting count in.
+        /// </summary>
+        internal static void Wait(GameDriver d, int milliseconds)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < milliseconds)
+            {
+                d.Frames(1);
+            }
+        }
+
+        /// <summary>
         /// Waits out the shared recharge, then presses the power's button for one frame.
         /// </summary>
         internal static void Use(GameDriver d, PlayerController c, int power)
         {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (sw.ElapsedMilliseconds < 600)
-            {
-                d.Frames(1);
-            }
+            Wait(d, 600);
             c.newSignal = true;
             c.signalType = power;
             d.Frames(1);
@@ -214,11 +222,7 @@ namespace ProjAlpha.Tests
                 Assert.Equal("Foyer0", d.Game.GetCurrentLevel().GetName());
                 d.RunUntil(() => d.Game.GetGameState() == GameStates.WaitForDecision);
                 d.Press(ButtonListenerTypes.Interact);
-                Stopwatch sw = Stopwatch.StartNew();
-                while (sw.ElapsedMilliseconds < 1000)
-                {
-                    d.Frames(1);
-                }
+                Wait(d, 1000);
                 Assert.Equal(GameStates.WaitForDecision, d.Game.GetGameState());
                 d.Press(ButtonListenerTypes.Interact);
                 d.RunUntil(() => d.Game.GetGameState() == GameStates.RunningGame);
@@ -231,11 +235,16 @@ namespace ProjAlpha.Tests
         }
 
         [Fact]
-        public void WallsBlockSignsTalkWhileNearAndThePathWalkerWalksItsPath()
+        public void WallsBlockSignsShowTheirNoteAndTalkWhileNearAndThePathWalkerWalksItsPath()
         {
             using (GameDriver d = new GameDriver())
             {
                 StartInHub(d);
+                Wait(d, 1000);
+                Color[] screen = new Color[1280 * 720];
+                d.Game.GraphicsDevice.GetBackBufferData(screen);
+                Assert.Equal(Color.White, screen[396 * 1280 + 236]);
+
                 PlayerController c = Drive(d);
                 Put(d, 2, 10);
                 Walk(d, c, -1, 0, 20);
