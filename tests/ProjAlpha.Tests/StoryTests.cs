@@ -133,6 +133,15 @@ namespace ProjAlpha.Tests
             c.newSignal = false;
         }
 
+        /// <summary>
+        /// Picks Retry Level, the first item of the lose dialog.
+        /// </summary>
+        internal static void Retry(GameDriver d)
+        {
+            d.Press(ButtonListenerTypes.Confirm);
+            d.RunUntil(() => d.Game.GetGameState() == GameStates.RunningGame);
+        }
+
         internal static void Walk(GameDriver d, PlayerController c, int dx, int dy, int frames)
         {
             c.movingLeft = dx < 0;
@@ -392,15 +401,14 @@ namespace ProjAlpha.Tests
                 d.RunUntil(() => !Player(d).isActive());
                 Assert.NotEmpty(d.Game.GetEntityManager().getEntitiesOfType(typeof(EffectEntity)));
                 d.RunUntil(() => d.Game.GetGameState() == GameStates.WaitForDecision);
-                d.Press(ButtonListenerTypes.Confirm);
-                d.RunUntil(() => d.Game.GetGameState() == GameStates.RunningGame);
+                Retry(d);
                 Assert.True(Player(d).isActive());
                 Assert.Equal(new Vector2(960, 120), Get(d, "enemy").getPosition());
             }
         }
 
         [Fact]
-        public void AnAllyOnABadBlockOrAPlayerInALaserLosesTheLevel()
+        public void AnAllyOnABadBlockAPlayerInALaserOrAnEnemyOnTheGoalLosesTheLevel()
         {
             using (GameDriver d = WithLab1Beaten())
             {
@@ -409,13 +417,19 @@ namespace ProjAlpha.Tests
                 Use(d, c, 1);
                 d.RunUntil(() => d.Game.GetGameState() == GameStates.WaitForDecision);
                 Assert.False(Get(d, "ally").isActive());
-                d.Press(ButtonListenerTypes.Confirm);
-                d.RunUntil(() => d.Game.GetGameState() == GameStates.RunningGame);
+                Retry(d);
 
                 Drive(d);
                 Put(d, 17, 7);
                 d.RunUntil(() => !Player(d).isActive());
                 d.RunUntil(() => d.Game.GetGameState() == GameStates.WaitForDecision);
+                Retry(d);
+
+                c = Drive(d);
+                Put(d, 15, 9);
+                Use(d, c, 1);
+                d.RunUntil(() => d.Game.GetGameState() == GameStates.WaitForDecision);
+                Assert.True(Get(d, "fleeAlly").getPosition().X > 0);
             }
         }
 
