@@ -417,9 +417,16 @@ namespace ProjAlpha
             Console.WriteLine("LOADING " + loading + " ASSET " + m_loaded + " / " + m_numToLoad);
         }
 
+        /// <summary>
+        /// The inner 80 percent of the screen, the title safe area the Xbox 360 gave and the HUD is
+        /// laid out against. On the desktop TitleSafeArea is the whole viewport, which puts the
+        /// level timer and call counter below the screen.
+        /// </summary>
         public Rectangle GetSafeDrawRectangle()
         {
-            return GraphicsDevice.Viewport.TitleSafeArea;
+            Rectangle area = GraphicsDevice.Viewport.Bounds;
+            area.Inflate(-area.Width / 10, -area.Height / 10);
+            return area;
         }
 
         public MultiplayerTracker MultiPlayerTracker 
@@ -708,6 +715,7 @@ namespace ProjAlpha
             }
 
             m_currentLevel.setLevel(eManager, rManager, new GameTime(), m_gameFont, m_progressInfo, false);
+            UpdateTriggerListeners();
             InitializeLevel();
 
             // The opening scene plays only if it has not been watched and the level actually has
@@ -1189,6 +1197,7 @@ namespace ProjAlpha
         }
         protected void ResetLevel(GameTime gameTime){
             setLevel(false, gameTime); //Set Level to the current level...
+            UpdateTriggerListeners();
             m_framesToWaitAfterLoading = 0;
         }
 
@@ -1991,6 +2000,7 @@ namespace ProjAlpha
             DrawFloor(spriteBatch);
             rManager.render(gameTime, spriteBatch);
             spriteBatch.End();
+            RenderDialogBoxes();
 
             m_textureClearer.ClearTexture(spriteBatch);
 
