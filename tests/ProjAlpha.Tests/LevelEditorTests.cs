@@ -36,10 +36,7 @@ namespace ProjAlpha.Tests
         static GameDriver StartEditor()
         {
             GameDriver d = new GameDriver(null, true);
-            StartTests.BootToMenu(d);
-            d.Game.GetActiveButtonListener().OnPressed(ButtonListenerTypes.Confirm);
-            InputManager.Instance.ClearAndRegisterController(1, 4);
-            d.RunUntil(() => d.Game.GetGameState() == GameStates.RunningGame && d.Game.GetCurrentLevel() != null);
+            StoryTests.StartInHub(d);
             return d;
         }
 
@@ -333,9 +330,9 @@ namespace ProjAlpha.Tests
             {
                 using (GameDriver d = StartEditor())
                 {
-                    // The player stands at (600, 360); the cell up and left of it overlaps the player.
-                    Place(d, "teleporter_block", "wall", 550, 310);
-                    Select(d, 550, 310);
+                    // The player stands at (600, 600); the cell up and left of it overlaps the player.
+                    Place(d, "teleporter_block", "wall", 550, 550);
+                    Select(d, 550, 550);
                     Key(d, Keys.D1);
                     Type(d, 5, "editornew");
                     Click(d, PanelX + 120, RowY(10));
