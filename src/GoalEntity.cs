@@ -6,8 +6,7 @@ using System.Collections.Generic;
 namespace ProjAlpha
 {
     /// <summary>
-    /// Goal that reports robots touching it, with the event chosen by whether the robot is
-    /// dangerous.
+    /// Goal that reports dangerous robots touching it; a fleeing ally reports its own arrival.
     /// </summary>
     public class GoalEntity : Entity
     {
@@ -40,10 +39,6 @@ namespace ProjAlpha
                             if (((FleeEntity)entity).isDangerous())
                             {
                                 eventsList.Add("enemy_hit_goal");
-                            }
-                            else
-                            {
-                                eventsList.Add("ally_reached_goal");
                             }
                         }
                     }

@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using ProjAlpha;
+using Xunit;
+using static ProjAlpha.Tests.StoryTests;
+
+namespace ProjAlpha.Tests
+{
+    /// <summary>
+    /// Plain slips of the single-player game, each shown in the shipped levels; where a level
+    /// lacks the case, an entity is placed as the level loader places it.
+    /// </summary>
+    public class SlipTests
+    {
+        /// <summary>
+        /// Builds an entity through the game's own factory and representation, as Level does.
+        /// </summary>
+        static Entity Add(GameDriver d, string type, string representation, string name, float x, float y)
+        {
+            Entity e = d.Game.GetEntityLibrary().CreateEntityType(null, type, name);
+            e.movePosition(new Vector2(x, y));
+            e.setRepresentation(d.Game.GetEntityLibrary().getRepresentation(representation));
+            d.Game.GetEntityManager().addEntity(e);
+            d.Game.GetRepresentationManager().addRepresentation(e.getRepresentation());
+            return e;
+        }
+
+        [Fact]
+        public void AFleeingAllyAtAGoalIsOneRescue()
+        {
+            using (GameDriver d = WithLab1Beaten())
+            {
+                Enter(d, 9, 2, "final");
+                Entity stray = Add(d, "flee_ally", "fleeAlly", "stray", 720, 540);
+                d.RunUntil(() => stray.getPosition().X == -6000);
+                d.Frames(20);
+                Assert.Equal(GameStates.RunningGame, d.Game.GetGameState());
+            }
+        }
+    }
+}
