@@ -1003,7 +1003,6 @@ namespace ProjAlpha
 							Random r = new Random();
 							m_multiPlayerRespawn.Add(Convert.ToSingle(r.Next(3000) + 2000));
 						}
-						break;
                     }
                         //Player rescues an ally
                     else if (e.Equals("ally_reached_goal"))

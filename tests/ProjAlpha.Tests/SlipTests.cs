@@ -37,5 +37,18 @@ namespace ProjAlpha.Tests
                 Assert.Equal(GameStates.RunningGame, d.Game.GetGameState());
             }
         }
+
+        [Fact]
+        public void ARescueInTheFrameAnEnemyHitsABadBlockStillCounts()
+        {
+            using (GameDriver d = WithLab1Beaten())
+            {
+                Enter(d, 3, 10, "lab1");
+                Get(d, "enemy").movePosition(new Vector2(300, 120));
+                Get(d, "ally").movePosition(Get(d, "exit").getPosition());
+                d.RunUntil(() => d.Game.GetGameState() == GameStates.WaitForDecision, 120);
+                Assert.Equal(-6000, Get(d, "enemy").getPosition().X);
+            }
+        }
     }
 }
