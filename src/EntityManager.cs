@@ -77,7 +77,7 @@ namespace ProjAlpha
     {
       entitiesList.Add(newEntity);
       entityNameList.Add(newEntity.name);
-      if (newEntity.IsMeltable())
+      if (newEntity.IsMeltable() && !m_meltableEntities.Contains(newEntity))
       {
         m_meltableEntities.Add(newEntity);
       }

@@ -36,8 +36,12 @@ namespace ProjAlpha
 
         public override void update(GameTime time, List<string> eventsList)
         {
+            // An expired projectile melts nothing more; melting still runs on the frame it expires.
+            if (m_life <= 0.0)
+            {
+                return;
+            }
             m_life -= time.ElapsedGameTime.TotalSeconds;
-            // Melting still runs on the frame the projectile expires.
             if (m_life <= 0.0)
             {
                 setActive(false);

@@ -50,5 +50,33 @@ namespace ProjAlpha.Tests
                 Assert.Equal(-6000, Get(d, "enemy").getPosition().X);
             }
         }
+
+        [Fact]
+        public void IceMeltsInItsThawTimeAndOnlyALiveHeatBurstMeltsIt()
+        {
+            using (GameDriver d = WithLab1Beaten())
+            {
+                PlayerController c = Enter(d, 3, 10, "lab1");
+                Put(d, 7, 6);
+                Walk(d, c, 1, 0, 10);
+                Use(d, c, 2);
+                d.Frames(2);
+                Entity ice = Get(d, "ice");
+                Assert.Equal("melt", ice.getRepresentation().CurrentTextureName);
+                Wait(d, 1800);
+                Assert.True(d.Game.GetEntityManager().hasEntity("ice"));
+
+                Put(d, 12, 6);
+                Walk(d, c, 1, 0, 2);
+                Use(d, c, 2);
+                List<Entity> shots = d.Game.GetEntityManager().getEntitiesOfType(typeof(HeatProjectile));
+                Entity shot = shots[shots.Count - 1];
+                Wait(d, 700);
+                Rectangle spot = shot.getCollisionBox();
+                Entity late = Add(d, "normal_block", "ice", "lateIce", spot.X, spot.Y);
+                d.Frames(3);
+                Assert.Equal("idle", late.getRepresentation().CurrentTextureName);
+            }
+        }
     }
 }
