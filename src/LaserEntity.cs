@@ -126,5 +126,15 @@ namespace ProjAlpha
             (representation as LaserEntityRepresentation).setDirection(facing);
             (representation as LaserEntityRepresentation).setRenderBox(m_collisionRect);
         }
+
+        /// <summary>
+        /// The beam goes with its turret: it is taken out of the game and the draw list after
+        /// the frame.
+        /// </summary>
+        public override void killMe()
+        {
+            base.killMe();
+            Singletons.Instance.Game.RegisterPostFrameEvent(new RemoveEntityEvent(this, representation));
+        }
     }
 }

@@ -78,5 +78,21 @@ namespace ProjAlpha.Tests
                 Assert.Equal("idle", late.getRepresentation().CurrentTextureName);
             }
         }
+
+        [Fact]
+        public void AKilledTurretsBeamNeitherKillsNorDraws()
+        {
+            using (GameDriver d = WithLab1Beaten())
+            {
+                Enter(d, 9, 2, "final");
+                Entity laser = Get(d, "turrets laser");
+                Add(d, "bad_block", "hazard", "trap", 1020, 240);
+                d.RunUntil(() => !Get(d, "turret").isActive());
+                Put(d, 17, 7);
+                d.Frames(30);
+                Assert.True(Player(d).isActive());
+                Assert.DoesNotContain(laser.getRepresentation(), d.Game.GetRepresentationManager().getRepresentations());
+            }
+        }
     }
 }
