@@ -95,7 +95,7 @@ namespace ProjAlpha
         {
             base.reset();
 
-            m_directionIndex = 0;
+            m_directionIndex = -1;
             m_currentVelocity = Vector2.Zero;
             m_needToGo = 0;
         }

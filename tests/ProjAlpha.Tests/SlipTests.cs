@@ -94,5 +94,17 @@ namespace ProjAlpha.Tests
                 Assert.DoesNotContain(laser.getRepresentation(), d.Game.GetRepresentationManager().getRepresentations());
             }
         }
+
+        [Fact]
+        public void ThePathWalkerStartsWithTheFirstMoveOfItsFile()
+        {
+            using (GameDriver d = new GameDriver())
+            {
+                StartInHub(d);
+                Entity walker = Get(d, "assistant");
+                d.RunUntil(() => walker.getPosition().X != 600);
+                Assert.True(walker.getPosition().X > 600);
+            }
+        }
     }
 }
