@@ -264,6 +264,7 @@ namespace ProjAlpha
 
       foreach (Entity old in m_toRemove)
       {
+        entityNameList.RemoveAt(entitiesList.IndexOf(old));
         entitiesList.Remove(old);
       }
       m_toRemove.Clear();

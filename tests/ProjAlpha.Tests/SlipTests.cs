@@ -106,5 +106,20 @@ namespace ProjAlpha.Tests
                 Assert.True(walker.getPosition().X > 600);
             }
         }
+
+        [Fact]
+        public void AnEffectFindsItsVictimByNameAfterAnotherEffectIsGone()
+        {
+            using (GameDriver d = WithLab1Beaten())
+            {
+                PlayerController c = Enter(d, 3, 10, "lab1");
+                EntityManager em = d.Game.GetEntityManager();
+                Use(d, c, 2);
+                d.RunUntil(() => em.getEntitiesOfType(typeof(EffectEntity)).Count == 0);
+                Entity intruder = Add(d, "follow_enemy", "enemy", "intruder", 300, 120);
+                d.RunUntil(() => em.getEntitiesOfType(typeof(EffectEntity)).Count > 0, 120);
+                Assert.Same(intruder, ((EffectEntity)em.getEntitiesOfType(typeof(EffectEntity))[0]).getKill());
+            }
+        }
     }
 }
