@@ -17,7 +17,7 @@ namespace ProjAlpha
     public override void update(GameTime time, List<string> eventsList)
     {
       base.update(time, eventsList);
-      if(!active || _velocity.Equals(Vector2.Zero))
+      if(!active || paused || _velocity.Equals(Vector2.Zero))
       {
         return;
       }

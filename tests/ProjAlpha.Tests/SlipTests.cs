@@ -121,5 +121,28 @@ namespace ProjAlpha.Tests
                 Assert.Same(intruder, ((EffectEntity)em.getEntitiesOfType(typeof(EffectEntity))[0]).getKill());
             }
         }
+
+        [Fact]
+        public void TheRoboBuddyStopsFlyingWhileTheGameIsPaused()
+        {
+            using (GameDriver d = WithLab1Beaten())
+            {
+                PlayerController c = Enter(d, 9, 2, "final");
+                Put(d, 4, 10);
+                Walk(d, c, 0, -1, 10);
+                Put(d, 7, 6);
+                Walk(d, c, 0, -1, 1);
+                Use(d, c, 3);
+                d.Frames(1);
+                d.Game.PauseOrUnpause();
+                d.Frames(1);
+                Entity buddy = Get(d, "roboBuddy");
+                Vector2 at = buddy.getPosition();
+                d.Frames(10);
+                Assert.Equal(at, buddy.getPosition());
+                d.Game.PauseOrUnpause();
+                d.RunUntil(() => buddy.getPosition() == new Vector2(450, 150));
+            }
+        }
     }
 }
