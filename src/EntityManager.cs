@@ -77,7 +77,7 @@ namespace ProjAlpha
     {
       entitiesList.Add(newEntity);
       entityNameList.Add(newEntity.name);
-      if (newEntity.IsMeltable())
+      if (newEntity.IsMeltable() && !m_meltableEntities.Contains(newEntity))
       {
         m_meltableEntities.Add(newEntity);
       }
@@ -264,6 +264,7 @@ namespace ProjAlpha
 
       foreach (Entity old in m_toRemove)
       {
+        entityNameList.RemoveAt(entitiesList.IndexOf(old));
         entitiesList.Remove(old);
       }
       m_toRemove.Clear();
