@@ -2319,9 +2319,24 @@ namespace ProjAlpha
            
 		}
 		
+		/// <summary>
+		/// True when the container holds a .sav file, the files ClearSaveData deletes, or always
+		/// with Globals.AlwaysHasSaveData on.
+		/// </summary>
 		public bool HasSaveData()
 		{
-			return (m_storageDevice != null) && (m_storageDevice.IsConnected);
+			if (Singletons.Instance.Globals.AlwaysHasSaveData)
+			{
+				return true;
+			}
+			if ((m_storageDevice == null) || (m_storageDevice.IsConnected == false))
+			{
+				return false;
+			}
+			using (StorageContainer container = m_storageDevice.OpenContainer("ReturnAllRobots"))
+			{
+				return Directory.Exists(container.Path) && (Directory.GetFiles(container.Path, "*.sav").Length > 0);
+			}
 		}
 		
 		/// <summary>

@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using ProjAlpha;
+using Xunit;
+
+namespace ProjAlpha.Tests
+{
+    /// <summary>
+    /// Saved progress through the storage stand-in, each test on a save folder of its own.
+    /// </summary>
+    public class SaveTests
+    {
+        /// <summary>
+        /// The entries of the menu that has the input, read from its own field: it has no getter.
+        /// </summary>
+        private static List<string> MenuEntries(GameDriver d)
+        {
+            Dictionary<int, MenuOption> options = (Dictionary<int, MenuOption>)typeof(Menu).GetField("m_options", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(d.Game.GetActiveButtonListener());
+            List<string> entries = new List<string>();
+            for (int i = 0; i < options.Count; i++)
+            {
+                entries.Add(options[i].GetString());
+            }
+            return entries;
+        }
+
+        [Fact]
+        public void ClearSaveGameKeepsTheFilesOnCancelAndOnConfirmDeletesThemAndLeavesTheMenu()
+        {
+            using (GameDriver d = StoryTests.WithLab1Beaten())
+            {
+                string folder = Path.Combine(d.SaveRoot, "ReturnAllRobots");
+                StartTests.BootToMenu(d);
+                Assert.Equal("Clear Save Game", MenuEntries(d)[2]);
+                d.Press(ButtonListenerTypes.Down);
+                d.Press(ButtonListenerTypes.Down);
+                d.Press(ButtonListenerTypes.Confirm);
+                Assert.IsType<ClearDialog>(d.Game.GetActiveButtonListener());
+                d.Press(ButtonListenerTypes.Confirm);
+                Assert.IsType<Menu>(d.Game.GetActiveButtonListener());
+                Assert.Equal(2, Directory.GetFiles(folder, "*.sav").Length);
+
+                d.Press(ButtonListenerTypes.Confirm);
+                d.Press(ButtonListenerTypes.Up);
+                d.Press(ButtonListenerTypes.Confirm);
+                Assert.Empty(Directory.GetFiles(folder, "*.sav"));
+                StartTests.BootToMenu(d);
+                Assert.DoesNotContain("Clear Save Game", MenuEntries(d));
+            }
+        }
+
+        [Fact]
+        public void AFirstStartMakesTheSaveFolderAndPlaysAsNew()
+        {
+            using (GameDriver d = new GameDriver())
+            {
+                StartTests.BootToMenu(d);
+                Assert.True(Directory.Exists(Path.Combine(d.SaveRoot, "ReturnAllRobots")));
+                Assert.DoesNotContain("Clear Save Game", MenuEntries(d));
+                d.Game.GetActiveButtonListener().OnPressed(ButtonListenerTypes.Confirm);
+                InputManager.Instance.ClearAndRegisterController(1, 4);
+                d.RunUntil(() => d.Game.GetGameState() == GameStates.WaitForDecision);
+                Assert.Equal("Foyer0", d.Game.GetCurrentLevel().GetName());
+                Assert.False(d.Game.getProgress().ControllerUnlocked);
+                Assert.Equal("closed", StoryTests.Get(d, "teleFinal").getRepresentation().CurrentTextureName);
+            }
+        }
+    }
+}
