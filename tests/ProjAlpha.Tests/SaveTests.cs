@@ -26,6 +26,37 @@ namespace ProjAlpha.Tests
         }
 
         [Fact]
+        public void BeatingALevelKeepsItsPowersRecordAndOpenedTeleporterForTheNextStart()
+        {
+            string root;
+            string record;
+            using (GameDriver d = new GameDriver())
+            {
+                StoryTests.StartInHub(d);
+                StoryTests.BeatLab1(d);
+                StoryTests.Put(d, 3, 10);
+                record = StoryTests.DialogText(d);
+                root = d.SaveRoot;
+            }
+            Assert.StartsWith("Lab 1 *L* &UIt& ", record);
+
+            using (GameDriver d = new GameDriver(root))
+            {
+                StoryTests.Start(d);
+                d.RunUntil(() => d.Game.GetGameState() == GameStates.RunningGame || d.Game.GetGameState() == GameStates.WaitForDecision);
+                Assert.Equal(GameStates.RunningGame, d.Game.GetGameState());
+                d.Frames(3);
+                Assert.True(d.Game.getProgress().ControllerUnlocked);
+                Assert.True(d.Game.getProgress().MacrowaverUnlocked);
+                Assert.Equal("complete", StoryTests.Get(d, "teleLab1").getRepresentation().CurrentTextureName);
+                StoryTests.Put(d, 3, 10);
+                Assert.Equal(record, StoryTests.DialogText(d));
+                StoryTests.Put(d, 9, 2);
+                Assert.Equal("Press _X_ to change to Robotics Lab.", StoryTests.DialogText(d));
+            }
+        }
+
+        [Fact]
         public void ClearSaveGameKeepsTheFilesOnCancelAndOnConfirmDeletesThemAndLeavesTheMenu()
         {
             using (GameDriver d = StoryTests.WithLab1Beaten())
