@@ -1,7 +1,8 @@
 // Stand-in for XNA's Microsoft.Xna.Framework.GamerServices (the Xbox LIVE Guide, a sign-in
 // service), which MonoGame does not have. It is not rebuilt: the Guide is never visible, its
 // Begin calls complete at once and run their callback, and the storage selector hands back a
-// device of the Storage stand-in. The game is unpaid (trial) unless a test sets IsTrialMode.
+// device of the Storage stand-in (asked for again from its own callback, it throws). The game
+// is unpaid (trial) unless a test sets IsTrialMode.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -42,9 +43,28 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public static bool IsTrialMode { get; set; } = true;
 
+        private static bool m_isSelecting;
+
+        /// <summary>
+        /// A real selector calls back later, from its own dialog; this one calls back at once, so a
+        /// callback that asks again (GetDevice, when the folder can't be made) would call itself
+        /// without end. As a Guide with a dialog open does, it refuses that second call.
+        /// </summary>
         public static IAsyncResult BeginShowStorageDeviceSelector(AsyncCallback callback, object state)
         {
-            return Complete(callback, new StorageDevice(), state);
+            if (m_isSelecting)
+            {
+                throw new GuideAlreadyVisibleException();
+            }
+            m_isSelecting = true;
+            try
+            {
+                return Complete(callback, new StorageDevice(), state);
+            }
+            finally
+            {
+                m_isSelecting = false;
+            }
         }
 
         public static StorageDevice EndShowStorageDeviceSelector(IAsyncResult result)

@@ -97,5 +97,17 @@ namespace ProjAlpha.Tests
                 Assert.Equal("closed", StoryTests.Get(d, "teleFinal").getRepresentation().CurrentTextureName);
             }
         }
+
+        [Fact]
+        public void AStorageRootThatCantBeMadeStillBootsToTheMenu()
+        {
+            string file = Path.GetTempFileName();
+            using (GameDriver d = new GameDriver(Path.Combine(file, "saves")))
+            {
+                StartTests.BootToMenu(d);
+                Assert.DoesNotContain("Clear Save Game", MenuEntries(d));
+            }
+            File.Delete(file);
+        }
     }
 }
