@@ -172,12 +172,12 @@ namespace ProjAlpha.Tests
                 foreach (Keys k in new Keys[] { Keys.D1, Keys.D2, Keys.D3, Keys.D4 })
                 {
                     Key(d, k);
-                    Click(d, 1250, 690);
-                    Assert.Null(At(d, 1250, 690));
+                    Click(d, 1120, 560);
+                    Assert.Null(At(d, 1120, 560));
                 }
                 Key(d, Keys.D0);
-                Click(d, 1250, 690);
-                Assert.NotNull(At(d, 1250, 690));
+                Click(d, 1120, 560);
+                Assert.NotNull(At(d, 1120, 560));
             }
         }
 
@@ -330,7 +330,8 @@ namespace ProjAlpha.Tests
             {
                 using (GameDriver d = StartEditor())
                 {
-                    // The player stands at (600, 600); the cell up and left of it overlaps the player.
+                    // Off its cell centre at (600, 600), the player overlaps the cell up and left of it.
+                    StoryTests.Player(d).movePosition(new Vector2(600, 600));
                     Place(d, "teleporter_block", "wall", 550, 550);
                     Select(d, 550, 550);
                     Key(d, Keys.D1);

@@ -234,7 +234,7 @@ namespace ProjAlpha.Tests
                 // Player two steps out of the line of the enemy below it, then calls: the enemy
                 // above player one heads for player two along its row, into the bad block there.
                 two.Left = true;
-                d.RunUntil(() => Pos(d, "player_two").X <= 850);
+                d.RunUntil(() => Pos(d, "player_two").X <= 880);
                 two.Left = false;
                 d.Frames(30);
                 two.Signal = true;

@@ -31,7 +31,7 @@ namespace ProjAlpha.Tests
             using (GameDriver d = WithLab1Beaten())
             {
                 Enter(d, 9, 2, "final");
-                Entity stray = Add(d, "flee_ally", "fleeAlly", "stray", 720, 540);
+                Entity stray = Add(d, "flee_ally", "fleeAlly", "stray", 750, 570);
                 d.RunUntil(() => stray.getPosition().X == -6000);
                 d.Frames(20);
                 Assert.Equal(GameStates.RunningGame, d.Game.GetGameState());
@@ -44,7 +44,7 @@ namespace ProjAlpha.Tests
             using (GameDriver d = WithLab1Beaten())
             {
                 Enter(d, 3, 10, "lab1");
-                Get(d, "enemy").movePosition(new Vector2(300, 120));
+                Get(d, "enemy").movePosition(new Vector2(330, 150));
                 Get(d, "ally").movePosition(Get(d, "exit").getPosition());
                 d.RunUntil(() => d.Game.GetGameState() == GameStates.WaitForDecision, 120);
                 Assert.Equal(-6000, Get(d, "enemy").getPosition().X);
@@ -86,7 +86,7 @@ namespace ProjAlpha.Tests
             {
                 Enter(d, 9, 2, "final");
                 Entity laser = Get(d, "turrets laser");
-                Add(d, "bad_block", "hazard", "trap", 1020, 240);
+                Add(d, "bad_block", "hazard", "trap", 1050, 270);
                 d.RunUntil(() => !Get(d, "turret").isActive());
                 Put(d, 17, 7);
                 d.Frames(30);
@@ -102,8 +102,8 @@ namespace ProjAlpha.Tests
             {
                 StartInHub(d);
                 Entity walker = Get(d, "assistant");
-                d.RunUntil(() => walker.getPosition().X != 600);
-                Assert.True(walker.getPosition().X > 600);
+                d.RunUntil(() => walker.getPosition().X != 630);
+                Assert.True(walker.getPosition().X > 630);
             }
         }
 
@@ -116,7 +116,7 @@ namespace ProjAlpha.Tests
                 EntityManager em = d.Game.GetEntityManager();
                 Use(d, c, 2);
                 d.RunUntil(() => em.getEntitiesOfType(typeof(EffectEntity)).Count == 0);
-                Entity intruder = Add(d, "follow_enemy", "enemy", "intruder", 300, 120);
+                Entity intruder = Add(d, "follow_enemy", "enemy", "intruder", 330, 150);
                 d.RunUntil(() => em.getEntitiesOfType(typeof(EffectEntity)).Count > 0, 120);
                 Assert.Same(intruder, ((EffectEntity)em.getEntitiesOfType(typeof(EffectEntity))[0]).getKill());
             }

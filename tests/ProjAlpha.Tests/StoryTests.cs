@@ -101,11 +101,11 @@ namespace ProjAlpha.Tests
         }
 
         /// <summary>
-        /// Puts the player on grid cell (c, r) of the 60-pixel grid the levels use.
+        /// Puts the player on the centre of grid cell (c, r) of the 60-pixel grid the levels use.
         /// </summary>
         internal static void Put(GameDriver d, int c, int r)
         {
-            Player(d).movePosition(new Vector2(60 * c, 60 * r));
+            Player(d).movePosition(new Vector2(60 * c + 30, 60 * r + 30));
             d.Frames(1);
         }
 
@@ -176,7 +176,7 @@ namespace ProjAlpha.Tests
 
         /// <summary>
         /// In final: picks up the robo buddy and launches it up into the top corridor, where it
-        /// stops against the wall on grid cell (7, 2).
+        /// stops on grid cell (7, 2), against the wall above it.
         /// </summary>
         internal static Entity LaunchBuddy(GameDriver d, PlayerController c)
         {
@@ -252,7 +252,7 @@ namespace ProjAlpha.Tests
                 Wait(d, 1000);
                 Color[] screen = new Color[1280 * 720];
                 d.Game.GraphicsDevice.GetBackBufferData(screen);
-                Assert.Equal(Color.White, screen[396 * 1280 + 236]);
+                Assert.Equal(Color.White, screen[426 * 1280 + 266]);
 
                 PlayerController c = Drive(d);
                 Put(d, 2, 10);
@@ -273,9 +273,9 @@ namespace ProjAlpha.Tests
                 Assert.Null(Gui<Texture2D>(d, "m_dialogImage"));
 
                 Entity walker = Get(d, "assistant");
-                d.RunUntil(() => Math.Abs(walker.getPosition().X - 600) == 120, 2000);
-                Assert.Equal(360, walker.getPosition().Y);
-                d.RunUntil(() => walker.getPosition().X == 600, 2000);
+                d.RunUntil(() => Math.Abs(walker.getPosition().X - 630) == 120, 2000);
+                Assert.Equal(390, walker.getPosition().Y);
+                d.RunUntil(() => walker.getPosition().X == 630, 2000);
             }
         }
 
@@ -297,13 +297,13 @@ namespace ProjAlpha.Tests
                 Assert.True(((FollowEntityRepresentation)ally.getRepresentation()).isConfused());
                 Use(d, c, 1);
                 d.Frames(10);
-                Assert.Equal(1140, ally.getPosition().X);
+                Assert.Equal(1170, ally.getPosition().X);
 
                 Put(d, 7, 6);
                 Use(d, c, 1);
-                d.RunUntil(() => ally.getPosition().X == 600);
+                d.RunUntil(() => ally.getPosition().X == 630);
                 d.Frames(5);
-                Assert.Equal(600, ally.getPosition().X);
+                Assert.Equal(630, ally.getPosition().X);
 
                 Put(d, 15, 10);
                 Walk(d, c, 0, -1, 10);
@@ -315,7 +315,7 @@ namespace ProjAlpha.Tests
                 d.Frames(2);
                 Assert.Equal("melt", ice.getRepresentation().CurrentTextureName);
                 d.RunUntil(() => !d.Game.GetEntityManager().hasEntity("ice"), 5000);
-                Entity puddle = d.Game.GetEntityManager().getEntityAtPosition(new Vector2(540, 360));
+                Entity puddle = d.Game.GetEntityManager().getEntityAtPosition(new Vector2(570, 390));
                 Assert.Equal("puddle", puddle.getRepresentation().GetName());
             }
         }
@@ -376,7 +376,7 @@ namespace ProjAlpha.Tests
                 Use(d, c, 1);
                 Assert.Equal(1, counter.currentCallCount());
                 Entity ally = Get(d, "ally");
-                d.RunUntil(() => ally.getPosition().X == 480);
+                d.RunUntil(() => ally.getPosition().X == 510);
                 Put(d, 8, 8);
                 Use(d, c, 1);
                 d.RunUntil(() => d.Game.GetGameState() == GameStates.WaitForDecision);
@@ -403,7 +403,7 @@ namespace ProjAlpha.Tests
                 d.RunUntil(() => d.Game.GetGameState() == GameStates.WaitForDecision);
                 Retry(d);
                 Assert.True(Player(d).isActive());
-                Assert.Equal(new Vector2(960, 120), Get(d, "enemy").getPosition());
+                Assert.Equal(new Vector2(990, 150), Get(d, "enemy").getPosition());
             }
         }
 
@@ -442,7 +442,7 @@ namespace ProjAlpha.Tests
                 Entity hover = Get(d, "hover");
                 float y = hover.getRepresentation().getPoint().Y;
                 d.RunUntil(() => hover.getRepresentation().getPoint().Y != y);
-                Assert.Equal(new Vector2(1020, 600), hover.getPosition());
+                Assert.Equal(new Vector2(1050, 630), hover.getPosition());
 
                 Entity door = Get(d, "labDoor");
                 Drive(d);
