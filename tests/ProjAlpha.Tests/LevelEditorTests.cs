@@ -143,11 +143,6 @@ namespace ProjAlpha.Tests
             }
         }
 
-        static string DialogText(GameDriver d)
-        {
-            return (d.Game.GetActiveButtonListener() as Paginator).GetText();
-        }
-
         [Fact]
         public void PanelKeysSwitchPanelsAndTheRepresentationPagesTurn()
         {
@@ -230,7 +225,7 @@ namespace ProjAlpha.Tests
                 // A row that throws on bad text shows why, and the game goes on.
                 Type(d, 7, "x");
                 Click(d, PanelX + 120, RowY(10));
-                Assert.Contains("format", DialogText(d));
+                Assert.Contains("format", StoryTests.DialogText(d));
                 d.Frames(2);
             }
         }
@@ -273,11 +268,11 @@ namespace ProjAlpha.Tests
 
                     Type(d, 1, "y");
                     Click(d, PanelX + 120, RowY(11));
-                    Assert.Equal("Invalid collision offset Y.", DialogText(d));
+                    Assert.Equal("Invalid collision offset Y.", StoryTests.DialogText(d));
                     Type(d, 1, "0");
                     Type(d, 2, "x");
                     Click(d, PanelX + 120, RowY(11));
-                    Assert.Equal("Invalid collision rectangle.", DialogText(d));
+                    Assert.Equal("Invalid collision rectangle.", StoryTests.DialogText(d));
                 }
             });
         }
@@ -306,7 +301,7 @@ namespace ProjAlpha.Tests
                     Type(d, 0, "editorsaved");
                     Type(d, 8, "3");
                     Click(d, PanelX + 120, RowY(11));
-                    Assert.Equal("Level Saved: editorsaved", DialogText(d));
+                    Assert.Equal("Level Saved: editorsaved", StoryTests.DialogText(d));
                 }
                 using (GameDriver d = new GameDriver())
                 {
