@@ -513,7 +513,7 @@ namespace ProjAlpha
                 if (line.Length > 0)
                 {
                     // Blank lines are skipped. Keys run 0, 1, 2 and so on in file order, and each
-                    // path is prefixed with "Content\\".
+                    // path is put under the Content folder.
                     pathDict[pathDict.Count] = Path.Combine("Content", line);
                 }
             }

@@ -2368,6 +2368,8 @@ namespace ProjAlpha
 			m_progressInfo.HasRoboBuddy = false;
 			m_progressInfo.MacrowaverUnlocked = false;
             m_saveData.Clear();
+            // Levels loaded without their scenes are dropped, so the next start plays them again.
+            lLibrary.findLevels();
 			
 			try
 			{

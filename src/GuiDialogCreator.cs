@@ -5,12 +5,12 @@ namespace ProjAlpha
 {
     class GuiDialogCreator
     {
+        public const int topAndBottomMargin = 10;
 
         public static void Create(GuiManager manager, Game1 g)
         {
             SpriteFont s = g.GetGameFont();
 
-            int topAndBottomMargin = 10;
             // Width is 720 minus the margin on both sides, 720 - 2 * 10 = 700; the same margin is
             // used as the window's X offset.
             int dialogWidth = 720 - topAndBottomMargin * 2;

@@ -420,8 +420,8 @@ namespace ProjAlpha
             EntityRepresentation rep = e.getRepresentation();
             List<FieldRow> rows = new List<FieldRow>();
             rows.Add(new FieldRow("Name", e.name, new OnSaveEntityNameEvent(e)));
-            rows.Add(new FieldRow("Animation", rep.CurrentTextureName ?? "", new OnSaveEntityAnimationEvent(e)));
-            rows.Add(new FieldRow("Dialog", e.GetDialogFilename() ?? "", new OnSaveDialog(m_game, e)));
+            rows.Add(new FieldRow("Animation", rep.CurrentTextureName == null ? "" : rep.CurrentTextureName, new OnSaveEntityAnimationEvent(e)));
+            rows.Add(new FieldRow("Dialog", e.GetDialogFilename() == null ? "" : e.GetDialogFilename(), new OnSaveDialog(m_game, e)));
             rows.Add(new FieldRow("Flip", rep.GetFlipEffect().ToString(), new OnSaveFlipEffect(m_game, e)));
             rows.Add(new FieldRow("Z depth", rep.getZDepth().ToString(), new OnSaveZDepth(m_game, rep)));
             if (e is LevelChangerEntity)
@@ -559,7 +559,7 @@ namespace ProjAlpha
         protected void ShowDialogWindow()
         {
             Vector2 pos = m_dialogWindow.GetPosition();
-            pos.Y = m_game.IsPlayerInTopHalfOfScreen() ? m_screenDim.Y - m_dialogWindow.GetDimensions().Y : pos.X;
+            pos.Y = m_game.IsPlayerInTopHalfOfScreen() ? m_screenDim.Y - m_dialogWindow.GetDimensions().Y : GuiDialogCreator.topAndBottomMargin;
             m_dialogWindow.SetPosition(pos);
             m_dialogWindow.SetIsVisible(true);
             SetIsDirty();

@@ -544,10 +544,10 @@ namespace ProjAlpha
         public void loadTheLevel(EntityLibrary eLibrary, bool loadEntities, bool loadScenes)
         {
             m_entityLibrary = eLibrary;
-            // Takes the text after the last backslash and drops the last four characters, assuming
-            // a four-character extension such as ".lvl". For example, "levels\\lab1.lvl" gives
-            // "lab1". A name with no backslash still works, because LastIndexOf returns -1 and the
-            // start index becomes 0.
+            // Takes the text after the last directory separator and drops the last four
+            // characters, assuming a four-character extension such as ".lvl". For example,
+            // "levels/lab1.lvl" gives "lab1". A name with no separator still works, because
+            // LastIndexOf returns -1 and the start index becomes 0.
             m_levelName = m_filename.Substring(m_filename.LastIndexOf(Path.DirectorySeparatorChar) + 1, m_filename.Length - (m_filename.LastIndexOf(Path.DirectorySeparatorChar) + 5));
             Console.WriteLine("Loading level ");
             Console.WriteLine(m_levelName);

@@ -35,7 +35,7 @@ namespace ProjAlpha
             {
                 toSet = new Level(m_game, name);
                 // Key is the file name without path or the four-character .lvl extension, so a
-                // level at levels\\intro.lvl gets the key intro; duplicate names throw.
+                // level at levels/intro.lvl gets the key intro; duplicate names throw.
                 library.Add(name.Substring(name.LastIndexOf(Path.DirectorySeparatorChar) + 1, name.Length - (name.LastIndexOf(Path.DirectorySeparatorChar) + 5)), toSet);
             }
         }

@@ -960,7 +960,7 @@ namespace ProjAlpha
             }
             if (ButtonListenerTypes.Confirm == type)
             {
-                // A with an empty option list would throw on this lookup.
+                // Confirm with an empty option list would throw on this lookup.
                 m_options[m_onHoverItem].OnAction();
             }
         }

@@ -117,7 +117,7 @@ namespace ProjAlpha.Tests
         private static void Join(GameDriver d, TestPad two)
         {
             two.PressConfirm(d);
-            d.RunUntil(() => d.Game.GetGameState() == GameStates.RunningGame && d.Game.GetEntityManager().getEntity("player_two") != null);
+            d.RunUntil(() => d.Game.GetGameState() == GameStates.RunningGame && d.Game.GetEntityManager().hasEntity("player_two"));
             d.Frames(3);
         }
 

@@ -53,6 +53,18 @@ namespace ProjAlpha.Tests
                 Assert.Equal(record, StoryTests.DialogText(d));
                 StoryTests.Put(d, 9, 2);
                 Assert.Equal("Press _X_ to change to Robotics Lab.", StoryTests.DialogText(d));
+
+                // Cleared in the same run, the game plays as on a first start: the opening scene.
+                d.Game.ReturnToMainMenu();
+                StartTests.BootToMenu(d);
+                d.Press(ButtonListenerTypes.Down);
+                d.Press(ButtonListenerTypes.Down);
+                d.Press(ButtonListenerTypes.Confirm);
+                d.Press(ButtonListenerTypes.Up);
+                d.Press(ButtonListenerTypes.Confirm);
+                StoryTests.Start(d);
+                d.RunUntil(() => d.Game.GetGameState() == GameStates.RunningGame || d.Game.GetGameState() == GameStates.WaitForDecision);
+                Assert.Equal(GameStates.WaitForDecision, d.Game.GetGameState());
             }
         }
 

@@ -357,6 +357,14 @@ namespace ProjAlpha.Tests
                 Put(d, 9, 2);
                 Assert.Equal("Press _X_ to change to Robotics Lab.", DialogText(d));
                 Teleport(d, 9, 2, "final");
+
+                // A record for final, as its win writes, is not the locked teleporter's.
+                d.Game.getSaveDataForALevel("final", true).NumCalls = 1;
+                d.Game.ReturnToLab();
+                d.RunUntil(() => d.Game.GetCurrentLevel().GetName() == "Foyer0" && d.Game.GetGameState() == GameStates.RunningGame);
+                d.Frames(3);
+                Put(d, 13, 2);
+                Assert.Equal("You can't go any further in the trial. Sorry!", DialogText(d));
             }
         }
 
