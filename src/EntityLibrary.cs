@@ -108,7 +108,7 @@ namespace ProjAlpha
         /// <summary>
         /// Writes one representation as a single sequence. It uses the representation's own name
         /// and file, and saves only the collision box at index 0, so per-frame boxes beyond the
-        /// first are not written.
+        /// first are not written; one with no box is written without one, as it was read.
         /// </summary>
         protected void SaveRep(System.Xml.XmlTextWriter writer, ProjAlpha.EntityRepresentation er)
         {
@@ -128,12 +128,15 @@ namespace ProjAlpha
             writer.WriteElementString("y", er.getCenterOffset().Y.ToString());
             writer.WriteEndElement();
 
-            writer.WriteStartElement("collisionRectangle");
-            writer.WriteElementString("xOffset", er.GetCollisionBoxAtIndex(0).X.ToString());
-            writer.WriteElementString("yOffset", er.GetCollisionBoxAtIndex(0).Y.ToString());
-            writer.WriteElementString("height", er.GetCollisionBoxAtIndex(0).Height.ToString());
-            writer.WriteElementString("width", er.GetCollisionBoxAtIndex(0).Width.ToString());
-            writer.WriteEndElement();
+            if (er.getCollisionBoxes().Count > 0)
+            {
+                writer.WriteStartElement("collisionRectangle");
+                writer.WriteElementString("xOffset", er.GetCollisionBoxAtIndex(0).X.ToString());
+                writer.WriteElementString("yOffset", er.GetCollisionBoxAtIndex(0).Y.ToString());
+                writer.WriteElementString("height", er.GetCollisionBoxAtIndex(0).Height.ToString());
+                writer.WriteElementString("width", er.GetCollisionBoxAtIndex(0).Width.ToString());
+                writer.WriteEndElement();
+            }
             writer.WriteEndElement();
             writer.WriteEndElement();
 
@@ -205,9 +208,13 @@ namespace ProjAlpha
                 writer.Close();
             }
             // Removing first and then adding replaces an existing entry; calling Add alone would
-            // throw on a duplicate key.
+            // throw on a duplicate key. The entry is a copy made while er has no draw list, since
+            // a copy of a drawn representation takes its place in that list.
+            RepresentationManager manager = er.getMyManager();
+            er.setManager(null);
             m_representationLibrary.Remove(er.GetName());
-            m_representationLibrary.Add(er.GetName(), er);
+            m_representationLibrary.Add(er.GetName(), new EntityRepresentation(er));
+            er.setManager(manager);
         }
 
 

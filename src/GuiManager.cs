@@ -323,8 +323,9 @@ namespace ProjAlpha
         }
 
         /// <summary>
-        /// Drags the window held down, kept on screen; a paginator's pages move together. Off the
-        /// GUI the grid highlights the cell under the mouse.
+        /// Drags the window held down, kept on screen, except that it may move up until its
+        /// lowest row shows; a paginator's pages move together. Off the GUI the grid highlights
+        /// the cell under the mouse.
         /// </summary>
         public void OnMouseMove(MouseState ms)
         {
@@ -332,7 +333,13 @@ namespace ProjAlpha
             {
                 Vector2 pos = m_draggedWindow.GetPosition() + MathUtils.VectorDifference(new Vector2(ms.X, ms.Y), m_dragFrom);
                 Vector2 dim = m_draggedWindow.GetDimensions();
-                pos = MathUtils.ConstrainVectToRect(pos, new Rectangle(0, 0, (int)(m_screenDim.X - dim.X), (int)(m_screenDim.Y - dim.Y)));
+                float bottom = dim.Y;
+                foreach (GuiBase child in m_draggedWindow.GetChildren())
+                {
+                    bottom = Math.Max(bottom, child.GetPosition().Y + child.GetDimensions().Y);
+                }
+                int top = (int)Math.Min(0, m_screenDim.Y - bottom);
+                pos = MathUtils.ConstrainVectToRect(pos, new Rectangle(0, top, (int)(m_screenDim.X - dim.X), (int)(m_screenDim.Y - dim.Y) - top));
                 m_dragFrom = new Vector2(ms.X, ms.Y);
                 m_draggedWindow.SetPosition(pos);
                 foreach (GuiBase el in m_elements)

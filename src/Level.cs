@@ -571,8 +571,8 @@ namespace ProjAlpha
             else
                 m_musicCue = null;
 
-            // When loadScenes is false, the scroll direction and cutscene fields keep whatever
-            // values they already had.
+            // Without loadScenes, the scroll direction and cutscene paths are still read, so a
+            // save writes them back, but no images are loaded.
             if (loadScenes)
             {
                 Console.WriteLine("Loading scenes");
@@ -603,6 +603,12 @@ namespace ProjAlpha
                 {
                     m_openScenePath = null;
                 }
+            }
+            else
+            {
+                m_scrollDir = (string)level.Attribute("scrollDir");
+                m_endGamePath = (string)level.Attribute("cutScene");
+                m_openScenePath = (string)level.Attribute("openScene");
             }
 
             if (loadEntities)

@@ -132,12 +132,14 @@ namespace ProjAlpha
         }
 
         /// <summary>
-        /// Clears the display name so a stale name from the previous destination is not shown.
+        /// Clears the display name so a stale name from the previous destination is not shown,
+        /// and builds the prompt anew for the new destination.
         /// </summary>
         public void SetLevelDestination(string level)
         {
             m_destinationLevel = level;
             m_destinationLevelDisplayName = "";
+            m_playerIsOnMe = new PlayerStepsOnTeleport(m_game, this, null);
         }
 
         public bool canTeleport()
@@ -154,6 +156,7 @@ namespace ProjAlpha
         public void SetLevelDestinationDisplayName(string display)
         {
             m_destinationLevelDisplayName = display;
+            m_playerIsOnMe = new PlayerStepsOnTeleport(m_game, this, null);
         }
 
         public void SetPlayEffect(bool play)

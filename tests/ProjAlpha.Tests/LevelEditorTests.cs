@@ -100,6 +100,12 @@ namespace ProjAlpha.Tests
             Use(d, tool, x, y);
         }
 
+        static void RightClick(GameDriver d, int x, int y)
+        {
+            d.Game.GetGuiManager().OnRightMouseDown(new MouseState(x, y, 0, ButtonState.Released, ButtonState.Released,
+                ButtonState.Pressed, ButtonState.Released, ButtonState.Released));
+        }
+
         static void Select(GameDriver d, int x, int y)
         {
             d.Game.GetGuiManager().OnMiddleMouseDown(new MouseState(x, y, 0, ButtonState.Released, ButtonState.Pressed,
@@ -128,19 +134,44 @@ namespace ProjAlpha.Tests
         }
 
         /// <summary>
-        /// Runs the test, then deletes the file it saved in the output folder, where later runs
-        /// would find it.
+        /// Runs the test, then puts back the file it saved in the output folder as it was before,
+        /// or deletes it, where later runs would find it.
         /// </summary>
         static void Saving(string file, System.Action test)
         {
+            string before = File.Exists(file) ? File.ReadAllText(file) : null;
             try
             {
                 test();
             }
             finally
             {
-                File.Delete(file);
+                if (before == null)
+                {
+                    File.Delete(file);
+                }
+                else
+                {
+                    File.WriteAllText(file, before);
+                }
             }
+        }
+
+        static readonly string RepresentationFile = Path.Combine("Content", "representations.rep");
+
+        /// <summary>
+        /// Places a block drawn as playerBlock, selects it, and saves its representation with a
+        /// box 40 wide (row 4) by the window's Save (row 11).
+        /// </summary>
+        static Entity PlaceAndSaveABox40Wide(GameDriver d, int x, int y)
+        {
+            Place(d, "normal_block", "playerBlock", x, y);
+            Entity block = At(d, x, y);
+            Select(d, x, y);
+            Key(d, Keys.D4);
+            Type(d, 4, "40");
+            Click(d, PanelX + 120, RowY(11));
+            return block;
         }
 
         [Fact]
@@ -183,8 +214,7 @@ namespace ProjAlpha.Tests
             {
                 Place(d, "teleporter_block", "wall", 330, 210);
                 Assert.IsType<LevelChangerEntity>(At(d, 330, 210));
-                d.Game.GetGuiManager().OnRightMouseDown(new MouseState(330, 210, 0, ButtonState.Released, ButtonState.Released,
-                    ButtonState.Pressed, ButtonState.Released, ButtonState.Released));
+                RightClick(d, 330, 210);
                 Assert.Null(At(d, 330, 210));
 
                 Click(d, 330, 210);
@@ -252,19 +282,13 @@ namespace ProjAlpha.Tests
         [Fact]
         public void ARepresentationsSavedFieldsAreRewrittenAndApplied()
         {
-            string file = Path.Combine("Content", "representations.rep");
-            Saving(file, () =>
+            Saving(RepresentationFile, () =>
             {
                 using (GameDriver d = StartEditor())
                 {
-                    Place(d, "normal_block", "playerBlock", 330, 210);
-                    Entity block = At(d, 330, 210);
-                    Select(d, 330, 210);
-                    Key(d, Keys.D4);
-                    Type(d, 4, "40");
-                    Click(d, PanelX + 120, RowY(11));
+                    Entity block = PlaceAndSaveABox40Wide(d, 330, 210);
                     Assert.Equal(40, block.getCollisionBox().Width);
-                    Assert.Contains("<width>40</width>", File.ReadAllText(file));
+                    Assert.Contains("<width>40</width>", File.ReadAllText(RepresentationFile));
 
                     Type(d, 1, "y");
                     Click(d, PanelX + 120, RowY(11));
@@ -356,6 +380,101 @@ namespace ProjAlpha.Tests
                 Key(d, Keys.D0);
                 Click(d, 330, 210);
                 Assert.Equal("normal_block", d.Game.GetEntityLibrary().GetEntityType(At(d, 330, 210)));
+            }
+        }
+
+        [Fact]
+        public void TheToolsPanelDragsUpUntilItsLastRowCopyShows()
+        {
+            using (GameDriver d = StartEditor())
+            {
+                GuiManager gm = d.Game.GetGuiManager();
+                Place(d, "normal_block", "wall", 330, 210);
+                Select(d, 330, 210);
+                Key(d, Keys.D2);
+                gm.OnLeftMouseDown(Mouse(1200, 700, ButtonState.Pressed));
+                gm.OnMouseMove(Mouse(1200, 600, ButtonState.Pressed));
+                gm.OnLeftMouseUp(Mouse(1200, 600, ButtonState.Released));
+                // The copy row, 736-750 on the panel, shows at the screen's bottom edge.
+                Click(d, PanelX + 12, 714);
+                Key(d, Keys.D0);
+                Click(d, 450, 210);
+                Assert.Equal("normal_block", d.Game.GetEntityLibrary().GetEntityType(At(d, 450, 210)));
+            }
+        }
+
+        [Fact]
+        public void ARepresentationWithNoBoxSavesWithoutOneAndKeepsItsWholeTextureBox()
+        {
+            Saving(RepresentationFile, () =>
+            {
+                using (GameDriver d = StartEditor())
+                {
+                    Entity teleporter = StoryTests.Get(d, "teleLab1");
+                    Rectangle box = teleporter.getCollisionBox();
+                    Select(d, 210, 630);
+                    Key(d, Keys.D4);
+                    Type(d, 2, "2");
+                    Click(d, PanelX + 120, RowY(7));
+                    Assert.Null(StoryTests.DialogText(d));
+                    string saved = File.ReadAllText(RepresentationFile);
+                    Assert.Contains("<framerate_scale>2</framerate_scale>", saved);
+                    Assert.DoesNotContain("collisionRectangle", saved);
+                    Assert.Equal(box, teleporter.getCollisionBox());
+                }
+            });
+        }
+
+        [Fact]
+        public void AfterARepresentationSaveEachBlockDrawsOnceAndARemovedOneGoes()
+        {
+            Saving(RepresentationFile, () =>
+            {
+                using (GameDriver d = StartEditor())
+                {
+                    Entity block = PlaceAndSaveABox40Wide(d, 330, 210);
+                    Place(d, "normal_block", "playerBlock", 390, 210);
+                    EntityRepresentation placed = At(d, 390, 210).getRepresentation();
+                    List<EntityRepresentation> drawn = d.Game.GetRepresentationManager().getRepresentations();
+                    Assert.Single(drawn, r => r == block.getRepresentation());
+                    Assert.Single(drawn, r => r == placed);
+                    RightClick(d, 390, 210);
+                    Assert.DoesNotContain(placed, drawn);
+                }
+            });
+        }
+
+        [Fact]
+        public void ALevelEnteredAgainIsSavedWithItsOpeningScene()
+        {
+            string file = Path.Combine("Content", "levels", "Foyer0.lvl");
+            Saving(file, () =>
+            {
+                using (GameDriver d = StartEditor())
+                {
+                    StoryTests.Teleport(d, 3, 10, "lab1");
+                    d.Game.ReturnToLab();
+                    d.RunUntil(() => d.Game.GetCurrentLevel().GetName() == "Foyer0" && d.Game.GetGameState() == GameStates.RunningGame);
+                    Key(d, Keys.D9);
+                    Click(d, PanelX + 120, RowY(11));
+                    Assert.Equal("Level Saved: Foyer0", StoryTests.DialogText(d));
+                    Assert.Contains("openScene=\"intro.txt\"", File.ReadAllText(file));
+                }
+            });
+        }
+
+        [Fact]
+        public void ATeleportersPromptNamesItsSavedDestination()
+        {
+            using (GameDriver d = StartEditor())
+            {
+                Select(d, 210, 630);
+                Key(d, Keys.D1);
+                Type(d, 5, "final");
+                Type(d, 6, "");
+                Click(d, PanelX + 120, RowY(10));
+                StoryTests.Put(d, 3, 10);
+                Assert.Equal("Press _X_ to change to final.", StoryTests.DialogText(d));
             }
         }
     }
