@@ -539,7 +539,7 @@ namespace ProjAlpha
          * Purpose: Load xml from the level's file.
          * Note:	loadEntities - if false, then only the level's rescue count, world number and music cue are loaded
          *				       if true, then the root level, tile image and entities are loaded as well
-         *			loadScenes - if true, then the scroll direction and the cutscene images are loaded
+         *			loadScenes - if true, then the cutscene images are loaded; the scroll direction and cutscene paths are read either way
          */
         public void loadTheLevel(EntityLibrary eLibrary, bool loadEntities, bool loadScenes)
         {

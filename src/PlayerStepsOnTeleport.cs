@@ -11,8 +11,9 @@ using Microsoft.Xna.Framework.Input;
 namespace ProjAlpha
 {
     /// <summary>
-    /// Dialog shown while the player stands on one teleporter pad; built once per setRepresentation
-    /// call with no player, which update supplies through setPlayer.
+    /// Dialog shown while the player stands on one teleporter pad; built with no player on each
+    /// setRepresentation call and each change of destination or title, and update supplies the
+    /// player through setPlayer.
     /// </summary>
     public class PlayerStepsOnTeleport : ButtonListener
     {
