@@ -71,6 +71,13 @@ namespace ProjAlpha
             {
                 m_currentFrame = 0;
                 m_triggerSignal = false;
+                if (m_triggerEffectTextures.Count > 0)
+                {
+                    // The first frame is placed here, as updateFrame places the later ones.
+                    m_renderRectangle = new Rectangle(getCenterPoint().X - m_triggerEffectTextures[0].Width / 2 + getCenterOffset().X,
+                                                      getCenterPoint().Y - m_triggerEffectTextures[0].Height / 2 + getCenterOffset().Y,
+                                                      m_triggerEffectTextures[0].Width, m_triggerEffectTextures[0].Height);
+                }
             }
             if (m_currentFrame != -1 && m_currentFrame < m_triggerEffectTextures.Count)
             {

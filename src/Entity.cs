@@ -311,11 +311,11 @@ namespace ProjAlpha
             this.active = true;
             position.X = initialPosition.X;
             position.Y = initialPosition.Y;
-            // Restores the same box offset that movePosition applies, so reset and move stay in
-            // line.
+            // Restores the same box and draw offsets that movePosition applies, so reset and move
+            // stay in line.
             collisionBox.X = (int)initialPosition.X + representation.getCollisionOffset().X;
             collisionBox.Y = (int)initialPosition.Y + representation.getCollisionOffset().Y;
-            representation.setCenter(position);
+            representation.setCenter(Vector2.Add(position, new Vector2(representation.getCenterOffset().X, representation.getCenterOffset().Y)));
         }
 
         public Vector2 getPosition()

@@ -201,11 +201,17 @@ namespace ProjAlpha
                 // Each file is created or overwritten. Passing null for the encoding makes the
                 // writer use UTF-8.
                 writer = new System.Xml.XmlTextWriter(p, null);
-                writer.Formatting = System.Xml.Formatting.Indented;
-                writer.WriteStartElement("representations");
-                SaveRep(writer, er);
-                writer.WriteFullEndElement();
-                writer.Close();
+                try
+                {
+                    writer.Formatting = System.Xml.Formatting.Indented;
+                    writer.WriteStartElement("representations");
+                    SaveRep(writer, er);
+                    writer.WriteFullEndElement();
+                }
+                finally
+                {
+                    writer.Close();
+                }
             }
             // Removing first and then adding replaces an existing entry; calling Add alone would
             // throw on a duplicate key. The entry is a copy made while er has no draw list, since
@@ -677,7 +683,7 @@ namespace ProjAlpha
                     if (element.Element("file") == null)
                     {
 
-                        loadSequencesFromTraditionalRep(element, numSequences, frames, frameNames,
+                        loadSequencesFromTraditionalRep(element, ref numSequences, frames, frameNames,
                             offsets, collisionBlocks, name);
 
                     }
@@ -687,11 +693,12 @@ namespace ProjAlpha
                         // The content manager takes asset names without an extension, so
                         // everything from the last dot onward is dropped.
                         Texture2D spriteSheet = m_contentManager.Load<Texture2D>(spriteSheetPath.Substring(0,spriteSheetPath.LastIndexOf(".")));
-                        loadSequencesFromSpriteSheet(spriteSheet, element, numSequences, frames, frameNames,
+                        loadSequencesFromSpriteSheet(spriteSheet, element, ref numSequences, frames, frameNames,
                             offsets, collisionBlocks, name);
                         // Each frame has already been copied into its own texture, so the sheet is
-                        // no longer needed once the sequences are read.
-                        spriteSheet.Dispose();
+                        // no longer needed once the sequences are read. It is unloaded from the
+                        // content manager, so a later load of it reads it afresh.
+                        m_contentManager.UnloadAsset(spriteSheetPath.Substring(0,spriteSheetPath.LastIndexOf(".")));
                     }
 
                     if (saveRep)
@@ -777,9 +784,9 @@ namespace ProjAlpha
         /// <summary>
         /// Adds each sequence's frames, names, offsets and boxes to the shared lists. Keys are
         /// taken from the current count, so later sequences append after earlier ones. numSequences
-        /// is passed by value, so the caller's copy does not change.
+        /// counts the sequences read for the caller.
         /// </summary>
-        public void loadSequencesFromTraditionalRep(XElement element, int numSequences, List<Texture2D> frames, List<string> frameNames,
+        public void loadSequencesFromTraditionalRep(XElement element, ref int numSequences, List<Texture2D> frames, List<string> frameNames,
             Dictionary<int, Point> offsets, Dictionary<int, Rectangle> collisionBlocks, string name)
         {
             string path = "";
@@ -913,7 +920,7 @@ namespace ProjAlpha
         /// Frames are cut left to right from (initialX, initialY), each imageWidth by imageHeight.
         /// When a frame would pass 4096 pixels, the cut wraps to x = 0 one row down.
         /// </summary>
-        public void loadSequencesFromSpriteSheet(Texture2D spriteSheet, XElement element, int numSequences, List<Texture2D> frames,
+        public void loadSequencesFromSpriteSheet(Texture2D spriteSheet, XElement element, ref int numSequences, List<Texture2D> frames,
             List<string> frameNames,
             Dictionary<int, Point> offsets, Dictionary<int, Rectangle> collisionBlocks, string name)
         {

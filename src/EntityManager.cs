@@ -123,29 +123,33 @@ namespace ProjAlpha
 
 
     /// <summary>
-    /// This also removes the first entry with the same name, which may belong to a different entity
-    /// that shares it. Triggerable entries are left in place.
+    /// This also removes the entity's own name entry, at its index, and its meltable and
+    /// triggerable entries.
     /// </summary>
     public bool removeEntity(Entity toRemove)
     {
       bool worked = false;
+      int index = entitiesList.IndexOf(toRemove);
       if (worked = entitiesList.Remove(toRemove))
       {
-        entityNameList.Remove(toRemove.name);
+        entityNameList.RemoveAt(index);
         m_meltableEntities.Remove(toRemove);
+        m_triggerableEntities.Remove(toRemove);
       }
 
       return worked;
     }
 
     /// <summary>
-    /// Removing by index leaves the name list unchanged, so afterwards names no longer line up with
-    /// entities.
+    /// Removing by index takes the name at that index too, so names keep lining up with entities.
     /// </summary>
     public bool removeEntity(int toRemove)
     {
       if (toRemove < entitiesList.Count && toRemove >= 0)
       {
+        m_meltableEntities.Remove(entitiesList[toRemove]);
+        m_triggerableEntities.Remove(entitiesList[toRemove]);
+        entityNameList.RemoveAt(toRemove);
         entitiesList.RemoveAt(toRemove);
         return true;
       }
@@ -264,8 +268,7 @@ namespace ProjAlpha
 
       foreach (Entity old in m_toRemove)
       {
-        entityNameList.RemoveAt(entitiesList.IndexOf(old));
-        entitiesList.Remove(old);
+        removeEntity(old);
       }
       m_toRemove.Clear();
 

@@ -128,7 +128,7 @@ namespace ProjAlpha
             }
             catch (Exception)
             {
-                m_flipEffect = SpriteEffects.None;
+                flip = SpriteEffects.None;
             }
             m_flipEffect = flip;
         }

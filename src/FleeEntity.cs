@@ -83,8 +83,7 @@ namespace ProjAlpha
             base.update(time, eventsList);
             bool moved = false;
             // Speed is per second; e.g. speed 120 over a 16 ms frame moves 1.92 units.
-            // Milliseconds is only the millisecond part of the elapsed time.
-            float distanceMoved = currentSpeed * (float)time.ElapsedGameTime.Milliseconds / 1000.0f;
+            float distanceMoved = currentSpeed * (float)time.ElapsedGameTime.TotalMilliseconds / 1000.0f;
             if (!paused)
             {
                 if (controller.movingUp)

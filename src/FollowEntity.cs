@@ -199,7 +199,8 @@ namespace ProjAlpha
       bool move = false;
 
       // Velocity is rebuilt from zero each frame, so a direction that is not pressed reads as 0 in
-      // getVelocity comparisons.
+      // getVelocity comparisons. It holds the unscaled speed, as getVelocity does, while the move
+      // itself is scaled.
       currentVelocity = Vector2.Zero;
       float realSpeed = currentSpeed;
       // The game speed ratio only ever slows the robot; a ratio above 1 leaves the speed
@@ -213,25 +214,25 @@ namespace ProjAlpha
       {
         if (controller.movingUp)
         {
-          this.currentVelocity.Y = -realSpeed;
+          this.currentVelocity.Y = -currentSpeed;
           position.Y -= realSpeed;
           move = true;
         }
         if (controller.movingDown)
         {
-          this.currentVelocity.Y = realSpeed;
+          this.currentVelocity.Y = currentSpeed;
           position.Y += realSpeed;
           move = true;
         }
         if (controller.movingLeft)
         {
-          this.currentVelocity.X = -realSpeed;
+          this.currentVelocity.X = -currentSpeed;
           position.X -= realSpeed;
           move = true;
         }
         if (controller.movingRight)
         {
-          this.currentVelocity.X = realSpeed;
+          this.currentVelocity.X = currentSpeed;
           position.X += realSpeed;
           move = true;
         }

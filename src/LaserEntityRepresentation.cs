@@ -36,10 +36,10 @@ namespace ProjAlpha
         }
 
         /// <summary>
-        /// Only the laser fields are copied. The inherited lists stay null, so render throws on
-        /// m_textures unless they are set.
+        /// Copies the lists as the constructor above does, then the laser fields.
         /// </summary>
         public LaserEntityRepresentation(LaserEntityRepresentation copy)
+            : this((EntityRepresentation)copy)
         {
             m_renderBox = copy.m_renderBox;
             m_blockSize = copy.m_blockSize;

@@ -70,8 +70,8 @@ namespace ProjAlpha
 
         public override Entity MakeCopy()
         {
-            // Built through the two-argument constructor, so the copy keeps m_canGo true and has
-            // no requirement, display name or effect flag.
+            // Built through the two-argument constructor; the lock, requirement, display name and
+            // effect flag are copied with the destination.
             LevelChangerEntity newEntity = new LevelChangerEntity(this.name, this.m_game);
             CopyAttributesFromAtoB(this, newEntity);
             return newEntity;
@@ -84,8 +84,12 @@ namespace ProjAlpha
 
             base.CopyAttributesFromAtoB(tBa, tBb);
 
-            // Only the destination is copied on top of the base attributes.
             tBb.m_destinationLevel = tBa.m_destinationLevel;
+            tBb.m_destinationLevelDisplayName = tBa.m_destinationLevelDisplayName;
+            tBb.m_required_completed = tBa.m_required_completed;
+            tBb.m_required_completed_world = tBa.m_required_completed_world;
+            tBb.m_playEffect = tBa.m_playEffect;
+            tBb.m_canGo = tBa.m_canGo;
         }
 
         public override void setRepresentation(EntityRepresentation newRepresentation)

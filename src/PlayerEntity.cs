@@ -204,12 +204,12 @@ namespace ProjAlpha
 
         public override void reset()
         {
-            // Without a controller the base reset is skipped as well.
+            // Without a controller there is nothing to clear, but the base reset still runs.
             if (controllerSet)
             {
                 controller.clear();
-                base.reset();
             }
+            base.reset();
         }
 		public void setController( PlayerController newController, bool changeController )
 		{

@@ -74,6 +74,12 @@ namespace ProjAlpha
             {
                 m_currentFrame = 0;
                 m_triggerSignal = false;
+                if (m_signalEffectTextures.Count > 0)
+                {
+                    // The first frame is placed here, as updateFrame places the later ones.
+                    m_renderRectangle = new Rectangle(getCenterPoint().X - m_signalEffectTextures[0].Width / 2, getCenterPoint().Y - m_signalEffectTextures[0].Height / 2,
+                                                      m_signalEffectTextures[0].Width, m_signalEffectTextures[0].Height);
+                }
             }
             if (m_currentFrame != -1 && m_currentFrame < m_signalEffectTextures.Count)
             {

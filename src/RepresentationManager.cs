@@ -123,8 +123,8 @@ namespace ProjAlpha
                     return -1;
             }
 
-            //otherwise default to x being higher than y.
-            return 1;
+            //otherwise neither is higher.
+            return 0;
         }
 
     }

@@ -66,10 +66,9 @@ namespace ProjAlpha
             if (this.m_facing == Facing.Down) {
                 m_laser.getRepresentation().changeAnimation("laserDownY");
             }
-            // m_laserPos is never assigned in the code shown; the laser is realigned to the
-            // turret's centre by resetLaser.
+            // The beam starts from the turret's centre, as resetLaser realigns it later.
             m_laser.moveToPosition(m_laserPos);
-            m_laser.resetLaser(this.m_laserPos, this.m_facing);
+            m_laser.resetLaser(this.getCenter(), this.m_facing);
 
         }
 

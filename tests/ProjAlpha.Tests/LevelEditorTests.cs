@@ -230,6 +230,34 @@ namespace ProjAlpha.Tests
         }
 
         [Fact]
+        public void ACopiedTeleporterKeepsItsLockAndRemovingTheCopyLeavesTheOtherNames()
+        {
+            using (GameDriver d = StartEditor())
+            {
+                Entity door = StoryTests.Get(d, "labDoor");
+                Select(d, 570, 150);
+                Use(d, "copy", 450, 210);
+                StoryTests.Put(d, 7, 3);
+                Assert.Equal("You still need to beat 1 levels from the Training Center to access this teleporter.", StoryTests.DialogText(d));
+
+                StoryTests.Put(d, 10, 10);
+                RightClick(d, 450, 210);
+                Assert.Same(door, StoryTests.Get(d, "labDoor"));
+            }
+        }
+
+        [Fact]
+        public void APlacedTurretsBeamStartsAtTheTurret()
+        {
+            using (GameDriver d = StartEditor())
+            {
+                Place(d, "follow_turret", "turret", 330, 210);
+                StoryTests.Put(d, 6, 3);
+                d.RunUntil(() => !StoryTests.Player(d).isActive(), 60);
+            }
+        }
+
+        [Fact]
         public void APathEntityPlacedFromTheEditorStandsWithoutAPathFile()
         {
             using (GameDriver d = StartEditor())

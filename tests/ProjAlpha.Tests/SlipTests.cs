@@ -52,6 +52,24 @@ namespace ProjAlpha.Tests
         }
 
         [Fact]
+        public void AnAllyMovingWithAnEnemyInSlowMotionIsNotHit()
+        {
+            using (GameDriver d = WithLab1Beaten())
+            {
+                PlayerController c = Enter(d, 3, 10, "lab1");
+                Entity ally = Get(d, "ally");
+                Get(d, "enemy").movePosition(ally.getPosition());
+                Put(d, 7, 6);
+                Use(d, c, 1);
+                d.Game.GameSpeed_Slow();
+                d.Frames(30);
+                Assert.True(ally.getPosition().X < 1150);
+                Assert.Equal(Get(d, "enemy").getPosition(), ally.getPosition());
+                Assert.True(ally.isActive());
+            }
+        }
+
+        [Fact]
         public void IceMeltsInItsThawTimeAndOnlyALiveHeatBurstMeltsIt()
         {
             using (GameDriver d = WithLab1Beaten())

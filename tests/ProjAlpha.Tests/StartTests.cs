@@ -25,6 +25,8 @@ namespace ProjAlpha.Tests
                 Assert.Equal(GameStates.Loading, d.Game.GetGameState());
                 BootToMenu(d);
                 Assert.False(d.Game.GetEntityLibrary().needToLoadMore());
+                Assert.True(d.Game.GetEntityLibrary().getRepresentation("playerBlock").HasMultipleSequences());
+                Assert.False(d.Game.GetEntityLibrary().getRepresentation("wall").HasMultipleSequences());
             }
         }
 
