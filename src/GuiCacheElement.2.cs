@@ -491,11 +491,10 @@ namespace ProjAlpha
 				else if (187 == (int)k) { str += "+"; }
 				else if (Keys.Space == k) { str += " "; }
 				else if (190 == (int)k) { str += "."; }
-				else
+				else if (Keys.A <= k && k <= Keys.Z)
 				{
-					// Keys that are not matched above fall through to their enum name,
-					// lower-cased. Single-letter keys give one letter, and any other key appends
-					// its whole name.
+					// A letter key's enum name is its letter, lower-cased; other keys type
+					// nothing.
 					string kStr = k.ToString().ToLower();
 					if (state.IsKeyDown(Keys.LeftShift) || state.IsKeyDown(Keys.RightShift))
 					{

@@ -27,6 +27,7 @@ namespace ProjAlpha
             float initialY = cur.Y;
 
             int i = 0;
+            float height = 0;
 
             m_labels = new Dictionary<int, Box>();
             m_labelNames = new Dictionary<int, string>();
@@ -43,14 +44,15 @@ namespace ProjAlpha
                     new Color(.5f, .5f, .5f, .5f));
 
                 cur.X += dim.X + 10;
+                height = Math.Max(height, dim.Y);
 
                 m_labels.Add(i, b);
                 m_labelNames.Add(i, str);
                 i++;
             }
 
-            // Height stays zero because cur.Y never changes, so the rect covers only width.
-            m_rect = new Rectangle((int)initialX, (int)initialY, (int)(cur.X - initialX), (int)(cur.Y - initialY));
+            // The tabs share one row, so the rect is as high as the tallest tab box.
+            m_rect = new Rectangle((int)initialX, (int)initialY, (int)(cur.X - initialX), (int)height);
         }
 
         public override Rectangle GetRect()

@@ -167,9 +167,10 @@ namespace ProjAlpha
         protected void Debug2( Microsoft.Xna.Framework.Content.ContentManager contentManager, EntityManager em, EntityLibrary el, LevelEditorGrid grid, Game game )
         {
 
-            // This texture variable is reused below and later set to null or to a representation's
-            // first texture, so later windows take whatever value it holds last.
-            Texture2D texture = contentManager.Load<Texture2D>( "white" );
+            // Every window takes the white texture; texture holds each representation's preview,
+            // its first texture or null.
+            Texture2D white = contentManager.Load<Texture2D>( "white" );
+            Texture2D texture = null;
 
             // set up some constants to be used later
             List<string> leftStringList = new List<string>();
@@ -217,7 +218,7 @@ namespace ProjAlpha
             for ( int j = 0; j < tabs; j++ )
             {
 
-                GuiWindow vertWindow = new GuiWindow( position, size, Color.White, texture );
+                GuiWindow vertWindow = new GuiWindow( position, size, Color.White, white );
                 {
                     pages = 0;
                     List<GuiCheckBox> radioBoxList = new List<GuiCheckBox>();
@@ -291,7 +292,7 @@ namespace ProjAlpha
             m_guiManager.AddGuiElement( paginator );
 
             {
-                GuiWindow vertWindow = new GuiWindow( position, size, Color.White, texture );
+                GuiWindow vertWindow = new GuiWindow( position, size, Color.White, white );
                 {
                     List<string> stringList = el.GetListOfPossibleEntities();
                     // Adds two extra tool entries after the entity names, each sent to
@@ -335,13 +336,13 @@ namespace ProjAlpha
 
 
                                 {
-                                    GuiWindow propertyWindow = new GuiWindow( position, size, Color.White, texture );
+                                    GuiWindow propertyWindow = new GuiWindow( position, size, Color.White, white );
                                     m_guiManager.AddGuiElement( propertyWindow );
                                     m_guiManager.SetPropertyWindow( propertyWindow );
                                     m_guiManager.AddLevelEditorWindow( 0, propertyWindow );
 
                                     {
-                                        GuiWindow reprWindow = new GuiWindow( position, size, Color.White, texture );
+                                        GuiWindow reprWindow = new GuiWindow( position, size, Color.White, white );
                                         m_guiManager.AddGuiElement( reprWindow );
                                         m_guiManager.SetRepresentationWindow( reprWindow );
                                         m_guiManager.AddLevelEditorWindow( 3, reprWindow );

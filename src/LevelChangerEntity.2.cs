@@ -508,9 +508,9 @@ namespace ProjAlpha
         {
             try
             {
-                // The X is taken from the offset at m_i, and the new point goes to every offset
-                // rather than only the one at m_i.
-                m_rep.SetCollisionOffsetForEverything(new Point(m_rep.GetOffsetAtIndex(m_i).X, Int32.Parse(value)));
+                // Only Y is replaced; X is read back from the current offset at the same index so
+                // it is kept.
+                m_rep.SetCollisionOffset(m_i, new Point(m_rep.GetOffsetAtIndex(m_i).X, Int32.Parse(value)));
             }
             catch (Exception)
             {

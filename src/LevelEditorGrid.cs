@@ -210,19 +210,20 @@ namespace ProjAlpha
         }
         public Vector2 TruncateScreenCoordsGridCoords(Vector2 pos)
         {
-            // Floors to the cell corner; e.g. x=70 with 32 blocks gives 64. Negative values
-            // truncate toward zero.
+            // Floors to the cell corner; e.g. x=70 with 32 blocks gives 64, and x=-10 gives -32.
             pos.X /= m_blockDim.X;
             pos.Y /= m_blockDim.Y;
-            pos.X = (int)pos.X * m_blockDim.X;
-            pos.Y = (int)pos.Y * m_blockDim.Y;
+            pos.X = (float)Math.Floor(pos.X) * m_blockDim.X;
+            pos.Y = (float)Math.Floor(pos.Y) * m_blockDim.Y;
             return pos;
         }
 
         public void OnMouseMove(MouseState state)
         {
             Vector2 pos = new Vector2(state.X, state.Y);
-            // The hover test uses raw mouse coordinates without the camera offset.
+            pos.X -= Singletons.Instance.Game.m_camera.pos.X;
+            pos.Y -= Singletons.Instance.Game.m_camera.pos.Y;
+            // As for removal, the hover test is on the grid area after the camera offset.
             if (!MathUtils.IsVectInRect(pos, new Rectangle(0, 0, (int)m_gridDim.X, (int)m_gridDim.Y)))
             {
                 m_isSelectionBoxVisible = false;
@@ -230,7 +231,8 @@ namespace ProjAlpha
             }
             pos = TruncateScreenCoordsGridCoords(pos);
             m_isSelectionBoxVisible = true;
-            m_box.SetPosition(pos);
+            // The box draws in screen pixels, so the camera offset goes back on the world cell.
+            m_box.SetPosition(pos + new Vector2(Singletons.Instance.Game.m_camera.pos.X, Singletons.Instance.Game.m_camera.pos.Y));
         }
 
         protected int GetIndex(int rowNumber, int pointNumber)

@@ -261,7 +261,7 @@ namespace ProjAlpha.Tests
         }
 
         [Fact]
-        public void TypingGoesInAtTheCursorAndDigitsStayInTheField()
+        public void TypingGoesInAtTheCursorKeyNamesStayOutAndDigitsStayInTheField()
         {
             using (GameDriver d = StartEditor())
             {
@@ -273,6 +273,10 @@ namespace ProjAlpha.Tests
                 Click(d, PanelX + 120, RowY(0));
                 d.Game.GetGuiManager().OnKeyDown(Keys.Home, new KeyboardState());
                 d.Game.GetGuiManager().OnKeyDown(Keys.D2, new KeyboardState(Keys.D2));
+                foreach (Keys k in new Keys[] { Keys.Tab, Keys.Up, Keys.LeftAlt, Keys.Escape, Keys.F1 })
+                {
+                    d.Game.GetGuiManager().OnKeyDown(k, new KeyboardState(k));
+                }
                 Key(d, Keys.D2);
                 Click(d, PanelX + 120, RowY(5));
                 Assert.Equal("2" + name, block.name);
