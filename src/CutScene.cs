@@ -33,7 +33,7 @@ namespace ProjAlpha
             m_cutSceneScreens = new List<GuiTexture>();
             foreach (Texture2D screen in screens)
             {
-                // Screens are centered horizontally here, but later positions reset X to 0.
+                // Screens are centered horizontally here, and later positions keep that X.
                 Vector2 pos = new Vector2((m_game.GetScreenDimensions().X/2)-(screen.Width/2), 0);
                 GuiTexture gt = new GuiTexture(screen, pos, new Vector2(screen.Width, screen.Height));
 				m_cutSceneScreens.Add(gt);
@@ -70,6 +70,7 @@ namespace ProjAlpha
             {
                 m_game.GetGuiManager().AddGuiElement(m_cutSceneScreens[currentGameScreen]);
                 lastAddedScreen = m_cutSceneScreens[currentGameScreen];
+                upScroll = true;
             }
         }
 
@@ -89,11 +90,11 @@ namespace ProjAlpha
             float screenHeight = m_game.GetScreenDimensions().Y;
             float cutsceneHeight = m_cutSceneScreens[currentGameScreen].GetDimensions().Y;
             
-            // Upward scrolls start with the image bottom aligned to the screen bottom; this runs
-            // only once per CutScene, not per screen.
+            // Upward scrolls start each screen with the image bottom aligned to the screen bottom;
+            // OnNextFrame sets upScroll again for the next screen.
             if(upScroll && scrollDir == "up")
             {
-                m_cutSceneScreens[currentGameScreen].SetPosition(new Vector2(0, -cutsceneHeight + screenHeight));
+                m_cutSceneScreens[currentGameScreen].SetPosition(new Vector2(m_cutSceneScreens[currentGameScreen].GetPosition().X, -cutsceneHeight + screenHeight));
                 System.Console.WriteLine("Fixing start position");
                 System.Console.WriteLine(-cutsceneHeight + screenHeight);
                 upScroll = false;
@@ -165,14 +166,14 @@ namespace ProjAlpha
                 // first so it is added only once.
                 if (scrollDir == "up")
                 {
-					m_cutSceneScreens[currentGameScreen].SetPosition(new Vector2(0, 0));
+					m_cutSceneScreens[currentGameScreen].SetPosition(new Vector2(m_cutSceneScreens[currentGameScreen].GetPosition().X, 0));
                     m_game.GetGuiManager().RemoveGuiElementIfExists(prompt);
                     m_game.GetGuiManager().AddGuiElement(prompt);
                     m_game.GetGuiManager().SetIsDirty();
                 }
                 else
                 {
-					m_cutSceneScreens[currentGameScreen].SetPosition(new Vector2(0, screenHeight-cutsceneHeight));                
+					m_cutSceneScreens[currentGameScreen].SetPosition(new Vector2(m_cutSceneScreens[currentGameScreen].GetPosition().X, screenHeight-cutsceneHeight));                
                     m_game.GetGuiManager().RemoveGuiElementIfExists(prompt);
                     m_game.GetGuiManager().AddGuiElement(prompt);
                     m_game.GetGuiManager().SetIsDirty();

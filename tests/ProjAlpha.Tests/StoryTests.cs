@@ -398,6 +398,28 @@ namespace ProjAlpha.Tests
             }
         }
 
+        /// <summary>
+        /// lab1 given an upward scene of two screens taller than the display, as the editor's
+        /// scene and scroll fields give it: each screen starts with its bottom on the screen's.
+        /// </summary>
+        [Fact]
+        public void EachScreenOfAnUpwardSceneScrollsFromItsBottom()
+        {
+            using (GameDriver d = WithLab1Beaten())
+            {
+                Enter(d, 3, 10, "lab1");
+                d.Game.GetCurrentLevel().SetScrollDir("up");
+                Texture2D second = new Texture2D(d.Game.GraphicsDevice, 1280, 900);
+                d.Game.GetCurrentLevel().getBeatLevelScreens().Add(new Texture2D(d.Game.GraphicsDevice, 1280, 900));
+                d.Game.GetCurrentLevel().getBeatLevelScreens().Add(second);
+                Get(d, "ally").movePosition(Get(d, "exit").getPosition());
+                d.RunUntil(() => Gui<List<GuiBase>>(d, "m_elements").Exists(e => e is GuiTexture && ((GuiTexture)e).GetTexture().Name == "gui\\advCutscene_xbox"), 1200);
+                d.Press(ButtonListenerTypes.Interact);
+                GuiBase screen = Gui<List<GuiBase>>(d, "m_elements").Find(e => e is GuiTexture && ((GuiTexture)e).GetTexture() == second);
+                Assert.True(screen.GetPosition().Y < 0);
+            }
+        }
+
         [Fact]
         public void AnEnemyReachingThePlayerKillsItAndRetryResetsTheLevel()
         {
