@@ -56,9 +56,9 @@ namespace ProjAlpha
 
         public void Update(GameTime dt)
         {
-            // Uses whole elapsed milliseconds.
+            // Adds the whole elapsed time, fractions of a millisecond included.
             if(m_active)
-            m_time += (dt.ElapsedGameTime.Milliseconds / 1000.0f);
+            m_time += (float)dt.ElapsedGameTime.TotalSeconds;
         }
 
         public bool HasExpired()

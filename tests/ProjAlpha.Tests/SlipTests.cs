@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using ProjAlpha;
 using Xunit;
@@ -119,6 +120,24 @@ namespace ProjAlpha.Tests
                 Entity intruder = Add(d, "follow_enemy", "enemy", "intruder", 330, 150);
                 d.RunUntil(() => em.getEntitiesOfType(typeof(EffectEntity)).Count > 0, 120);
                 Assert.Same(intruder, ((EffectEntity)em.getEntitiesOfType(typeof(EffectEntity))[0]).getKill());
+            }
+        }
+
+        /// <summary>
+        /// The fade's timer and the level clock see the same frames, so they gain the same time.
+        /// </summary>
+        [Fact]
+        public void AFadeTimerCountsEveryFractionOfAFrame()
+        {
+            using (GameDriver d = WithLab1Beaten())
+            {
+                Enter(d, 3, 10, "lab1");
+                LevelTimerEntity clock = (LevelTimerEntity)Get(d, "timer");
+                object overlay = typeof(Game1).GetField("m_overlayScreen", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(d.Game);
+                Timer fade = (Timer)typeof(OverlayScreen).GetField("m_overlayTimer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(overlay);
+                double lag = clock.levelTime() - fade.GetTime() * 1000;
+                d.Frames(30);
+                Assert.InRange(clock.levelTime() - fade.GetTime() * 1000 - lag, -1, 1);
             }
         }
 

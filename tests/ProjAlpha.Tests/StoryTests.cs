@@ -409,8 +409,8 @@ namespace ProjAlpha.Tests
             {
                 Enter(d, 3, 10, "lab1");
                 d.Game.GetCurrentLevel().SetScrollDir("up");
-                Texture2D second = new Texture2D(d.Game.GraphicsDevice, 1280, 900);
-                d.Game.GetCurrentLevel().getBeatLevelScreens().Add(new Texture2D(d.Game.GraphicsDevice, 1280, 900));
+                Texture2D second = new Texture2D(d.Game.GraphicsDevice, 1280, 1500);
+                d.Game.GetCurrentLevel().getBeatLevelScreens().Add(new Texture2D(d.Game.GraphicsDevice, 1280, 1500));
                 d.Game.GetCurrentLevel().getBeatLevelScreens().Add(second);
                 Get(d, "ally").movePosition(Get(d, "exit").getPosition());
                 d.RunUntil(() => Gui<List<GuiBase>>(d, "m_elements").Exists(e => e is GuiTexture && ((GuiTexture)e).GetTexture().Name == "gui\\advCutscene_xbox"), 1200);
