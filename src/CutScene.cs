@@ -134,7 +134,7 @@ namespace ProjAlpha
 
                     // Negative pixel step from speed times frame milliseconds; at 16 ms and speed
                     // 1 it moves 16 pixels, at least 0.7.
-                    float elapsedMillisecs = (float) ((-1)*scrollSpeed * gameTime.ElapsedGameTime.Milliseconds);
+                    float elapsedMillisecs = (float) ((-1)*scrollSpeed * gameTime.ElapsedGameTime.TotalMilliseconds);
                     if (elapsedMillisecs > -0.7)
                     {
                         elapsedMillisecs = (float)-0.7;

@@ -120,7 +120,7 @@ namespace ProjAlpha
 			{
 				// The phase goes up by 20 radians per second, so the pulse repeats about every
 				// 0.31 s. Brightness goes between 0.5 and 1.0.
-				m_time += time.ElapsedGameTime.Milliseconds / 1000.0f * 20.0f;
+				m_time += time.ElapsedGameTime.TotalSeconds * 20.0f;
 				float wave = ((float)Math.Sin(m_time) + 1.0f) / 2.0f;
 				float brightness = 0.5f + 0.5f * wave;
 				m_highlightColor = new Color(brightness, brightness, brightness, 1.0f);
@@ -850,7 +850,7 @@ namespace ProjAlpha
 				// the indices.
 				for (int i = 0; i < m_multiPlayerRespawn.Count; ++i)
 				{
-					m_multiPlayerRespawn[i] -= gameTime.ElapsedGameTime.Milliseconds;
+					m_multiPlayerRespawn[i] -= (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 					if (m_multiPlayerRespawn[i] <= 0.0f)
 					{
 						List<Entity> followEntities = eManager.getEntitiesOfType(typeof(FollowEntity));

@@ -131,7 +131,7 @@ namespace ProjAlpha
         {
             // Milliseconds / 100 drains the 1.0 timer in about 100 ms. Each step adds 0.1, and the
             // value wraps to 0 once it passes 1.
-            timer -= time.ElapsedGameTime.Milliseconds / 100.0;
+            timer -= time.ElapsedGameTime.TotalMilliseconds / 100.0;
             if (timer <= 0.0)
             {
                 timer++;
