@@ -1040,7 +1040,7 @@ namespace ProjAlpha
 									cd.TotalLevelTime -= 0.01;
 								}
 							}
-							else
+							else if ((gameTime.TotalGameTime.TotalMilliseconds - m_startTime < cd.TotalLevelTime) || (cd.TotalLevelTime == 0.0))
 							{
 								cd.TotalLevelTime = gameTime.TotalGameTime.TotalMilliseconds - m_startTime;
 							}
@@ -1573,12 +1573,12 @@ namespace ProjAlpha
 			{
 				
 				
-				// Busy-waits on the game thread until the Guide closes, because only one Guide
-				// dialog can be shown at a time. If the Guide is still visible when the selector
-				// is asked for, the frame returns and triedToGetDevice stays false, so the next
-				// Update tries again.
-				while (Microsoft.Xna.Framework.GamerServices.Guide.IsVisible)
+				// Only one Guide dialog can be shown at a time. While the Guide is visible, the
+				// frame returns and triedToGetDevice stays false, so the next Update tries again;
+				// the frames go on, so the Guide can close.
+				if (Microsoft.Xna.Framework.GamerServices.Guide.IsVisible)
 				{
+					return;
 				}
 				
 				try
@@ -2233,32 +2233,45 @@ namespace ProjAlpha
 							XmlSerializer deserializer = new XmlSerializer(typeof(ProgressData));
 							
 							// A file can hold several XML documents one after another, each read
-							// with a new XmlReader. For progress data the last one wins.
-							while (saveFile.Position < saveFile.Length) 
+							// with a new XmlReader. For progress data the last one wins. A file that
+							// does not read as save data is passed over, and the rest still load.
+							try
 							{
-								m_progressInfo = (ProgressData)deserializer.Deserialize(XmlReader.Create(saveFile));
+								while (saveFile.Position < saveFile.Length) 
+								{
+									m_progressInfo = (ProgressData)deserializer.Deserialize(XmlReader.Create(saveFile));
+								}
+								
+								foundData = true;
 							}
-							
-							foundData = true;
+							catch (InvalidOperationException)
+							{
+							}
 							saveFile.Dispose();
 						}
 						else
 						{
 							FileStream fileStream = File.Open(finfo.FullName, FileMode.Open);
 							XmlSerializer fileDeserializer = new XmlSerializer(typeof(CompletionData));
-							while (fileStream.Position < fileStream.Length)
+							try
 							{
-                                CompletionData data = new CompletionData();
-								data = (CompletionData)fileDeserializer.Deserialize(XmlReader.Create(fileStream));
-								if (m_saveData.ContainsKey(data.LevelID))
+								while (fileStream.Position < fileStream.Length)
 								{
-									// If the same LevelID turns up twice, the later file wins.
-									m_saveData[data.LevelID] = data;
+                                    CompletionData data = new CompletionData();
+									data = (CompletionData)fileDeserializer.Deserialize(XmlReader.Create(fileStream));
+									if (m_saveData.ContainsKey(data.LevelID))
+									{
+										// If the same LevelID turns up twice, the later file wins.
+										m_saveData[data.LevelID] = data;
+									}
+									else
+									{
+										m_saveData.Add(data.LevelID, data);
+									}
 								}
-								else
-								{
-									m_saveData.Add(data.LevelID, data);
-								}
+							}
+							catch (InvalidOperationException)
+							{
 							}
 							fileStream.Dispose();
 						}
@@ -2481,6 +2494,13 @@ namespace ProjAlpha
             catch (Exception e)
             {
                 System.Console.WriteLine("Exception: " + e.Message);
+            }
+            finally
+            {
+                if (container != null)
+                {
+                    container.Dispose();
+                }
             }
 
         }

@@ -69,6 +69,35 @@ namespace ProjAlpha.Tests
         }
 
         [Fact]
+        public void ASaveFileThatIsNotXmlIsPassedOverAndTheRestLoad()
+        {
+            using (GameDriver d = StoryTests.WithLab1Beaten("finalgamedata.sav"))
+            {
+                StartTests.BootToMenu(d);
+                Assert.True(d.Game.getProgress().MacrowaverUnlocked);
+                Assert.Equal(2, d.Game.getSaveDataForALevel("lab1", false).NumCalls);
+            }
+        }
+
+        /// <summary>
+        /// A level without a timer takes its time from the game clock; a slower win keeps the
+        /// better time, as with a timer.
+        /// </summary>
+        [Fact]
+        public void ASlowerWinOfALevelWithoutATimerKeepsTheBetterTime()
+        {
+            using (GameDriver d = StoryTests.WithLab1Beaten())
+            {
+                StoryTests.Enter(d, 3, 10, "lab1");
+                d.Game.GetEntityManager().removeEntity(StoryTests.Get(d, "timer"));
+                d.Game.getSaveDataForALevel("lab1", true).TotalLevelTime = 1;
+                StoryTests.Get(d, "ally").movePosition(StoryTests.Get(d, "exit").getPosition());
+                d.RunUntil(() => d.Game.GetGameState() == GameStates.WaitForDecision, 120);
+                Assert.Equal(1, d.Game.getSaveDataForALevel("lab1", true).TotalLevelTime);
+            }
+        }
+
+        [Fact]
         public void ClearSaveGameKeepsTheFilesOnCancelAndOnConfirmDeletesThemAndLeavesTheMenu()
         {
             using (GameDriver d = StoryTests.WithLab1Beaten())

@@ -44,9 +44,10 @@ namespace ProjAlpha.Tests
 
         /// <summary>
         /// A game whose save folder already holds lab1 as beaten, with the remote call and the
-        /// heat ray unlocked, in the files the game itself writes.
+        /// heat ray unlocked, in the files the game itself writes; and a file of text that is not
+        /// XML, when named.
         /// </summary>
-        internal static GameDriver WithLab1Beaten()
+        internal static GameDriver WithLab1Beaten(string brokenFile = null)
         {
             string root = Path.Combine(Path.GetTempPath(), "projalpha-test-" + Guid.NewGuid());
             string folder = Path.Combine(root, "ReturnAllRobots");
@@ -65,6 +66,10 @@ namespace ProjAlpha.Tests
             using (FileStream f = File.Create(Path.Combine(folder, "lab1gamedata.sav")))
             {
                 new XmlSerializer(typeof(CompletionData)).Serialize(f, lab1);
+            }
+            if (brokenFile != null)
+            {
+                File.WriteAllText(Path.Combine(folder, brokenFile), "not a save");
             }
             return new GameDriver(root);
         }
