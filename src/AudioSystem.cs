@@ -69,12 +69,12 @@ namespace ProjAlpha
             if (t == 0) //footsteps
             {
                 // Ring slot advances before use; it then disposes an older slot. For footsteps at
-                // slot 2, index is 2 - 5 + 6 = 3.
+                // slot 2, index is 2 - 5 + 7 = 4.
                 footstepsChannel = (footstepsChannel + 1) % 7;
                 m_footsteps[footstepsChannel] = m_sfxBank.GetCue(soundName);
                 m_footsteps[footstepsChannel].Play();
                 index = footstepsChannel - 5;
-                if (index < 0) { index = 6 + index; }
+                if (index < 0) { index = 7 + index; }
                 if (m_footsteps[index] != null)
                 {
                     m_footsteps[index].Dispose();
@@ -86,7 +86,7 @@ namespace ProjAlpha
                 m_powers[powersChannel] = m_sfxBank.GetCue(soundName);
                 m_powers[powersChannel].Play();
                 index = powersChannel - 5;
-                if (index < 0) { index = 6 + index; }
+                if (index < 0) { index = 7 + index; }
                 if (m_powers[index] != null)
                 {
                     m_powers[index].Dispose();
@@ -98,7 +98,7 @@ namespace ProjAlpha
                 m_ui[uiChannel] = m_sfxBank.GetCue(soundName);
                 m_ui[uiChannel].Play();
                 index = uiChannel - 5;
-                if (index < 0) { index = 6 + index; }
+                if (index < 0) { index = 7 + index; }
                 if (m_ui[index] != null)
                 {
                     m_ui[index].Dispose();
@@ -106,12 +106,12 @@ namespace ProjAlpha
             }
             if (t == 3) //robot
             {
-                // Robot ring wraps at 13; at slot 4 the disposed slot is 4 - 11 + 12 = 5.
+                // Robot ring wraps at 13; at slot 4 the disposed slot is 4 - 11 + 13 = 6.
                 robotChannel = (robotChannel + 1) % 13;
                 m_robots[robotChannel] = m_sfxBank.GetCue(soundName);
                 m_robots[robotChannel].Play();
                 index = robotChannel - 11;
-                if (index < 0) { index = 12 + index; }
+                if (index < 0) { index = 13 + index; }
                 if (m_robots[index] != null)
                 {
                     m_robots[index].Dispose();
@@ -119,12 +119,12 @@ namespace ProjAlpha
             }
             if (t == 4) //other
             {
-                // At slot 1 the disposed slot is 1 - 2 + 3 = 2.
+                // At slot 1 the disposed slot is 1 - 2 + 4 = 3.
                 otherChannel = (otherChannel + 1) % 4;
                 m_other[otherChannel] = m_sfxBank.GetCue(soundName);
                 m_other[otherChannel].Play();
                 index = otherChannel - 2;
-                if (index < 0) { index = 3 + index; }
+                if (index < 0) { index = 4 + index; }
                 if (m_other[index] != null)
                 {
                     m_other[index].Dispose();
@@ -217,11 +217,12 @@ namespace ProjAlpha
             {
                 return;
             }
-            // A stopped cue is disposed but still referenced, and the song name stays set.
+            // A stopped cue is disposed and let go, while the song name stays set.
             if (m_currentMusicCue != null && m_currentMusicCue.IsPlaying)
             {
                 m_currentMusicCue.Stop(AudioStopOptions.Immediate);
                 m_currentMusicCue.Dispose();
+                m_currentMusicCue = null;
             }
 
         }
