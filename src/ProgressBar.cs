@@ -57,10 +57,11 @@ namespace ProjAlpha
 
             m_barMiddle = new ImageAndRect(Singletons.Instance.Game.Content.Load<Texture2D>("gui\\progressbar\\inner_middle"), alpha);
             m_images.Add(m_barMiddle);
-            // Initialize must run after every image is added, because it reads all six rectangles.
+            m_alpha = alpha;
+            // Initialize must run after every image is added and m_alpha is set, because it reads
+            // all six rectangles and gives the inner bar that alpha.
             Initialize();
             timer = 1;
-            m_alpha = alpha;
         }
 
         /// <summary>
