@@ -96,8 +96,9 @@ namespace ProjAlpha
 
         /// <summary>
         /// A file of blocks, each starting with a %DLGS% line and followed by a line beginning with
-        /// the dialog name. That name line and the lines after it, up to the next %DLGS% line, are
-        /// returned. If there is no match, the list is empty.
+        /// the dialog name. The lines after that name line, up to the next %DLGS% line, are
+        /// returned; the name line is not, since callers join the lines as the dialog's text. If
+        /// there is no match, the list is empty.
         /// </summary>
         public static List<string> FindDialogLines(string path, string dialogName)
         {
