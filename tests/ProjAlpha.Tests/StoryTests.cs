@@ -44,9 +44,10 @@ namespace ProjAlpha.Tests
 
         /// <summary>
         /// A game whose save folder already holds lab1 as beaten, with the remote call and the
-        /// heat ray unlocked, in the files the game itself writes.
+        /// heat ray unlocked, in the files the game itself writes; and a file of text that is not
+        /// XML, when named.
         /// </summary>
-        internal static GameDriver WithLab1Beaten()
+        internal static GameDriver WithLab1Beaten(string brokenFile = null)
         {
             string root = Path.Combine(Path.GetTempPath(), "projalpha-test-" + Guid.NewGuid());
             string folder = Path.Combine(root, "ReturnAllRobots");
@@ -65,6 +66,10 @@ namespace ProjAlpha.Tests
             using (FileStream f = File.Create(Path.Combine(folder, "lab1gamedata.sav")))
             {
                 new XmlSerializer(typeof(CompletionData)).Serialize(f, lab1);
+            }
+            if (brokenFile != null)
+            {
+                File.WriteAllText(Path.Combine(folder, brokenFile), "not a save");
             }
             return new GameDriver(root);
         }
@@ -395,6 +400,28 @@ namespace ProjAlpha.Tests
                 d.Press(ButtonListenerTypes.Confirm);
                 d.RunUntil(() => d.Game.GetCurrentLevel().GetName() == "Foyer0" && d.Game.GetGameState() == GameStates.RunningGame);
                 Assert.Equal("complete", Get(d, "teleFinal").getRepresentation().CurrentTextureName);
+            }
+        }
+
+        /// <summary>
+        /// lab1 given an upward scene of two screens taller than the display, as the editor's
+        /// scene and scroll fields give it: each screen starts with its bottom on the screen's.
+        /// </summary>
+        [Fact]
+        public void EachScreenOfAnUpwardSceneScrollsFromItsBottom()
+        {
+            using (GameDriver d = WithLab1Beaten())
+            {
+                Enter(d, 3, 10, "lab1");
+                d.Game.GetCurrentLevel().SetScrollDir("up");
+                Texture2D second = new Texture2D(d.Game.GraphicsDevice, 1280, 1500);
+                d.Game.GetCurrentLevel().getBeatLevelScreens().Add(new Texture2D(d.Game.GraphicsDevice, 1280, 1500));
+                d.Game.GetCurrentLevel().getBeatLevelScreens().Add(second);
+                Get(d, "ally").movePosition(Get(d, "exit").getPosition());
+                d.RunUntil(() => Gui<List<GuiBase>>(d, "m_elements").Exists(e => e is GuiTexture && ((GuiTexture)e).GetTexture().Name == "gui\\advCutscene_xbox"), 1200);
+                d.Press(ButtonListenerTypes.Interact);
+                GuiBase screen = Gui<List<GuiBase>>(d, "m_elements").Find(e => e is GuiTexture && ((GuiTexture)e).GetTexture() == second);
+                Assert.True(screen.GetPosition().Y < 0);
             }
         }
 
