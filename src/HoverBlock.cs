@@ -42,9 +42,9 @@ namespace ProjAlpha
                 m_hasStarted = true;
             }
 
-            // Elapsed milliseconds are truncated to whole milliseconds. Example: at 60 fps, 16 ms
-            // and speed 2 add 0.032 to the phase.
-            m_time += (float)(time.ElapsedGameTime.Milliseconds / 1000.0f) * (float)(Singletons.Instance.Globals.HoverSpeed);
+            // The whole elapsed time counts. Example: at 60 fps, 16.7 ms and speed 2 add 0.033 to
+            // the phase.
+            m_time += (float)(time.ElapsedGameTime.TotalMilliseconds / 1000.0f) * (float)(Singletons.Instance.Globals.HoverSpeed);
 
             Vector2 pos = m_originalPos;
             // The offset ranges between -HoverAmplitude and +HoverAmplitude around the original Y.

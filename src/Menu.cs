@@ -169,9 +169,8 @@ namespace ProjAlpha
             }
             else
             {
-                // Times are in milliseconds. Milliseconds is the millisecond component of the
-                // elapsed time, 0..999, not the total.
-                m_currentTime += gameTime.ElapsedGameTime.Milliseconds;
+                // Times are in milliseconds, the whole elapsed time of each frame.
+                m_currentTime += gameTime.ElapsedGameTime.TotalMilliseconds;
 
                 // While fading in, the colour moves from start to end. At 0 ms the result is
                 // start, at half the fade-in time it is halfway, and past the fade-in time it is

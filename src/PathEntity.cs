@@ -183,7 +183,7 @@ namespace ProjAlpha
             //If there is no movement, then it's the only way we can get out of it
             if ((m_currentVelocity.Y == 0) && (m_currentVelocity.X == 0))
             {
-                m_needToGo = (m_needToGo - time.ElapsedGameTime.Milliseconds);
+                m_needToGo = (m_needToGo - (int)time.ElapsedGameTime.TotalMilliseconds);
             }
         }
 

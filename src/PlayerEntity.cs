@@ -270,7 +270,7 @@ namespace ProjAlpha
                 return;
             }
             //Update the recharge bar
-            m_callTime += (time.ElapsedGameTime.Milliseconds / 1000.0);
+            m_callTime += (time.ElapsedGameTime.TotalMilliseconds / 1000.0);
             // Clamp so a long wait never banks more than one full charge; the bar then reads at
             // most 100%.
             if (m_callTime > m_maxCallTime)
