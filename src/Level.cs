@@ -483,10 +483,9 @@ namespace ProjAlpha
                             {
                                 args.SetTeleporterDisplayName(entityAsLevelChanger.GetLevelDesinationDisplayName());
                             }
-                            // Requirements are only written when both values are non-zero. On
-                            // load, a missing value reads back as 0, which keeps the round trip
-                            // consistent.
-                            if (entityAsLevelChanger.RequiredCompleted != 0 && entityAsLevelChanger.RequiredWorld != 0)
+                            // Requirements are written when either value is non-zero, so both read
+                            // back as saved; on load, a missing value reads back as 0.
+                            if (entityAsLevelChanger.RequiredCompleted != 0 || entityAsLevelChanger.RequiredWorld != 0)
                             {
                                 args.SetTeleportationRequirements(entityAsLevelChanger.RequiredCompleted, entityAsLevelChanger.RequiredWorld);
                             }
