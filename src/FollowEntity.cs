@@ -288,14 +288,14 @@ namespace ProjAlpha
         List<Entity> entities = eManager.getEntitiesThatCollideWith(this);
         if (entities.Count > 0)
         {
-          foreach (Entity lol in entities)
+          foreach (Entity other in entities)
           {
             // Two robots of the same kind bounce only when their moving states differ, so two
             // robots moving together do not stop each other.
-            if (lol is BlockEntity ||
-    (lol is LaunchedEntity)
-    || (lol is FollowEntity && (lol as FollowEntity).isDangerous() == isDangerous() &&
-     (lol as FollowEntity).controller.getMoving() != controller.getMoving()))
+            if (other is BlockEntity ||
+    (other is LaunchedEntity)
+    || (other is FollowEntity && (other as FollowEntity).isDangerous() == isDangerous() &&
+     (other as FollowEntity).controller.getMoving() != controller.getMoving()))
             {
               //Play sound effect if robots collide
               if (null!=m_movingSoundCue)
@@ -312,8 +312,8 @@ namespace ProjAlpha
               eManager.queueCueToBePlayed("robot_bounce", 0);
               // The robot is stopped before it is pushed out, so the snapping below sees no
               // movement flags and aligns both axes.
-              controller.stopMoving(collisionBox, lol.getCollisionBox());
-              Rectangle toBeAvoided = Rectangle.Intersect(getCollisionBox(), lol.getCollisionBox());
+              controller.stopMoving(collisionBox, other.getCollisionBox());
+              Rectangle toBeAvoided = Rectangle.Intersect(getCollisionBox(), other.getCollisionBox());
 
               // The robot is pushed out along the thinner side of the overlap, away from the other
               // entity's position. Equal positions push toward the positive side, which avoids
@@ -323,7 +323,7 @@ namespace ProjAlpha
                 //have amount of overlap.
                 if (toBeAvoided.Height > 0)
                 {
-                  float newSign = (position.Y - lol.getPosition().Y);
+                  float newSign = (position.Y - other.getPosition().Y);
                   if (newSign == 0)
                   {
                     newSign = 1;
@@ -336,7 +336,7 @@ namespace ProjAlpha
               {
                 if (toBeAvoided.Width > 0)
                 {
-                  float newSign = (position.X - lol.getPosition().X);
+                  float newSign = (position.X - other.getPosition().X);
                   if (newSign == 0)
                   {
                     newSign = 1;
@@ -396,41 +396,41 @@ namespace ProjAlpha
             // the bottom-center of the robot. It kills an ally only when their velocities differ.
             if (dangerous)
             {
-              if (lol.isActive())
+              if (other.isActive())
               {
                 Vector2 killPos = new Vector2();
-                killPos.X = (getCenter().X + lol.getCenter().X) / 2;
-                killPos.Y = (getCenter().Y + lol.getCenter().Y) / 2;
+                killPos.X = (getCenter().X + other.getCenter().X) / 2;
+                killPos.Y = (getCenter().Y + other.getCenter().Y) / 2;
                 Vector2 me = new Vector2();
                 
                 me.X = getCenter().X;
                 me.Y = getCenter().Y + getCollisionBox().Height/2;
 
-                Vector2 dist = Vector2.Subtract(me, lol.getCenter());
+                Vector2 dist = Vector2.Subtract(me, other.getCenter());
 
-                if ((lol is PlayerEntity) && Math.Abs(dist.X) < Singletons.Instance.Globals.Player_KilledByBadBotDistance && Math.Abs(dist.Y) < Singletons.Instance.Globals.Player_KilledByBadBotDistance)
+                if ((other is PlayerEntity) && Math.Abs(dist.X) < Singletons.Instance.Globals.Player_KilledByBadBotDistance && Math.Abs(dist.Y) < Singletons.Instance.Globals.Player_KilledByBadBotDistance)
                 {
-                  eventsList.Add("addEffect|deathSequence|false|" + killPos.X.ToString() + "|" + killPos.Y.ToString() + "|" + lol.name + "|enemy_hit_player|");
+                  eventsList.Add("addEffect|deathSequence|false|" + killPos.X.ToString() + "|" + killPos.Y.ToString() + "|" + other.name + "|enemy_hit_player|");
                   StopMovingSound();
                   eManager.queueCueToBePlayed("player_death", 0);
                 }
-                if ((lol is LevelChangerEntity))
+                if ((other is LevelChangerEntity))
                 {
-                  eventsList.Add("addEffect|deathSequence|false|" + killPos.X.ToString() + "|" + killPos.Y.ToString() + "|" + lol.name + "|enemy_hit_goal|");
+                  eventsList.Add("addEffect|deathSequence|false|" + killPos.X.ToString() + "|" + killPos.Y.ToString() + "|" + other.name + "|enemy_hit_goal|");
                   StopMovingSound();
                   eManager.queueCueToBePlayed("robot_explosion", 0);
                 }
-                if ((lol as FollowEntity) != null && !(lol as FollowEntity).isDangerous())
+                if ((other as FollowEntity) != null && !(other as FollowEntity).isDangerous())
                 {
-                  if(!(lol as FollowEntity).getVelocity().Equals(this.currentVelocity))
+                  if(!(other as FollowEntity).getVelocity().Equals(this.currentVelocity))
                   {
-                    eventsList.Add("addEffect|deathSequence|false|" + killPos.X.ToString() + "|" + killPos.Y.ToString() + "|" + lol.name + "|enemy_hit_ally|");
+                    eventsList.Add("addEffect|deathSequence|false|" + killPos.X.ToString() + "|" + killPos.Y.ToString() + "|" + other.name + "|enemy_hit_ally|");
                     StopMovingSound();
                     eManager.queueCueToBePlayed("robot_explosion", 0);
                   }
                 }
                 // A hostile robot hitting a bad block destroys itself.
-                if (lol is BadBlockEntity)
+                if (other is BadBlockEntity)
                 {
                   eManager.queueCueToBePlayed("robot_explosion", 0);
                   eventsList.Add("addEffect|poof|false|" + this.getCenter().X.ToString() + "|" + this.getCenter().Y.ToString() 
@@ -442,7 +442,7 @@ namespace ProjAlpha
             }
             if (!dangerous)
             {
-              if (lol is BadBlockEntity)
+              if (other is BadBlockEntity)
               {
                 eManager.queueCueToBePlayed("robot_explosion", 0);
                 eventsList.Add("addEffect|deathSequence|false|" + this.getCenter().X.ToString() + "|" + this.getCenter().Y.ToString()
@@ -451,14 +451,14 @@ namespace ProjAlpha
               }
               // An ally that reaches an active goal is deactivated and parked at -6000,-6000,
               // which the early return at the top of update recognizes.
-              if (lol is LevelChangerEntity && lol.isActive())
+              if (other is LevelChangerEntity && other.isActive())
               {
                 //Level exit entered
                 StopMovingSound();
                 this.controller.stopMoving();
                 setActive(false);
                 movePosition(new Vector2(-6000, -6000));
-                eventsList.Add("addEffect|blueBotTele|false|" + lol.getCenter().X.ToString() + "|" + lol.getCenter().Y.ToString() + "||ally_reached_goal|");
+                eventsList.Add("addEffect|blueBotTele|false|" + other.getCenter().X.ToString() + "|" + other.getCenter().Y.ToString() + "||ally_reached_goal|");
                 eManager.queueCueToBePlayed("teleporter_activate", 0);
               }
             }
