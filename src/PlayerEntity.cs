@@ -320,13 +320,13 @@ namespace ProjAlpha
             bool didMove = false;
 
             //Hold the position BEFORE the move command
-            float actualDeltaX = position.X;
-            float actualDeltaY = position.Y;
+            float oldX = position.X;
+            float oldY = position.Y;
             if (controller.movingUp) 
 			{
 				position.Y -= deltaY;
                 //if the y position did not change, then it did not move
-                if (actualDeltaY != position.Y)
+                if (oldY != position.Y)
                 {
                     didMove = true;
                 }
@@ -335,7 +335,7 @@ namespace ProjAlpha
 			{
 				position.Y += deltaY;
                 //if the y position did not change, then it did not move
-                if (actualDeltaY != position.Y)
+                if (oldY != position.Y)
                 {
                     didMove = true;
                 }
@@ -344,7 +344,7 @@ namespace ProjAlpha
 			{
 				position.X -= deltaX;
                 //if the x position did not change, then it did not move
-                if (actualDeltaX != position.X)
+                if (oldX != position.X)
                 {
                     didMove = true;
                 }
@@ -353,7 +353,7 @@ namespace ProjAlpha
 			{
 				position.X += deltaX;
                 //if the x position did not change, then it did not move
-                if (actualDeltaX != position.X)
+                if (oldX != position.X)
                 {
                     didMove = true;
                 }
