@@ -743,40 +743,40 @@ namespace ProjAlpha
                         }
                         LaunchedEntity robotBuddy = new LaunchedEntity("roboBuddy", m_game);
 
-                        EntityRepresentation representation = m_game.GetEntityLibrary().getRepresentation("turtlebot");
+                        EntityRepresentation buddyRepresentation = m_game.GetEntityLibrary().getRepresentation("turtlebot");
 
-                        robotBuddy.setRepresentation(representation);
+                        robotBuddy.setRepresentation(buddyRepresentation);
 
                         if (m_facing == Facing.Up)
                         {
                             robotBuddy.moveToPosition(new Vector2(initX, position.Y - (robotBuddy.getCollisionBox().Height / 4)));
                             robotBuddy.setVelocity(new Vector2(0, -(currentSpeed +1)));
-                            representation.changeAnimation("up");
+                            buddyRepresentation.changeAnimation("up");
                         }
                         if(m_facing == Facing.Down)
                         {
                             robotBuddy.moveToPosition(new Vector2(initX, position.Y + (collisionBox.Height) + (robotBuddy.getCollisionBox().Height / 2)));
                             robotBuddy.setVelocity(new Vector2(0, (currentSpeed +1)));
-                            representation.changeAnimation("down");
+                            buddyRepresentation.changeAnimation("down");
                         }
                         if (m_facing == Facing.Left)
                         {
                             robotBuddy.moveToPosition(new Vector2(position.X - (robotBuddy.getCollisionBox().Width / 2), initY));
                             robotBuddy.setVelocity(new Vector2(-(currentSpeed + 1), 0));
-                            representation.changeAnimation("left");
+                            buddyRepresentation.changeAnimation("left");
                         }
                         if (m_facing == Facing.Right)
                         {
                             robotBuddy.moveToPosition(new Vector2(position.X + (robotBuddy.getCollisionBox().Width / 2), initY));
                             robotBuddy.setVelocity(new Vector2((currentSpeed + 1), 0));
-                            representation.changeAnimation("right");
+                            buddyRepresentation.changeAnimation("right");
                         }
 
                         // The representation centre is placed by hand from the new position plus
                         // its offset so the collision test below uses the launch spot.
-                        Point center = representation.getCenterOffset();
+                        Point center = buddyRepresentation.getCenterOffset();
                         Vector2 centerOff = new Vector2(center.X, center.Y);
-                        representation.setCenter(Vector2.Add(robotBuddy.getPosition(), centerOff));
+                        buddyRepresentation.setCenter(Vector2.Add(robotBuddy.getPosition(), centerOff));
                          
                         
                         //Check to see if it is in a nonsolid object
@@ -792,7 +792,7 @@ namespace ProjAlpha
                                     && !(e is EmptyBlockEntity) && !(e is HeatProjectile))
                                 {
                                     robotBuddy = null;
-                                    representation = null;
+                                    buddyRepresentation = null;
                                     safeToFling = false;
                                     break;
                                 }
@@ -801,7 +801,7 @@ namespace ProjAlpha
 
                         if (safeToFling == true)
                         {
-                            Singletons.Instance.Game.RegisterPostFrameEvent(new AddEntityEvent(robotBuddy, representation));
+                            Singletons.Instance.Game.RegisterPostFrameEvent(new AddEntityEvent(robotBuddy, buddyRepresentation));
                             // Launching uses up the power; picking the stopped robot back up
                             // restores it.
                             m_allowedPowers[3] = false;
