@@ -15,11 +15,11 @@ namespace ProjAlpha {
         private Boolean m_isListeningForSignal; //stops holding the button down from flicking the signal repeatedly
 
         protected Game1 m_game;
-        private InputDevice m_id;
-        public SinglePlayerController(Game1 game, InputDevice id)
+        private InputDevice m_device;
+        public SinglePlayerController(Game1 game, InputDevice device)
         {
             m_game = game;
-            m_id = id;
+            m_device = device;
         }
 
         public override void update(GameTime time, List<string> eventList)
@@ -33,13 +33,13 @@ namespace ProjAlpha {
             newSignal = false;
             
             // Pause returns early, so the movement flags keep last frame's values for this frame.
-            if (m_id.OnEscape())
+            if (m_device.OnEscape())
             {
                 eventList.Add("player_onPause");
                 return;
             }
 
-            if (m_id.IsUpPressed())
+            if (m_device.IsUpPressed())
             {
                 movingUp = true;
             }
@@ -48,7 +48,7 @@ namespace ProjAlpha {
                 movingUp = false;
             }
 
-            if (m_id.IsDownPressed())
+            if (m_device.IsDownPressed())
             {
                 movingDown = true;
             }
@@ -57,7 +57,7 @@ namespace ProjAlpha {
                 movingDown = false;
             }
 
-            if (m_id.IsLeftPressed())
+            if (m_device.IsLeftPressed())
             {
                 movingLeft = true;
             }
@@ -66,7 +66,7 @@ namespace ProjAlpha {
                 movingLeft = false;
             }
 
-            if (m_id.IsRightPressed())
+            if (m_device.IsRightPressed())
             {
                 movingRight = true;
             }
@@ -76,7 +76,7 @@ namespace ProjAlpha {
             }
 
             // The interact button is used here as a slow-walk modifier.
-            if (m_id.IsInteractPressed())
+            if (m_device.IsInteractPressed())
             {
                 movingSlow = true;
             }
@@ -89,7 +89,7 @@ namespace ProjAlpha {
             // Each signal button toggles: type 2 melt, 1 signal, 3 launch. A button only acts when
             // all three were released first, so holding one fires it once. newSignal was cleared
             // at the top of the frame, so within one frame the first pressed button wins.
-            if (m_id.OnMelt() && m_isListeningForSignal)
+            if (m_device.OnMelt() && m_isListeningForSignal)
             {
                 m_isListeningForSignal = false;
                 if (newSignal)
@@ -104,7 +104,7 @@ namespace ProjAlpha {
                 }
             }
 
-            if (m_id.OnSignal() && m_isListeningForSignal)
+            if (m_device.OnSignal() && m_isListeningForSignal)
             {
                 m_isListeningForSignal = false;
                 if (newSignal)
@@ -119,7 +119,7 @@ namespace ProjAlpha {
                 }
             }
 
-            if (m_id.OnLaunch() && m_isListeningForSignal)
+            if (m_device.OnLaunch() && m_isListeningForSignal)
             {
                 m_isListeningForSignal = false;
                 if (newSignal)
@@ -135,7 +135,7 @@ namespace ProjAlpha {
             }
 
             // Only releasing all three buttons re-arms the listener.
-            if (!m_id.IsSignalPressed() && !m_id.IsMeltPressed() && !m_id.IsLaunchPressed())
+            if (!m_device.IsSignalPressed() && !m_device.IsMeltPressed() && !m_device.IsLaunchPressed())
             {
                 m_isListeningForSignal = true;
                 newSignal = false;
