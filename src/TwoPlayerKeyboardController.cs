@@ -11,7 +11,7 @@ namespace ProjAlpha
     /// </summary>
     class TwoPlayerKeyboardController : PlayerController
     {
-        double timeSinceCall;
+        double callCooldown;
         bool listeningForSignal;
         bool listeningForMelt;
         PlayerIndex currentPlayerIndex;
@@ -24,7 +24,7 @@ namespace ProjAlpha
         public TwoPlayerKeyboardController(int playerID) : base()
         {
             m_playerId = playerID;
-            timeSinceCall = 0;
+            callCooldown = 0;
             listeningForSignal = true;
             listeningForMelt = true;
             if (playerID == 1)
@@ -63,13 +63,13 @@ namespace ProjAlpha
             }
             else
             {
-                if (timeSinceCall > 0)
+                if (callCooldown > 0)
                 {
-                    timeSinceCall -= time.ElapsedGameTime.TotalMilliseconds;
+                    callCooldown -= time.ElapsedGameTime.TotalMilliseconds;
                 }
                 else
                 {
-                    timeSinceCall = 0;
+                    callCooldown = 0;
                 }
                 
                 
@@ -99,7 +99,7 @@ namespace ProjAlpha
                 if ((currentState.IsButtonDown(Buttons.A)) && (listeningForSignal))
                 {
                     listeningForSignal = false;
-                    if (newSignal || (timeSinceCall > 0))
+                    if (newSignal || (callCooldown > 0))
                     {
                         newSignal = false;
                         signalType = -1;
@@ -109,7 +109,7 @@ namespace ProjAlpha
                         newSignal = true;
                         signalType = 1;
                         // Cooldown in milliseconds, counted down by elapsed game time above.
-                        timeSinceCall = 2000;
+                        callCooldown = 2000;
                     }
                 }
                 
@@ -122,7 +122,7 @@ namespace ProjAlpha
                 {
                     listeningForMelt = false;
 
-                    if (newSignal || (timeSinceCall > 0))
+                    if (newSignal || (callCooldown > 0))
                     {
                         newSignal = false;
                         signalType = -1;
@@ -131,7 +131,7 @@ namespace ProjAlpha
                     {
                         newSignal = true;
                         signalType = 2;
-                        timeSinceCall = 2000;
+                        callCooldown = 2000;
                     }
                 }
                 if ((currentState.IsButtonUp(Buttons.B)))
