@@ -570,9 +570,9 @@ namespace ProjAlpha
         }
 
         /// <summary>
-        /// Despite the name, this overwrites the display offsets, not the collision boxes.
+        /// Overwrites the display offsets of every frame, not the collision boxes.
         /// </summary>
-        public void SetCollisionOffsetForEverything(Point p)
+        public void SetCenterOffsetForEverything(Point p)
         {
             for (int i = 0; i < m_displayOffsets.Count; i++)
             {
@@ -580,7 +580,7 @@ namespace ProjAlpha
             }
         }
 
-        public void SetCollisionOffset(int index, Point p)
+        public void SetCenterOffset(int index, Point p)
         {
             m_displayOffsets[index] = p;
         }

@@ -484,7 +484,7 @@ namespace ProjAlpha
             {
                 // Only X is replaced; Y is read back from the current offset at the same index so
                 // it is kept.
-                m_rep.SetCollisionOffset(m_i, new Point(Int32.Parse(value), m_rep.GetOffsetAtIndex(m_i).Y));
+                m_rep.SetCenterOffset(m_i, new Point(Int32.Parse(value), m_rep.GetOffsetAtIndex(m_i).Y));
             }
             catch (Exception)
             {
@@ -510,7 +510,7 @@ namespace ProjAlpha
             {
                 // Only Y is replaced; X is read back from the current offset at the same index so
                 // it is kept.
-                m_rep.SetCollisionOffset(m_i, new Point(m_rep.GetOffsetAtIndex(m_i).X, Int32.Parse(value)));
+                m_rep.SetCenterOffset(m_i, new Point(m_rep.GetOffsetAtIndex(m_i).X, Int32.Parse(value)));
             }
             catch (Exception)
             {
