@@ -45,15 +45,15 @@ namespace ProjAlpha
     public void AttemptToBindListener()
     {
       List<Entity> allEnts = Singletons.Instance.EntityManager.getEntities();
-      TriggerEntity tentee;
+      TriggerEntity trigger;
       foreach (Entity ent in allEnts)
       {
         if (ent.name == m_listensTo)
         {
-          tentee = ent as TriggerEntity;
-          if (tentee != null)
+          trigger = ent as TriggerEntity;
+          if (trigger != null)
           {
-            tentee.GetTriggerBehavior().AddListener(this);
+            trigger.GetTriggerBehavior().AddListener(this);
           }
         }
       }
