@@ -71,10 +71,10 @@ namespace ProjAlpha
         /// </summary>
         public void resetLaser(Vector2 position, Facing facing)
         {
-            bool onePSBroken = true;
+            bool unblocked = true;
             // Starts as a 1x1 rectangle, so the first step already covers one block.
             m_collisionRect = new Rectangle(Convert.ToInt32(position.X), Convert.ToInt32(position.Y), 1, 1);
-            while (onePSBroken && m_collisionRect.Width < 2000 && m_collisionRect.Height < 2000)
+            while (unblocked && m_collisionRect.Width < 2000 && m_collisionRect.Height < 2000)
             {
                 if (facing == Facing.Down)
                 {
@@ -108,7 +108,7 @@ namespace ProjAlpha
                 {
                     if (t is BlockEntity)
                     {
-                        onePSBroken = false;
+                        unblocked = false;
                     }
                 }
                 
