@@ -79,17 +79,17 @@ namespace ProjAlpha
 
         protected override void CopyAttributesFromAtoB(Entity a, Entity b)
         {
-            LevelChangerEntity tBa = a as LevelChangerEntity;
-            LevelChangerEntity tBb = b as LevelChangerEntity;
+            LevelChangerEntity source = a as LevelChangerEntity;
+            LevelChangerEntity target = b as LevelChangerEntity;
 
-            base.CopyAttributesFromAtoB(tBa, tBb);
+            base.CopyAttributesFromAtoB(source, target);
 
-            tBb.m_destinationLevel = tBa.m_destinationLevel;
-            tBb.m_destinationLevelDisplayName = tBa.m_destinationLevelDisplayName;
-            tBb.m_required_completed = tBa.m_required_completed;
-            tBb.m_required_completed_world = tBa.m_required_completed_world;
-            tBb.m_playEffect = tBa.m_playEffect;
-            tBb.m_canGo = tBa.m_canGo;
+            target.m_destinationLevel = source.m_destinationLevel;
+            target.m_destinationLevelDisplayName = source.m_destinationLevelDisplayName;
+            target.m_required_completed = source.m_required_completed;
+            target.m_required_completed_world = source.m_required_completed_world;
+            target.m_playEffect = source.m_playEffect;
+            target.m_canGo = source.m_canGo;
         }
 
         public override void setRepresentation(EntityRepresentation newRepresentation)
