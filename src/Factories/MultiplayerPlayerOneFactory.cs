@@ -16,7 +16,7 @@ namespace ProjAlpha.Factories
         public override Entity Create(string name, FactoryArgsIn argsIn)
         {
             PlayerEntity player  = new PlayerEntity(m_game, name, PlayerType.First);
-            PlayerController temp;
+            PlayerController controller;
 
             //are we sharing a keyboard?
             //if we share the keyboard use the shared keyboard controls for player one
@@ -25,16 +25,16 @@ namespace ProjAlpha.Factories
             {
                 // The shared-keyboard controller is told which half of the keys to read, so 1 here
                 // must match the player one slot.
-                temp = new TwoPlayerKeyboardController(1);
+                controller = new TwoPlayerKeyboardController(1);
             }
             else
             {
                 // Device number 1 asks the input manager for whatever device was registered for
                 // player one.
-                temp = new SinglePlayerController(m_game, InputManager.Instance.GetRegisteredDeviceNumber(1));
+                controller = new SinglePlayerController(m_game, InputManager.Instance.GetRegisteredDeviceNumber(1));
             }
 
-            player.setController(temp, true);
+            player.setController(controller, true);
 
             return player;
         }

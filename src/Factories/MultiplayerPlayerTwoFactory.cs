@@ -17,7 +17,7 @@ namespace ProjAlpha.Factories
         {
             PlayerEntity player  = new PlayerEntity(m_game, name, PlayerType.Second);
 
-            PlayerController temp;
+            PlayerController controller;
 
             //are we sharing a keyboard?
             //if we share the keyboard use the shared keyboard controls for player two
@@ -26,15 +26,15 @@ namespace ProjAlpha.Factories
             {
                 // Slot 2 selects the player two half of the shared keyboard, so it must differ
                 // from player one's slot.
-                temp = new TwoPlayerKeyboardController(2);
+                controller = new TwoPlayerKeyboardController(2);
             }
             else
             {
                 // Reads the device registered for player two, which is separate from player one's
                 // when the keyboard isn't shared.
-                temp = new SinglePlayerController(m_game, InputManager.Instance.GetRegisteredDeviceNumber(2));
+                controller = new SinglePlayerController(m_game, InputManager.Instance.GetRegisteredDeviceNumber(2));
             }
-            player.setController(temp, true);
+            player.setController(controller, true);
 
             return player;
         }
