@@ -15,21 +15,21 @@ namespace ProjAlpha.Factories
 
         public override Entity Create(string name, FactoryArgsIn argsIn)
         {
-            TurretEntity follow = new TurretEntity(name, m_game);
-            follow.setDangerous(true);
+            TurretEntity turret = new TurretEntity(name, m_game);
+            turret.setDangerous(true);
 
             // With no arguments given, the turret faces "right" so it still has a valid facing.
             if (argsIn == null)
             {
-                follow.setFacing("right");
+                turret.setFacing("right");
             }
             else
             {
                 // The facing string passes through from the level arguments with no checking here.
-                follow.setFacing(argsIn.getFacing());
+                turret.setFacing(argsIn.getFacing());
             }
 
-            return follow;
+            return turret;
         }
     }
 }
