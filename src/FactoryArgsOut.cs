@@ -28,7 +28,7 @@ namespace ProjAlpha
 
         }
 
-        public virtual void SetTeleportationRequirements(int regNum, int world)
+        public virtual void SetTeleportationRequirements(int reqNum, int world)
         {
             
         }
