@@ -815,10 +815,10 @@ namespace ProjAlpha
                 path = (string)ele.Element("file");
                 
 
-                int lastIndOfThingInPath = path.LastIndexOf("\\");
+                int lastBackslashIndex = path.LastIndexOf("\\");
                 // A file value ending in a backslash names a folder. Its frames.txt lists one
                 // content asset name per line, and each line becomes one frame.
-                if (path.Length - 1 == lastIndOfThingInPath)
+                if (path.Length - 1 == lastBackslashIndex)
                 {
                     List<string> lines = Utils.LoadLinesFromFile(
                         Path.Combine("Content", path.Replace('\\', Path.DirectorySeparatorChar), "frames.txt"));
@@ -952,12 +952,12 @@ namespace ProjAlpha
                 // These five elements are required. A missing one makes .Value throw a
                 // NullReferenceException.
                 int currFrames = Convert.ToInt32((string)ele.Element("frames").Value);
-                int currX2 = Convert.ToInt32((string)ele.Element("initialX").Value);
-                int currY2 = Convert.ToInt32((string)ele.Element("initialY").Value);
+                int initialX = Convert.ToInt32((string)ele.Element("initialX").Value);
+                int initialY = Convert.ToInt32((string)ele.Element("initialY").Value);
                 int currWidth = Convert.ToInt32((string)ele.Element("imageWidth").Value);
                 int currHeight = Convert.ToInt32((string)ele.Element("imageHeight").Value);
 
-                Rectangle sourceRectangle = new Rectangle(currX2, currY2, currWidth, currHeight);
+                Rectangle sourceRectangle = new Rectangle(initialX, initialY, currWidth, currHeight);
 
                 for (int i = 0; i < currFrames; i++)
                 {
