@@ -649,12 +649,12 @@ namespace ProjAlpha
                     }
                     if (element.Element("zdepth") != null)
                     {
-                        z = Convert.ToInt32((string)element.Element("zdepth").Value);
+                        z = Convert.ToInt32(element.Element("zdepth").Value);
                     }
 
                     if (element.Element("framerate_scale") != null)
                     {
-                        string frstr = (string)element.Element("framerate_scale").Value;
+                        string frstr = element.Element("framerate_scale").Value;
                         frstr = frstr.Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
                         
                         fps =  Convert.ToDouble(frstr);
@@ -689,7 +689,7 @@ namespace ProjAlpha
                     }
                     else
                     {
-                        string spriteSheetPath = m_game.Content.RootDirectory + "\\" + (string)element.Element("file").Value;
+                        string spriteSheetPath = m_game.Content.RootDirectory + "\\" + element.Element("file").Value;
                         // The content manager takes asset names without an extension, so
                         // everything from the last dot onward is dropped.
                         Texture2D spriteSheet = m_contentManager.Load<Texture2D>(spriteSheetPath.Substring(0,spriteSheetPath.LastIndexOf(".")));
@@ -804,11 +804,11 @@ namespace ProjAlpha
                     int currY = 0;
                     if (centerOffsetElement.Element("x") != null)
                     {
-                        currX = Convert.ToInt32((string)centerOffsetElement.Element("x").Value);
+                        currX = Convert.ToInt32(centerOffsetElement.Element("x").Value);
                     }
                     if (centerOffsetElement.Element("y") != null)
                     {
-                        currY = Convert.ToInt32((string)centerOffsetElement.Element("y").Value);
+                        currY = Convert.ToInt32(centerOffsetElement.Element("y").Value);
                     }
                     centerOffset = new Point(currX, currY);
                 }
@@ -874,24 +874,24 @@ namespace ProjAlpha
             int xOffset = 0;
             if ((string)collisionInfo.Element("xOffset") != null)
             {
-                xOffset = Convert.ToInt32((string)collisionInfo.Element("xOffset").Value);
+                xOffset = Convert.ToInt32(collisionInfo.Element("xOffset").Value);
             }
 
 
             int yOffset = 0;
             if ((string)collisionInfo.Element("yOffset") != null)
             {
-                yOffset = Convert.ToInt32((string)collisionInfo.Element("yOffset").Value);
+                yOffset = Convert.ToInt32(collisionInfo.Element("yOffset").Value);
             }
             int width = 0;
             if ((string)collisionInfo.Element("width") != null)
             {
-                width = Convert.ToInt32((string)collisionInfo.Element("width").Value);
+                width = Convert.ToInt32(collisionInfo.Element("width").Value);
             }
             int height = 0;
             if ((string)collisionInfo.Element("height") != null)
             {
-                height = Convert.ToInt32((string)collisionInfo.Element("height").Value);
+                height = Convert.ToInt32(collisionInfo.Element("height").Value);
             }
 
             // For the two player representations, the box is forced to the global override size.
@@ -939,11 +939,11 @@ namespace ProjAlpha
                     int currY = 0;
                     if (centerOffsetElement.Element("x") != null)
                     {
-                        currX = Convert.ToInt32((string)centerOffsetElement.Element("x").Value);
+                        currX = Convert.ToInt32(centerOffsetElement.Element("x").Value);
                     }
                     if (centerOffsetElement.Element("y") != null)
                     {
-                        currY = Convert.ToInt32((string)centerOffsetElement.Element("y").Value);
+                        currY = Convert.ToInt32(centerOffsetElement.Element("y").Value);
                     }
                     centerOffset = new Point(currX, currY);
                 }
@@ -951,11 +951,11 @@ namespace ProjAlpha
 
                 // These five elements are required. A missing one makes .Value throw a
                 // NullReferenceException.
-                int currFrames = Convert.ToInt32((string)ele.Element("frames").Value);
-                int initialX = Convert.ToInt32((string)ele.Element("initialX").Value);
-                int initialY = Convert.ToInt32((string)ele.Element("initialY").Value);
-                int currWidth = Convert.ToInt32((string)ele.Element("imageWidth").Value);
-                int currHeight = Convert.ToInt32((string)ele.Element("imageHeight").Value);
+                int currFrames = Convert.ToInt32(ele.Element("frames").Value);
+                int initialX = Convert.ToInt32(ele.Element("initialX").Value);
+                int initialY = Convert.ToInt32(ele.Element("initialY").Value);
+                int currWidth = Convert.ToInt32(ele.Element("imageWidth").Value);
+                int currHeight = Convert.ToInt32(ele.Element("imageHeight").Value);
 
                 Rectangle sourceRectangle = new Rectangle(initialX, initialY, currWidth, currHeight);
 

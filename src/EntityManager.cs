@@ -175,7 +175,7 @@ namespace ProjAlpha
         //This is bad.
         if ((Int32)position.X == (Int32)pos.X && (Int32)position.Y == (Int32)pos.Y)
         {
-          return candidate as Entity;
+          return candidate;
         }
       }
       return null;

@@ -44,7 +44,7 @@ namespace ProjAlpha
 
             // The whole elapsed time counts. Example: at 60 fps, 16.7 ms and speed 2 add 0.033 to
             // the phase.
-            m_time += (float)(time.ElapsedGameTime.TotalMilliseconds / 1000.0f) * (float)(Singletons.Instance.Globals.HoverSpeed);
+            m_time += (float)(time.ElapsedGameTime.TotalMilliseconds / 1000.0f) * Singletons.Instance.Globals.HoverSpeed;
 
             Vector2 pos = m_originalPos;
             // The offset ranges between -HoverAmplitude and +HoverAmplitude around the original Y.

@@ -126,7 +126,7 @@ namespace ProjAlpha
         {
             // Registers this object as the button listener, so OnPressed only fires while this
             // dialog is shown.
-            m_game.SetDialogText(m_text, (ButtonListener)this);
+            m_game.SetDialogText(m_text, this);
             // Each new show clears a press left over from an earlier visit.
             m_isActivated = false;
             m_visible = true;
