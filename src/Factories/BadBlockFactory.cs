@@ -15,8 +15,7 @@ namespace ProjAlpha.Factories
 
         public override Entity Create(string name, FactoryArgsIn argsIn)
         {
-            BadBlockEntity block = new BadBlockEntity(name);
-            return block;
+            return new BadBlockEntity(name);
         }
     }
 }

@@ -15,8 +15,7 @@ namespace ProjAlpha.Factories
 
         public override Entity Create(string name, FactoryArgsIn argsIn)
         {
-            EmptyBlockEntity block = new EmptyBlockEntity(name);
-            return block;
+            return new EmptyBlockEntity(name);
         }
     }
 }

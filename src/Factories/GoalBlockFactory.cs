@@ -15,8 +15,7 @@ namespace ProjAlpha.Factories
 
         public override Entity Create(string name, FactoryArgsIn argsIn)
         {
-            GoalEntity block = new GoalEntity(name);
-            return block;
+            return new GoalEntity(name);
         }
     }
 }

@@ -15,8 +15,7 @@ namespace ProjAlpha.Factories
 
         public override Entity Create(string name, FactoryArgsIn argsIn)
         {
-            HoverBlock block = new HoverBlock(name);
-            return block;
+            return new HoverBlock(name);
         }
     }
 }

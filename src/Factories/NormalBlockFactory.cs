@@ -15,8 +15,7 @@ namespace ProjAlpha.Factories
 
         public override Entity Create(string name, FactoryArgsIn argsIn)
         {
-            BlockEntity block = new BlockEntity(name);
-            return block;
+            return new BlockEntity(name);
         }
     }
 }

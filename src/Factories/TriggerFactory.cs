@@ -15,8 +15,7 @@ namespace ProjAlpha.Factories
 
         public override Entity Create(string name, FactoryArgsIn argsIn)
         {
-            TriggerEntity trigger = new TriggerEntity(name);
-            return trigger;
+            return new TriggerEntity(name);
         }
     }
 }
