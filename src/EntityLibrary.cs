@@ -707,10 +707,9 @@ namespace ProjAlpha
                         // origin. For example, a 100x80 frame gets the box (0, -20, 100, 80).
                         for (int i = 0; i < frames.Count; i++)
                         {
-                            Rectangle r = new Rectangle(0, -frames[i].Height + 60,
+                            collisionBlocks[i] = new Rectangle(0, -frames[i].Height + 60,
                                 frames[i].Width,
                                 frames[i].Height);
-                            collisionBlocks[i] = r;
                         }
 
                         // Exactly one offset is added per frame, so frames[i] exists for every i.
@@ -719,9 +718,8 @@ namespace ProjAlpha
                         for (int i = 0; i < offsets.Count; i++)
                         {
 
-                            Point p = new Point(frames[i].Width / 2 - 30, -(frames[i].Height / 2) + 30);
+                            offsets[i] = new Point(frames[i].Width / 2 - 30, -(frames[i].Height / 2) + 30);
 
-                            offsets[i] = p;
                         }
 
                     }
@@ -827,8 +825,7 @@ namespace ProjAlpha
                         framesInCurrSequence++;
                         
                         frameNames.Add(currFrameName);
-                        string fromConfig = line;
-                        frames.Add(m_contentManager.Load<Texture2D>(fromConfig));                        
+                        frames.Add(m_contentManager.Load<Texture2D>(line));                        
                         offsets[offsets.Count] = centerOffset;
                     }
                 }
@@ -1073,17 +1070,15 @@ namespace ProjAlpha
                 
                 if (m_representationLibrary.ContainsKey(representationKey))
                 {
-                    EntityRepresentation returnER = m_representationLibrary[representationKey];
                     // The caller gets a new EntityRepresentation built from the stored one, not
                     // the library's own instance.
-                    return new EntityRepresentation(returnER);
+                    return new EntityRepresentation(m_representationLibrary[representationKey]);
                 }
                 else
                 {
                     // This loads every representation in that file, not just the one requested.
                     LoadRepresentation(m_availableRepresentations[representationKey]);
-                    EntityRepresentation returnER2 = m_representationLibrary[representationKey];
-                    return new EntityRepresentation(returnER2);
+                    return new EntityRepresentation(m_representationLibrary[representationKey]);
                 }
             }
             
