@@ -33,8 +33,7 @@ namespace ProjAlpha
         /// </summary>
         public override void update(GameTime time, List<string> eventsList)
         {
-            List<Entity> tempList = eManager.getEntitiesThatCollideWithRect(m_collisionRect);
-            foreach (Entity t in tempList)
+            foreach (Entity t in eManager.getEntitiesThatCollideWithRect(m_collisionRect))
             {
                 // The firing turret and inactive entities are skipped so the beam does not hit its
                 // own source.
@@ -103,8 +102,7 @@ namespace ProjAlpha
 
                 // The block that stops the beam is included in the final rectangle, since the
                 // check runs after growing.
-                List<Entity> tempList = eManager.getEntitiesThatCollideWithRect(m_collisionRect);
-                foreach (Entity t in tempList)
+                foreach (Entity t in eManager.getEntitiesThatCollideWithRect(m_collisionRect))
                 {
                     if (t is BlockEntity)
                     {

@@ -44,8 +44,7 @@ namespace ProjAlpha
         {
             // With a capped ratio, Y stops at m_endY; for example 1130 to -50 at ratio 0.5 gives
             // 540.
-            float posY = (m_endY - m_startY) * m_timer.GetRatioCapped() + m_startY;
-            m_pos.Y = posY;
+            m_pos.Y = (m_endY - m_startY) * m_timer.GetRatioCapped() + m_startY;
         }
 
         public void Update(GameTime time)
