@@ -16,7 +16,7 @@ namespace ProjAlpha
         public LevelTimerEntity(String name, GameTime time) : base(name)
         {
             m_elapsedTime = 0;
-            // m_lastTime is stored but not used in the code shown.
+            // m_lastTime is stored but never read.
             m_lastTime = time.TotalGameTime.TotalMilliseconds;
         }
 

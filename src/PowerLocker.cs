@@ -10,7 +10,7 @@ namespace ProjAlpha
 		private int         _powerUnlocked;
 		private bool        _isLocked;
 		/// <summary>
-		/// Held from construction; no method shown reads it.
+		/// Held from construction; no method reads it.
 		/// </summary>
 		private Game1       _game;
 
