@@ -119,31 +119,31 @@ namespace ProjAlpha
                 if (m_game.getProgress().ControllerUnlocked)
                 {
                     InitializeRechargeBar();
-                    m_allowedPowers.Add(1, true);
+                    m_allowedPowers.Add((int)FunctionType.CONTROLLER, true);
                 }
                 else
                 {
-                    m_allowedPowers.Add(1, false);
+                    m_allowedPowers.Add((int)FunctionType.CONTROLLER, false);
                 }
 
                 if (m_game.getProgress().MacrowaverUnlocked)
                 {
                     InitializeRechargeBar();
-                    m_allowedPowers.Add(2, true);
+                    m_allowedPowers.Add((int)FunctionType.MACROWAVER, true);
                 }
                 else
                 {
-                    m_allowedPowers.Add(2, false);
+                    m_allowedPowers.Add((int)FunctionType.MACROWAVER, false);
                 }
 
                 if (m_game.getProgress().HasRoboBuddy)
                 {
                     InitializeRechargeBar();
-                    m_allowedPowers.Add(3, true);
+                    m_allowedPowers.Add((int)FunctionType.ROBOBUDDY, true);
                 }
                 else
                 {
-                    m_allowedPowers.Add(3, false);
+                    m_allowedPowers.Add((int)FunctionType.ROBOBUDDY, false);
                 }
                 if (m_progressNotifier != null)
                 {
@@ -159,9 +159,9 @@ namespace ProjAlpha
             else
             {
                 // Outside normal mode only the first power is available.
-                m_allowedPowers.Add(1, true);
-                m_allowedPowers.Add(2, false);
-                m_allowedPowers.Add(3, false);
+                m_allowedPowers.Add((int)FunctionType.CONTROLLER, true);
+                m_allowedPowers.Add((int)FunctionType.MACROWAVER, false);
+                m_allowedPowers.Add((int)FunctionType.ROBOBUDDY, false);
                 InitializeRechargeBar();
             }
         }
@@ -473,7 +473,7 @@ namespace ProjAlpha
                         // one is ignored.
                         if(((LaunchedEntity)e).getVelocity().Equals(Vector2.Zero))
                         {
-                            m_allowedPowers[3] = true;
+                            m_allowedPowers[(int)FunctionType.ROBOBUDDY] = true;
                             m_game.getProgress().HasRoboBuddy = true;
                             //The game.QueueSoundToBePlayed("pickup_item", ...) is a hack that I put here to satisfy the graders requirment
                             //of having cooler sounds when the power is unlocked
@@ -507,15 +507,15 @@ namespace ProjAlpha
 
                             //This is pretty hacky logic because it is so location-specific so if we scrap it, go another route
                             //Also this extends the saved game so that the powers can stay activated in the levels you activated them
-                            if (powerNum == 1)
+                            if (powerNum == (int)FunctionType.CONTROLLER)
                             {
                                 m_game.getProgress().ControllerUnlocked = true;
                             }
-                            if (powerNum == 2)
+                            if (powerNum == (int)FunctionType.MACROWAVER)
                             {
                                 m_game.getProgress().MacrowaverUnlocked = true;
                             }
-                            if (powerNum == 3)
+                            if (powerNum == (int)FunctionType.ROBOBUDDY)
                             {
                                 m_game.getProgress().HasRoboBuddy = true;
                             }
@@ -540,15 +540,15 @@ namespace ProjAlpha
                             int powerNum = ((PowerLocker)e).getPowerNum();
                             m_allowedPowers[powerNum] = false;
                             ((PowerLocker)e).setLocked(true);
-                            if (powerNum == 1)
+                            if (powerNum == (int)FunctionType.CONTROLLER)
                             {
                                 m_game.getProgress().ControllerUnlocked = false;
                             }
-                            if (powerNum == 2)
+                            if (powerNum == (int)FunctionType.MACROWAVER)
                             {
                                 m_game.getProgress().MacrowaverUnlocked = false;
                             }
-                            if (powerNum == 3)
+                            if (powerNum == (int)FunctionType.ROBOBUDDY)
                             {
                                 m_game.getProgress().HasRoboBuddy = false;
                             }
@@ -615,7 +615,7 @@ namespace ProjAlpha
                     //Find all of the entities that might want to move being recalled and then call their entity
                     //custom moveToPositionQueue method
                     //Finally reset the recharge bar and set the call time back to zero
-                    if (controller.signalType == 1 && m_allowedPowers[1])
+                    if (controller.signalType == (int)FunctionType.CONTROLLER && m_allowedPowers[(int)FunctionType.CONTROLLER])
                     {
                         // Strips any suffix after the first underscore before adding "_signal", so
                         // the base facing name is kept.
@@ -662,7 +662,7 @@ namespace ProjAlpha
                         return;
                     }
                     //The macrowaver with the heat ray
-                    if (controller.signalType == 2 && m_allowedPowers[2])
+                    if (controller.signalType == (int)FunctionType.MACROWAVER && m_allowedPowers[(int)FunctionType.MACROWAVER])
                     {
                         m_game.QueueSoundToBePlayed("melt_ray", 1);
                         Point pos = new Point();
@@ -715,7 +715,7 @@ namespace ProjAlpha
                         m_callTime = 0;
                         return;
                     }
-                    if (controller.signalType == 3 && m_allowedPowers[3])
+                    if (controller.signalType == (int)FunctionType.ROBOBUDDY && m_allowedPowers[(int)FunctionType.ROBOBUDDY])
                     {
                         // Rounds to the nearest block edge, then moves half a block toward the
                         // player's side, giving a block centre; e.g. block 32, x=50: 64 > 50, so
@@ -804,7 +804,7 @@ namespace ProjAlpha
                             Singletons.Instance.Game.RegisterPostFrameEvent(new AddEntityEvent(robotBuddy, buddyRepresentation));
                             // Launching uses up the power; picking the stopped robot back up
                             // restores it.
-                            m_allowedPowers[3] = false;
+                            m_allowedPowers[(int)FunctionType.ROBOBUDDY] = false;
                             m_game.getProgress().HasRoboBuddy = false;
                             m_callTime = 0;
                             m_game.QueueSoundToBePlayed("robo_talking", 1);
@@ -825,7 +825,7 @@ namespace ProjAlpha
                     }
                     // Only a locked third power gives the fail sound here; a locked first or
                     // second power does nothing.
-                    if (controller.signalType == 3 && !m_allowedPowers[3])
+                    if (controller.signalType == (int)FunctionType.ROBOBUDDY && !m_allowedPowers[(int)FunctionType.ROBOBUDDY])
                     {
                         m_game.QueueSoundToBePlayed("power_fail", 1);
                     }

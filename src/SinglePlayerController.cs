@@ -100,7 +100,7 @@ namespace ProjAlpha {
                 else
                 {
                     newSignal = true;
-                    signalType = 2;
+                    signalType = (int)FunctionType.MACROWAVER;
                 }
             }
 
@@ -115,7 +115,7 @@ namespace ProjAlpha {
                 else
                 {
                     newSignal = true;
-                    signalType = 1;
+                    signalType = (int)FunctionType.CONTROLLER;
                 }
             }
 
@@ -130,7 +130,7 @@ namespace ProjAlpha {
                 else
                 {
                     newSignal = true;
-                    signalType = 3;
+                    signalType = (int)FunctionType.ROBOBUDDY;
                 }
             }
 

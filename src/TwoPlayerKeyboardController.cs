@@ -107,7 +107,7 @@ namespace ProjAlpha
                     else
                     {
                         newSignal = true;
-                        signalType = 1;
+                        signalType = (int)FunctionType.CONTROLLER;
                         // Cooldown in milliseconds, counted down by elapsed game time above.
                         callCooldown = 2000;
                     }
@@ -130,7 +130,7 @@ namespace ProjAlpha
                     else
                     {
                         newSignal = true;
-                        signalType = 2;
+                        signalType = (int)FunctionType.MACROWAVER;
                         callCooldown = 2000;
                     }
                 }
