@@ -343,18 +343,18 @@ namespace ProjAlpha
     /// </summary>
     public class OnSelectMultiPlayerGame : OnSelectAction
     {
-        public OnSelectMultiPlayerGame(Game1 game, ActivateConfirmDialog ms)
+        public OnSelectMultiPlayerGame(Game1 game, ActivateConfirmDialog suspendDialog)
         {
             m_game = game;
-            m_ms = ms;
+            m_suspendDialog = suspendDialog;
             string s = Singletons.Instance.Globals.WaitingForAnotherPlayerToHitSomething;
-            m_confirmDialog = new WaitingForPlayerTwoToHitConfirm(s, game, ms);
+            m_confirmDialog = new WaitingForPlayerTwoToHitConfirm(s, game, suspendDialog);
         }
 
         public void OnSelect()
         {
             InputManager.Instance.ClearAndRegisterController(1, InputManager.Instance.GetLastConfirmPressed());
-            m_ms.OnActivateConfirmDialog(m_confirmDialog);
+            m_suspendDialog.OnActivateConfirmDialog(m_confirmDialog);
             // The dialog takes every device's confirm as Cancel; the override sees the same press
             // on the next frame and joins a device no player holds, or ends the wait.
             m_game.SetInputOverride(new Game1.WaitingForPlayer2ToHitSomething(m_game, this));
@@ -369,41 +369,41 @@ namespace ProjAlpha
         }
 
         private Game1 m_game;
-        private ActivateConfirmDialog m_ms;
+        private ActivateConfirmDialog m_suspendDialog;
         private ConfirmDialog m_confirmDialog;
     }
 
     public class OnSelectExitDialog : OnSelectAction
     {
-        public OnSelectExitDialog(Game1 game, ActivateConfirmDialog ms)
+        public OnSelectExitDialog(Game1 game, ActivateConfirmDialog suspendDialog)
         {
-            m_ms = ms;
-            m_confirmDialog = new ExitDialog(game, ms);
+            m_suspendDialog = suspendDialog;
+            m_confirmDialog = new ExitDialog(game, suspendDialog);
         }
 
         public void OnSelect()
         {
-            m_ms.OnActivateConfirmDialog(m_confirmDialog);
+            m_suspendDialog.OnActivateConfirmDialog(m_confirmDialog);
         }
 
-        private ActivateConfirmDialog m_ms;
+        private ActivateConfirmDialog m_suspendDialog;
         private ConfirmDialog m_confirmDialog;
     }
 
     public class OnSelectClearDialog : OnSelectAction
     {
-        public OnSelectClearDialog(Game1 game, ActivateConfirmDialog ms)
+        public OnSelectClearDialog(Game1 game, ActivateConfirmDialog suspendDialog)
         {
-            m_ms = ms;
-            m_confirmDialog = new ClearDialog(game, ms);
+            m_suspendDialog = suspendDialog;
+            m_confirmDialog = new ClearDialog(game, suspendDialog);
         }
 
         public void OnSelect()
         {
-            m_ms.OnActivateConfirmDialog(m_confirmDialog);
+            m_suspendDialog.OnActivateConfirmDialog(m_confirmDialog);
         }
 
-        private ActivateConfirmDialog m_ms;
+        private ActivateConfirmDialog m_suspendDialog;
         private ConfirmDialog m_confirmDialog;
     }
 
@@ -418,9 +418,9 @@ namespace ProjAlpha
 
     public class OnSelectCreditsScreen : OnSelectAction
     {
-        public OnSelectCreditsScreen(Game1 game, ActivateConfirmDialog ms)
+        public OnSelectCreditsScreen(Game1 game, ActivateConfirmDialog suspendDialog)
         {
-            m_ms = ms;
+            m_suspendDialog = suspendDialog;
             m_game = game;
         }
 
@@ -431,59 +431,59 @@ namespace ProjAlpha
             m_game.FadeOutTrigger(pauseEventListener);
         }
 
-        private ActivateConfirmDialog m_ms;
+        private ActivateConfirmDialog m_suspendDialog;
         private ConfirmDialog m_confirmDialog;
         private Game1 m_game;
     }
 
     public class OnSelectReturnToLabDialog : OnSelectAction
     {
-        public OnSelectReturnToLabDialog(Game1 game, ActivateConfirmDialog ms)
+        public OnSelectReturnToLabDialog(Game1 game, ActivateConfirmDialog suspendDialog)
         {
-            m_ms = ms;
-            m_confirmDialog = new ReturnToLabDialog(game, ms);
+            m_suspendDialog = suspendDialog;
+            m_confirmDialog = new ReturnToLabDialog(game, suspendDialog);
         }
 
         public void OnSelect()
         {
-            m_ms.OnActivateConfirmDialog(m_confirmDialog);
+            m_suspendDialog.OnActivateConfirmDialog(m_confirmDialog);
         }
 
-        private ActivateConfirmDialog m_ms;
+        private ActivateConfirmDialog m_suspendDialog;
         private ConfirmDialog m_confirmDialog;
     }
 
     public class OnSelectRestartLevelDialog : OnSelectAction
     {
-        public OnSelectRestartLevelDialog(Game1 game, ActivateConfirmDialog ms)
+        public OnSelectRestartLevelDialog(Game1 game, ActivateConfirmDialog suspendDialog)
         {
-            m_ms = ms;
-            m_confirmDialog = new RestartLevelDialog(game, ms);
+            m_suspendDialog = suspendDialog;
+            m_confirmDialog = new RestartLevelDialog(game, suspendDialog);
         }
 
         public void OnSelect()
         {
-            m_ms.OnActivateConfirmDialog(m_confirmDialog);
+            m_suspendDialog.OnActivateConfirmDialog(m_confirmDialog);
         }
 
-        private ActivateConfirmDialog m_ms;
+        private ActivateConfirmDialog m_suspendDialog;
         private ConfirmDialog m_confirmDialog;
     }
 
     public class OnSelectReturnToMainMenuDialog : OnSelectAction
     {
-        public OnSelectReturnToMainMenuDialog(Game1 game, ActivateConfirmDialog ms)
+        public OnSelectReturnToMainMenuDialog(Game1 game, ActivateConfirmDialog suspendDialog)
         {
-            m_ms = ms;
-            m_confirmDialog = new ReturnToMainMenuDialog(game, ms);
+            m_suspendDialog = suspendDialog;
+            m_confirmDialog = new ReturnToMainMenuDialog(game, suspendDialog);
         }
 
         public void OnSelect()
         {
-            m_ms.OnActivateConfirmDialog(m_confirmDialog);
+            m_suspendDialog.OnActivateConfirmDialog(m_confirmDialog);
         }
 
-        private ActivateConfirmDialog m_ms;
+        private ActivateConfirmDialog m_suspendDialog;
         private ConfirmDialog m_confirmDialog;
     }
 
@@ -523,9 +523,9 @@ namespace ProjAlpha
 
     public class OnWaitingForAnotherPlayerToHitSomething : OnSelectAction
     {
-        public OnWaitingForAnotherPlayerToHitSomething(Game1 game, ActivateConfirmDialog s)
+        public OnWaitingForAnotherPlayerToHitSomething(Game1 game, ActivateConfirmDialog suspendDialog)
         {
-            m_s = new OnFinishDialog(s);
+            m_finishDialog = new OnFinishDialog(suspendDialog);
             m_game = game;
         }
 
@@ -541,14 +541,14 @@ namespace ProjAlpha
 
 
         Game1 m_game;
-        OnFinishDialog m_s;
+        OnFinishDialog m_finishDialog;
     }
 
     public class OnClearSaveData : OnSelectAction
     {
-        public OnClearSaveData(Game1 game, ActivateConfirmDialog s)
+        public OnClearSaveData(Game1 game, ActivateConfirmDialog suspendDialog)
         {
-            m_s = new OnFinishDialog(s);
+            m_finishDialog = new OnFinishDialog(suspendDialog);
             m_game = game;
         }
 
@@ -558,12 +558,12 @@ namespace ProjAlpha
         public void OnSelect()
         {
             m_game.ClearSaveData();
-            m_s.OnSelect();
+            m_finishDialog.OnSelect();
             m_game.ReturnToMainMenu();
         }
 
         Game1 m_game;
-        OnFinishDialog m_s;
+        OnFinishDialog m_finishDialog;
     }
 
     /// <summary>
@@ -572,11 +572,11 @@ namespace ProjAlpha
     /// </summary>
     public class ReturnToLabFade : EventBase
     {
-        public ReturnToLabFade(ActivateConfirmDialog s)
+        public ReturnToLabFade(ActivateConfirmDialog suspendDialog)
         {
-            if (s != null)
+            if (suspendDialog != null)
             {
-                m_s = new OnFinishDialog(s);
+                m_finishDialog = new OnFinishDialog(suspendDialog);
             }
         }
 
@@ -586,20 +586,20 @@ namespace ProjAlpha
             // runs at the end of the fade-out.
             Singletons.Instance.Game.ReturnToLab();
             Singletons.Instance.Game.PauseOrUnpauseSilent();
-            if (m_s != null)
+            if (m_finishDialog != null)
             {
-                m_s.OnSelect();
+                m_finishDialog.OnSelect();
             }
         }
 
-        OnFinishDialog m_s;
+        OnFinishDialog m_finishDialog;
     }
 
     public class OnReturnToLab : OnSelectAction
     {
-        public OnReturnToLab(ActivateConfirmDialog s)
+        public OnReturnToLab(ActivateConfirmDialog suspendDialog)
         {
-            m_event = new ReturnToLabFade(s);
+            m_event = new ReturnToLabFade(suspendDialog);
         }
 
         public void OnSelect()
@@ -612,24 +612,24 @@ namespace ProjAlpha
 
     public class JustRetryLevel : OnSelectAction
     {
-        public JustRetryLevel(WaitForPlayerToDecide game)
+        public JustRetryLevel(WaitForPlayerToDecide waiter)
         {
-            m_game = game;
+            m_waiter = waiter;
         }
 
         public void OnSelect()
         {
-            m_game.SetRetry();
+            m_waiter.SetRetry();
         }
 
-        WaitForPlayerToDecide m_game;
+        WaitForPlayerToDecide m_waiter;
     }
 
     public class OnRestartLevel : OnSelectAction
     {
-        public OnRestartLevel(Game1 game, ActivateConfirmDialog s)
+        public OnRestartLevel(Game1 game, ActivateConfirmDialog suspendDialog)
         {
-            m_s = new OnFinishDialog(s);
+            m_finishDialog = new OnFinishDialog(suspendDialog);
             m_game = game;
         }
 
@@ -639,11 +639,11 @@ namespace ProjAlpha
             // this is picked from.
             m_game.RestartLevel();
             m_game.PauseOrUnpause();
-            m_s.OnSelect();
+            m_finishDialog.OnSelect();
         }
 
         Game1 m_game;
-        OnFinishDialog m_s;
+        OnFinishDialog m_finishDialog;
     }
 
     /// <summary>
@@ -651,31 +651,31 @@ namespace ProjAlpha
     /// </summary>
     public class GoToMainMenuFade : EventBase
     {
-        public GoToMainMenuFade(ActivateConfirmDialog s)
+        public GoToMainMenuFade(ActivateConfirmDialog suspendDialog)
         {
-            if (s != null)
+            if (suspendDialog != null)
             {
-                m_s = new OnFinishDialog(s);
+                m_finishDialog = new OnFinishDialog(suspendDialog);
             }
         }
 
         public override void OnEvent()
         {
             Singletons.Instance.Game.ReturnToMainMenu();
-            if (m_s != null)
+            if (m_finishDialog != null)
             {
-                m_s.OnSelect();
+                m_finishDialog.OnSelect();
             }
         }
 
-        OnFinishDialog m_s;
+        OnFinishDialog m_finishDialog;
     }
 
     public class OnReturnToMainMenu : OnSelectAction
     {
-        public OnReturnToMainMenu(ActivateConfirmDialog s)
+        public OnReturnToMainMenu(ActivateConfirmDialog suspendDialog)
         {
-            m_event = new GoToMainMenuFade(s);
+            m_event = new GoToMainMenuFade(suspendDialog);
         }
 
         public void OnSelect()
@@ -688,31 +688,31 @@ namespace ProjAlpha
 
     public class ExitGameFade : EventBase
     {
-        public ExitGameFade(ActivateConfirmDialog s)
+        public ExitGameFade(ActivateConfirmDialog suspendDialog)
         {
-            if (s != null)
+            if (suspendDialog != null)
             {
-                m_s = new OnFinishDialog(s);
+                m_finishDialog = new OnFinishDialog(suspendDialog);
             }
         }
 
         public override void OnEvent()
         {
             Singletons.Instance.Game.ExitGame();
-            if (m_s != null)
+            if (m_finishDialog != null)
             {
-                m_s.OnSelect();
+                m_finishDialog.OnSelect();
             }
         }
 
-        OnFinishDialog m_s;
+        OnFinishDialog m_finishDialog;
     }
 
     public class OnExitToDashboard : OnSelectAction
     {
-        public OnExitToDashboard(ActivateConfirmDialog s)
+        public OnExitToDashboard(ActivateConfirmDialog suspendDialog)
         {
-            m_event = new ExitGameFade(s);
+            m_event = new ExitGameFade(suspendDialog);
         }
 
         public void OnSelect()
