@@ -347,8 +347,7 @@ namespace ProjAlpha
         {
             m_game = game;
             m_suspendDialog = suspendDialog;
-            string s = Singletons.Instance.Globals.WaitingForAnotherPlayerToHitSomething;
-            m_confirmDialog = new WaitingForPlayerTwoToHitConfirm(s, game, suspendDialog);
+            m_confirmDialog = new WaitingForPlayerTwoToHitConfirm(Singletons.Instance.Globals.WaitingForAnotherPlayerToHitSomething, game, suspendDialog);
         }
 
         public void OnSelect()
@@ -427,8 +426,7 @@ namespace ProjAlpha
         public void OnSelect()
         {
             Singletons.Instance.Game.DeregisterButtonListener(null);
-            SwitchToCreditsScreen pauseEventListener = new SwitchToCreditsScreen();
-            m_game.FadeOutTrigger(pauseEventListener);
+            m_game.FadeOutTrigger(new SwitchToCreditsScreen());
         }
 
         private ActivateConfirmDialog m_suspendDialog;
@@ -865,10 +863,10 @@ namespace ProjAlpha
 
                 int numEntries = options.Count;
 
-                int screenHeight = screenSpace.Height / 2;
-                int screenWidth = screenSpace.Width / 2;
+                int halfHeight = screenSpace.Height / 2;
+                int halfWidth = screenSpace.Width / 2;
 
-                int centerX = screenWidth;
+                int centerX = halfWidth;
                 centerX += screenSpace.X;
 
                 int spaceBetween = 24;
@@ -883,7 +881,7 @@ namespace ProjAlpha
                 // moveDownBy. n/2 is integer division. For a 720-high space, 3 entries and a
                 // 16-pixel item height, the step is 40, so the items sit at 320, 360 and 400 (plus
                 // screenSpace.Y).
-                int centerY = screenHeight - (numEntries / 2) * spaceAlloted + moveDownBy;
+                int centerY = halfHeight - (numEntries / 2) * spaceAlloted + moveDownBy;
                 // The inner box starts one gap above the first item. This is computed before the
                 // screen Y offset is added.
                 innerBoxY = centerY - spaceBetween - extraQuote;
@@ -1195,15 +1193,15 @@ namespace ProjAlpha
 
             string result = "";
             Logo logo = null;
-            int deltaReturn = 0;
-            int deltaRetry = 1;
+            int returnIndex = 0;
+            int retryIndex = 1;
             if (didWin == true)
             {
                 result = Singletons.Instance.Globals.WinStatement;
                 logo = new Logo(game.Content, "intro\\level_cleared", game.GetScreenRect(), 1.0f, new Vector2(0, -200), true, false, null);
 
-                deltaReturn = 0;
-                deltaRetry = 1;
+                returnIndex = 0;
+                retryIndex = 1;
 
                 game.PlayMusicCue("victory_stinger", true);
             }
@@ -1212,14 +1210,14 @@ namespace ProjAlpha
                 result = Singletons.Instance.Globals.LoseStatement;
                 logo = new Logo(game.Content, "intro\\level_failed", game.GetScreenRect(), 1.0f, new Vector2(0, -200), true, false, null);
 
-                deltaRetry = 0;
-                deltaReturn = 1;
+                retryIndex = 0;
+                returnIndex = 1;
             }
 
             // null is passed as the dialog, so returning to the lab does not try to close a
             // confirm dialog.
-            options[deltaReturn] = new MenuOption("Return to Lab", new OnReturnToLab(null));
-            options[deltaRetry] = new MenuOption("Retry Level", new JustRetryLevel(waiter));
+            options[returnIndex] = new MenuOption("Return to Lab", new OnReturnToLab(null));
+            options[retryIndex] = new MenuOption("Retry Level", new JustRetryLevel(waiter));
 
             Init(game, result, options, 0, logo, 100);
         }
