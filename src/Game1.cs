@@ -1440,13 +1440,11 @@ namespace ProjAlpha
         protected void UpdateInput()
         {
 			InputManager.Instance.Update();
-            KeyboardState state = Keyboard.GetState();
-            if (state.IsKeyDown(Keys.F8))
+            if (Keyboard.GetState().IsKeyDown(Keys.F8))
             {
                 m_isGuiOn = false;
             }
-            KeyboardState state2 = Keyboard.GetState();
-            if (state2.IsKeyDown(Keys.F9))
+            if (Keyboard.GetState().IsKeyDown(Keys.F9))
             {
                 m_isGuiOn = true;
             }
@@ -1484,38 +1482,32 @@ namespace ProjAlpha
                     m_guiManager.Update();
                 }
 
-                KeyboardState state3 = Keyboard.GetState();
-                if (state3.IsKeyDown(Keys.D1))
+                if (Keyboard.GetState().IsKeyDown(Keys.D1))
                 {
                     m_guiManager.OnSpecialKeyDown(Keys.D1);
                 }
 
-                KeyboardState state4 = Keyboard.GetState();
-                if (state4.IsKeyDown(Keys.D2))
+                if (Keyboard.GetState().IsKeyDown(Keys.D2))
                 {
                     m_guiManager.OnSpecialKeyDown(Keys.D2);
                 }
 
-                KeyboardState state5 = Keyboard.GetState();
-                if (state5.IsKeyDown(Keys.D3))
+                if (Keyboard.GetState().IsKeyDown(Keys.D3))
                 {
                     m_guiManager.OnSpecialKeyDown(Keys.D3);
                 }
 
-                KeyboardState state6 = Keyboard.GetState();
-                if (state6.IsKeyDown(Keys.D4))
+                if (Keyboard.GetState().IsKeyDown(Keys.D4))
                 {
                     m_guiManager.OnSpecialKeyDown(Keys.D4);
                 }
 
-                KeyboardState state8 = Keyboard.GetState();
-                if (state8.IsKeyDown(Keys.D9))
+                if (Keyboard.GetState().IsKeyDown(Keys.D9))
                 {
                     m_guiManager.OnSpecialKeyDown(Keys.D9);
                 }
 
-                KeyboardState state9 = Keyboard.GetState();
-                if (state9.IsKeyDown(Keys.D0))
+                if (Keyboard.GetState().IsKeyDown(Keys.D0))
                 {
                     m_guiManager.OnSpecialKeyDown(Keys.D0);
                 }
@@ -1648,10 +1640,10 @@ namespace ProjAlpha
 		// and game logic. With GameSpeed_Slow (1/3), a 16.67 ms frame becomes about 5.56 ms.
 		// Overlay, input-override and credits updates still get the unscaled gameTime, so fades
 		// run at full speed.
-		GameTime gt2 = new GameTime(gameTime.TotalGameTime,
+		GameTime scaledGameTime = new GameTime(gameTime.TotalGameTime,
 									new TimeSpan(gameTime.ElapsedGameTime.Ticks * m_gameSpeedNominator / m_gameSpeedDenominator));
 		
-		UpdateAudioSystem(gt2);
+		UpdateAudioSystem(scaledGameTime);
 		
 		// Returns until the post-load frame budget runs out, so for FramesToSkipAfterLoadingLevel
 		// frames only audio, the save-device check and controller-disconnect handling run.
@@ -1689,26 +1681,26 @@ namespace ProjAlpha
 				{
 					CreateMainMenu();
 				}
-                m_menuSystem.Update(gt2);
+                m_menuSystem.Update(scaledGameTime);
             }
             else if (GameStates.RunningGame == m_gameState)
             {
-                UpdatePreFrame(gt2);
-                UpdateGameLogic(gt2);
+                UpdatePreFrame(scaledGameTime);
+                UpdateGameLogic(scaledGameTime);
             }
             else if (GameStates.WaitForDecision == m_gameState)
             {
-                UpdateWaitingForDecision(gt2);
+                UpdateWaitingForDecision(scaledGameTime);
             }
 			else if (GameStates.Paused == m_gameState)
 			{
 				//Continue game logic.
-				UpdateGameLogic(gt2);
+				UpdateGameLogic(scaledGameTime);
 			}
 		// Queued actions run after the state update. Level resets, level changes, menu returns and
 		// unpausing requested during this frame's event handling therefore happen only once that
 		// handling has finished with the current level.
-		UpdateGameQueue(gt2);
+		UpdateGameQueue(scaledGameTime);
 		// Post-frame events fire once and are then cleared. Events registered while this list is
 		// being enumerated would break the foreach.
 		UpdatePostFrameEvents();
