@@ -1219,29 +1219,29 @@ namespace ProjAlpha
 			
 			m_lastLevelName = m_currentLevel.GetName();
 
-			CompletionData dataForFirstLevel;
+			CompletionData dataForNewLevel;
 			bool haswatched = false;
 			if (m_saveData.ContainsKey(levelName))
 			{
-				dataForFirstLevel = getSaveDataForALevel(levelName, true);
-				if (dataForFirstLevel.OpenScene == true)
+				dataForNewLevel = getSaveDataForALevel(levelName, true);
+				if (dataForNewLevel.OpenScene == true)
 				{
 					haswatched = true;
 				}
 				
-				dataForFirstLevel.OpenScene = true;
-				m_saveData[levelName] = dataForFirstLevel;
+				dataForNewLevel.OpenScene = true;
+				m_saveData[levelName] = dataForNewLevel;
 			}
 			else
 			{
-				dataForFirstLevel = new CompletionData();
-				dataForFirstLevel.LevelID = levelName;
-				dataForFirstLevel.NumCalls = 0;
-				dataForFirstLevel.TotalLevelTime = 0.0f;
-				dataForFirstLevel.NumEnemiesKilled = 0;
-				dataForFirstLevel.OpenScene = true;
+				dataForNewLevel = new CompletionData();
+				dataForNewLevel.LevelID = levelName;
+				dataForNewLevel.NumCalls = 0;
+				dataForNewLevel.TotalLevelTime = 0.0f;
+				dataForNewLevel.NumEnemiesKilled = 0;
+				dataForNewLevel.OpenScene = true;
 				
-				m_saveData.Add(levelName, dataForFirstLevel);
+				m_saveData.Add(levelName, dataForNewLevel);
 			}
 
             Level newLevel;
@@ -2249,8 +2249,7 @@ namespace ProjAlpha
 							{
 								while (fileStream.Position < fileStream.Length)
 								{
-                                    CompletionData data = new CompletionData();
-									data = (CompletionData)fileDeserializer.Deserialize(XmlReader.Create(fileStream));
+									CompletionData data = (CompletionData)fileDeserializer.Deserialize(XmlReader.Create(fileStream));
 									if (m_saveData.ContainsKey(data.LevelID))
 									{
 										// If the same LevelID turns up twice, the later file wins.
@@ -2428,8 +2427,8 @@ namespace ProjAlpha
             {
                 string filepath = System.IO.Path.Combine(containerName, "progressdata.sav");
                 System.IO.FileStream fileStream = System.IO.File.Open(filepath, System.IO.FileMode.Create);
-                System.Xml.Serialization.XmlSerializer fileDeserializer = new System.Xml.Serialization.XmlSerializer(typeof(ProgressData));
-                fileDeserializer.Serialize(fileStream, m_progressInfo);
+                System.Xml.Serialization.XmlSerializer fileSerializer = new System.Xml.Serialization.XmlSerializer(typeof(ProgressData));
+                fileSerializer.Serialize(fileStream, m_progressInfo);
                 fileStream.Close();
                 fileStream.Dispose();
 
@@ -2441,8 +2440,8 @@ namespace ProjAlpha
                 {
                     filepath = System.IO.Path.Combine(containerName, data.LevelID + "gamedata.sav");
                     fileStream = System.IO.File.Open(filepath, System.IO.FileMode.Create);
-                    fileDeserializer = new System.Xml.Serialization.XmlSerializer(typeof(CompletionData));
-                    fileDeserializer.Serialize(fileStream, data);
+                    fileSerializer = new System.Xml.Serialization.XmlSerializer(typeof(CompletionData));
+                    fileSerializer.Serialize(fileStream, data);
                     fileStream.Close();
                     fileStream.Dispose();
                 }
@@ -2450,13 +2449,13 @@ namespace ProjAlpha
 
                 if (m_lastLevelName != null)
                 {
-                    CompletionData dataTwo = m_saveData[m_lastLevelName];
-                    if (dataTwo != null)
+                    CompletionData lastLevelData = m_saveData[m_lastLevelName];
+                    if (lastLevelData != null)
                     {
-                        filepath = System.IO.Path.Combine(containerName, dataTwo.LevelID + "gamedata.sav");
+                        filepath = System.IO.Path.Combine(containerName, lastLevelData.LevelID + "gamedata.sav");
                         fileStream = System.IO.File.Open(filepath, System.IO.FileMode.Create);
-                        fileDeserializer = new System.Xml.Serialization.XmlSerializer(typeof(CompletionData));
-                        fileDeserializer.Serialize(fileStream, dataTwo);
+                        fileSerializer = new System.Xml.Serialization.XmlSerializer(typeof(CompletionData));
+                        fileSerializer.Serialize(fileStream, lastLevelData);
                         fileStream.Close();
                         fileStream.Dispose();
                     }
@@ -2506,10 +2505,10 @@ namespace ProjAlpha
         {
             int toReturn = 0;
 
-            foreach(KeyValuePair<string, CompletionData> cd in m_saveData)
+            foreach(KeyValuePair<string, CompletionData> entry in m_saveData)
             {
-                CompletionData cd2 = cd.Value;
-                if (cd2.LevelID != "" && cd2.NumCalls != 0 && lLibrary.getLevel(cd2.LevelID, false, false).GetWorldNum() == worldNum)
+                CompletionData data = entry.Value;
+                if (data.LevelID != "" && data.NumCalls != 0 && lLibrary.getLevel(data.LevelID, false, false).GetWorldNum() == worldNum)
                 {
                     toReturn++;
                 }
@@ -2521,13 +2520,13 @@ namespace ProjAlpha
 		/// Gives back a level's record only when it has a non-zero call count, unless the second
 		/// argument is true, in which case any stored record is returned. Otherwise null.
 		/// </summary>
-		public CompletionData getSaveDataForALevel(string levelName, bool whatever)
+		public CompletionData getSaveDataForALevel(string levelName, bool includeUncompleted)
 		{
 			if (m_saveData.ContainsKey(levelName) && levelName != null)
 			{
 				CompletionData data = m_saveData[levelName];
 				
-				if (data.NumCalls != 0 || whatever)
+				if (data.NumCalls != 0 || includeUncompleted)
 				{
 					return data;
 				}
