@@ -56,17 +56,17 @@ namespace ProjAlpha
             }
 
         /// <summary>
-        /// t selects the category: 0 footsteps, 1 powers, 2 UI, 3 robots, 4 other, 5 music; other
+        /// category selects the pool: 0 footsteps, 1 powers, 2 UI, 3 robots, 4 other, 5 music; other
         /// values do nothing.
         /// </summary>
-        public void QueueSoundToBePlayed(string soundName, int t)
+        public void QueueSoundToBePlayed(string soundName, int category)
         {
             if (!m_isOn)
             {
                 return;
             }
             int index = 0;
-            if (t == 0) //footsteps
+            if (category == 0) //footsteps
             {
                 // Ring slot advances before use; it then disposes an older slot. For footsteps at
                 // slot 2, index is 2 - 5 + 7 = 4.
@@ -80,7 +80,7 @@ namespace ProjAlpha
                     m_footsteps[index].Dispose();
                 }
             }
-            if (t ==1) //powers
+            if (category ==1) //powers
             {
                 powersChannel = (powersChannel + 1) % 7;
                 m_powers[powersChannel] = m_sfxBank.GetCue(soundName);
@@ -92,7 +92,7 @@ namespace ProjAlpha
                     m_powers[index].Dispose();
                 }
             }
-            if (t == 2) //UI
+            if (category == 2) //UI
             {
                 uiChannel = (uiChannel + 1) % 7;
                 m_ui[uiChannel] = m_sfxBank.GetCue(soundName);
@@ -104,7 +104,7 @@ namespace ProjAlpha
                     m_ui[index].Dispose();
                 }
             }
-            if (t == 3) //robot
+            if (category == 3) //robot
             {
                 // Robot ring wraps at 13; at slot 4 the disposed slot is 4 - 11 + 13 = 6.
                 robotChannel = (robotChannel + 1) % 13;
@@ -117,7 +117,7 @@ namespace ProjAlpha
                     m_robots[index].Dispose();
                 }
             }
-            if (t == 4) //other
+            if (category == 4) //other
             {
                 // At slot 1 the disposed slot is 1 - 2 + 4 = 3.
                 otherChannel = (otherChannel + 1) % 4;
@@ -130,7 +130,7 @@ namespace ProjAlpha
                     m_other[index].Dispose();
                 }
             }
-            if (t == 5)
+            if (category == 5)
             {
                 this.PlayMusicCue(soundName, true);
             }
@@ -239,13 +239,13 @@ namespace ProjAlpha
         /// Types below 5 come from the effects bank, everything else from the music bank; null when
         /// audio is off.
         /// </summary>
-        public Cue getCue(string cueName, int t)
+        public Cue getCue(string cueName, int category)
         {
             if (!m_isOn)
             {
                 return null;
             }
-            if (t <5)
+            if (category <5)
             {
                 return m_sfxBank.GetCue(cueName);
             }

@@ -314,9 +314,9 @@ namespace ProjAlpha
         }
         //Getters End
 
-        public void RegisterPostFrameEvent(EventBase b)
+        public void RegisterPostFrameEvent(EventBase postFrameEvent)
         {
-            m_postFrameEvents.Add(b);
+            m_postFrameEvents.Add(postFrameEvent);
         }
         public Vector2 GetScreenDimensions()
         {
@@ -339,10 +339,10 @@ namespace ProjAlpha
 			m_overlayScreen = new OverlayScreen(m_fadeTime, false);
         }
 
-		public void FadeOutTrigger(EventBase t)
+		public void FadeOutTrigger(EventBase trigger)
 		{
 			
-			m_overlayScreen = new OverlayScreenWithTrigger(m_fadeTime, false, t);
+			m_overlayScreen = new OverlayScreenWithTrigger(m_fadeTime, false, trigger);
 		}
 		
         public void FadeIn()
@@ -567,9 +567,9 @@ namespace ProjAlpha
             return Content;
         }
 
-        public void QueueSoundToBePlayed(string soundName, int t)
+        public void QueueSoundToBePlayed(string soundName, int category)
         {
-            m_audioSystem.QueueSoundToBePlayed(soundName, t);
+            m_audioSystem.QueueSoundToBePlayed(soundName, category);
         }
 
         public void SetDialogText(string text)
@@ -908,9 +908,9 @@ namespace ProjAlpha
                                 effect.setKill(eManager.getEntity(towhat));
 
                                 bool alreadyhasit = false;
-                                foreach (Entity a in eManager.getEntitiesOfType(typeof(EffectEntity)))
+                                foreach (Entity existing in eManager.getEntitiesOfType(typeof(EffectEntity)))
                                 {
-                                    if (((EffectEntity)a).getKill() != null && ((EffectEntity)a).getKill().name.Equals(towhat))
+                                    if (((EffectEntity)existing).getKill() != null && ((EffectEntity)existing).getKill().name.Equals(towhat))
                                     {
                                         alreadyhasit = true;
                                     }
@@ -1102,8 +1102,7 @@ namespace ProjAlpha
                         m_guiManager.ClearDialogText();
 						
 						BlankEffectEntity overlayEntity = new BlankEffectEntity("effect");
-						OverlayTrigger_BlankEffectEntityTrigger trigger = new OverlayTrigger_BlankEffectEntityTrigger(overlayEntity);
-						FadeOutTrigger(trigger);
+						FadeOutTrigger(new OverlayTrigger_BlankEffectEntityTrigger(overlayEntity));
 						
 						eManager.sendMessage("pause");
 						overlayEntity.setTrigger("levelChange|"+newLevelName);
@@ -1941,7 +1940,6 @@ namespace ProjAlpha
             {
                 if (!(e is PlayerEntityRepresentation))
                 {
-                    int x = (int)e.getPoint().X;
                     m_floorDimensions.X = System.Math.Min(m_floorDimensions.X, (int)e.getPoint().X);
                     m_floorDimensions.Y = System.Math.Min(m_floorDimensions.Y, (int)e.getPoint().Y);
                     m_floorDimensions.Width = System.Math.Max(m_floorDimensions.Width, (int)e.getPoint().X);
@@ -1969,11 +1967,10 @@ namespace ProjAlpha
             {
                 if (!(e is PlayerEntityRepresentation))
                 {
-                    int x = (int)e.getPoint().X;
-                    maxCoord.X = System.Math.Max(maxCoord.X, (int)(e.getDrawRectangle().X + e.getDrawRectangle().Width));
-                    maxCoord.Y = System.Math.Max(maxCoord.Y, (int)(e.getDrawRectangle().Y + e.getDrawRectangle().Height));
-                    minCoord.X = System.Math.Min(minCoord.X, (int)(e.getDrawRectangle().X));
-                    minCoord.Y = System.Math.Min(minCoord.Y, (int)(e.getDrawRectangle().Y));
+                    maxCoord.X = System.Math.Max(maxCoord.X, e.getDrawRectangle().X + e.getDrawRectangle().Width);
+                    maxCoord.Y = System.Math.Max(maxCoord.Y, e.getDrawRectangle().Y + e.getDrawRectangle().Height);
+                    minCoord.X = System.Math.Min(minCoord.X, e.getDrawRectangle().X);
+                    minCoord.Y = System.Math.Min(minCoord.Y, e.getDrawRectangle().Y);
 
                 }
             }
@@ -2554,9 +2551,9 @@ namespace ProjAlpha
 			m_audioSystem.stopPlayingSong();
 		}
 
-        public Cue getCue(string cueName, int t)
+        public Cue getCue(string cueName, int category)
         {
-            return m_audioSystem.getCue(cueName, t);
+            return m_audioSystem.getCue(cueName, category);
         }
 
         public void killAllEntityCues()
