@@ -36,7 +36,7 @@ namespace ProjAlpha
     {
         private DialogBox m_db;
         private Game1 m_game;
-        private Logo m_l;
+        private Logo m_logo;
         private List<TextParticle> m_lines;
         private bool m_hasEnded;
 
@@ -46,7 +46,7 @@ namespace ProjAlpha
         {
             m_game = game;
             m_db = new DialogBox(game.Content, game.GetScreenRect(), 1, Color.Black, false);
-            m_l = new Logo(game.Content, "intro\\cover_crop",
+            m_logo = new Logo(game.Content, "intro\\cover_crop",
                     game.GetScreenRect(), 1.0f, new Vector2(), false, true, null);
             m_overlayScreen = new OverlayScreen(1.0f, false);
             m_overlayScreen.SetTimer(Singletons.Instance.Globals.Credits_Darkness);
@@ -135,10 +135,10 @@ namespace ProjAlpha
     {
         private DialogBox m_db;
         private Game1 m_game;
-        private Logo m_l;
+        private Logo m_logo;
         private List<string> m_lines;
         private List<MovingTextParticle> m_particles;
-        private int m_i;
+        private int m_nextLineIndex;
         private SmoothTimer m_timer;
         private float m_timeToReachTop;
         private float m_differenceBetweenGeneration;
@@ -157,9 +157,9 @@ namespace ProjAlpha
             // manager is not used for it.
             LoadFile(m_game.Content, Path.Combine("Content", "credits.txt"));
 
-            m_l = new Logo(game.Content, "intro\\wingame",
+            m_logo = new Logo(game.Content, "intro\\wingame",
                     game.GetScreenRect(), 1.0f, new Vector2(), false, true, null);
-            m_i = 0;
+            m_nextLineIndex = 0;
 
             m_timeToReachTop = Singletons.Instance.Globals.Credits_TimeToReachTop;
             m_differenceBetweenGeneration = Singletons.Instance.Globals.Credits_TimeBetweenGeneratingNewLine;
@@ -212,27 +212,25 @@ namespace ProjAlpha
                 Timer timer = new Timer(m_timeToReachTop);
                 timer.Start();
 
-                MovingTextParticle mtt = new MovingTextParticle(timer, line, (int)pos.Y, -50, pos);
-
-                m_particles.Add(mtt);
+                m_particles.Add(new MovingTextParticle(timer, line, (int)pos.Y, -50, pos));
             }
 
             // Ends only when every line has been spawned and has finished scrolling; an empty file
             // ends straight away.
-            if (m_particles.Count <= 0 && m_i >= m_lines.Count)
+            if (m_particles.Count <= 0 && m_nextLineIndex >= m_lines.Count)
                 End();
         }
 
         protected string GetNextLine()
         {
-            // Walks the list to position m_i; a null return means every line has been used. Blank
-            // lines are still returned and take up a slot.
+            // Walks the list to position m_nextLineIndex; a null return means every line has been
+            // used. Blank lines are still returned and take up a slot.
             int i = 0;
             foreach (string s in m_lines)
             {
-                if (i == m_i)
+                if (i == m_nextLineIndex)
                 {
-                    m_i++;
+                    m_nextLineIndex++;
                     return s;
                 }
                 i++;
@@ -273,8 +271,7 @@ namespace ProjAlpha
             if (!m_hasEnded)
             {
                 m_hasEnded = true;
-                EndCredits ecEvent = new EndCredits(this);
-                m_game.FadeOutTrigger(ecEvent);
+                m_game.FadeOutTrigger(new EndCredits(this));
             }
         }
 
@@ -292,7 +289,7 @@ namespace ProjAlpha
             drawSurface.Begin();
             // Order sets layering: box, then picture, then darkening overlay, then text on top.
             m_db.Render(drawSurface);
-            m_l.Render(drawSurface);
+            m_logo.Render(drawSurface);
 
             m_overlayScreen.Draw(drawSurface);
 

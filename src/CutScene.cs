@@ -35,8 +35,7 @@ namespace ProjAlpha
             {
                 // Screens are centered horizontally here, and later positions keep that X.
                 Vector2 pos = new Vector2((m_game.GetScreenDimensions().X/2)-(screen.Width/2), 0);
-                GuiTexture gt = new GuiTexture(screen, pos, new Vector2(screen.Width, screen.Height));
-				m_cutSceneScreens.Add(gt);
+                m_cutSceneScreens.Add(new GuiTexture(screen, pos, new Vector2(screen.Width, screen.Height)));
             }
 
             #region creating the prompt in the right position
@@ -100,21 +99,21 @@ namespace ProjAlpha
                 upScroll = false;
                 m_game.GetGuiManager().SetIsDirty();
             }
-            bool condition;
+            bool isScrolling;
             float posY = m_cutSceneScreens[currentGameScreen].GetPosition().Y;
 
             // Down scrolls until the bottom edge meets the screen bottom; up scrolls until Y
             // reaches 0.
             if (scrollDir == null || scrollDir == "down")
             {
-                condition = posY > screenHeight - cutsceneHeight;
+                isScrolling = posY > screenHeight - cutsceneHeight;
             }
             else
             {
-                condition = posY <0;
+                isScrolling = posY <0;
             }
 
-            if (m_cutSceneScreens != null && condition)
+            if (m_cutSceneScreens != null && isScrolling)
             {
                 
                 #region This is the delayer
@@ -134,22 +133,22 @@ namespace ProjAlpha
 
                     // Negative pixel step from speed times frame milliseconds; at 16 ms and speed
                     // 1 it moves 16 pixels, at least 0.7.
-                    float elapsedMillisecs = (float) ((-1)*scrollSpeed * gameTime.ElapsedGameTime.TotalMilliseconds);
-                    if (elapsedMillisecs > -0.7)
+                    float step = (float) ((-1)*scrollSpeed * gameTime.ElapsedGameTime.TotalMilliseconds);
+                    if (step > -0.7)
                     {
-                        elapsedMillisecs = (float)-0.7;
+                        step = (float)-0.7;
                     }
 
                     Vector2 newPos = m_cutSceneScreens[currentGameScreen].GetPosition();
 
                     if (scrollDir == null || scrollDir == "down")
                     {
-                        newPos = Vector2.Add(m_cutSceneScreens[currentGameScreen].GetPosition(), new Vector2(0, elapsedMillisecs));
+                        newPos = Vector2.Add(m_cutSceneScreens[currentGameScreen].GetPosition(), new Vector2(0, step));
                     }
                     else
                     {
                         // Subtracting the negative step moves the image down for up scrolls.
-                        newPos = Vector2.Subtract(m_cutSceneScreens[currentGameScreen].GetPosition(), new Vector2(0, elapsedMillisecs));
+                        newPos = Vector2.Subtract(m_cutSceneScreens[currentGameScreen].GetPosition(), new Vector2(0, step));
                     }
                     
                    

@@ -26,12 +26,12 @@ namespace ProjAlpha
         {
             m_isInverse = isInverse;
 
-            float a = 0;
+            float alpha = 0;
             if (isInverse)
-                a = 1;
+                alpha = 1;
 
             // The fixed 1920x720 rectangle is assumed to cover the screen.
-            m_screen = new BoxRegion(new Rectangle(0, 0, 1920, 720), new Color(0, 0, 0, a));
+            m_screen = new BoxRegion(new Rectangle(0, 0, 1920, 720), new Color(0, 0, 0, alpha));
             m_overlayTimer = new Timer(time);
             m_overlayTimer.Start();
         }
@@ -61,9 +61,7 @@ namespace ProjAlpha
 
         public bool HasExpired()
         {
-            bool ret = m_overlayTimer.HasExpired();
-
-            return ret;
+            return m_overlayTimer.HasExpired();
         }
 
         public void Draw(SpriteBatch batch)
@@ -93,10 +91,10 @@ namespace ProjAlpha
 
     public class OverlayScreenWithTrigger : OverlayScreen
     {
-        EventBase m_t;
-        public OverlayScreenWithTrigger(float time, bool isInverse, EventBase t) : base(time, isInverse)
+        EventBase m_trigger;
+        public OverlayScreenWithTrigger(float time, bool isInverse, EventBase trigger) : base(time, isInverse)
         {
-            m_t = t;
+            m_trigger = trigger;
         }
 
         /// <summary>
@@ -104,10 +102,10 @@ namespace ProjAlpha
         /// </summary>
         public override void OnFinish()
         {
-            if (m_t != null)
+            if (m_trigger != null)
             {
-                m_t.OnEvent();
-                m_t = null;
+                m_trigger.OnEvent();
+                m_trigger = null;
             }
         }
     }

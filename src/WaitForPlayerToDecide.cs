@@ -90,8 +90,7 @@ namespace ProjAlpha
                         {
                             m_hasFadedOut = true;
 
-                            ResumeLevelEvent trigger = new ResumeLevelEvent(this);
-                            m_game.FadeOutTrigger(trigger);
+                            m_game.FadeOutTrigger(new ResumeLevelEvent(this));
                         }
                     }
                     else
