@@ -9,8 +9,6 @@ namespace ProjAlpha
 
         public static void Create(GuiManager manager, Game1 g)
         {
-            SpriteFont s = g.GetGameFont();
-
             // Width is 720 minus the margin on both sides, 720 - 2 * 10 = 700; the same margin is
             // used as the window's X offset.
             int dialogWidth = 720 - topAndBottomMargin * 2;

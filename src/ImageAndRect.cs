@@ -13,17 +13,17 @@ namespace ProjAlpha
         public Color col;
         private float rot;
 
-        public ImageAndRect(Texture2D text)
+        public ImageAndRect(Texture2D texture)
         {
-            tex = text;
+            tex = texture;
             rect = new Rectangle(0, 0, tex.Width, tex.Height);
             rot = 0;
             col = Color.White;
         }
 
-        public ImageAndRect(Texture2D text, float alpha)
+        public ImageAndRect(Texture2D texture, float alpha)
         {
-            tex = text;
+            tex = texture;
             rect = new Rectangle(0, 0, tex.Width, tex.Height);
             rot = 0;
             col = Color.White;

@@ -6,11 +6,11 @@ namespace ProjAlpha
     class MathUtils
     {
 
-        public static bool IsVectInRect( Vector2 r, Rectangle rect )
+        public static bool IsVectInRect( Vector2 vect, Rectangle rect )
         {
             // Edges are inclusive on every side, so a point exactly on the right or bottom edge
             // counts as inside.
-            return r.X <= rect.X + rect.Width && r.Y <= rect.Y + rect.Height && r.X >= rect.X && r.Y >= rect.Y;
+            return vect.X <= rect.X + rect.Width && vect.Y <= rect.Y + rect.Height && vect.X >= rect.X && vect.Y >= rect.Y;
         }
 
         public static bool IsMouseInRect( MouseState ms, Rectangle rect )

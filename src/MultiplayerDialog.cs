@@ -14,18 +14,18 @@ namespace ProjAlpha
             Dictionary<int, MenuOption> menu = new Dictionary<int, MenuOption>();
             string line = "";
 
-            Logo l = null;
+            Logo logo = null;
            
             if (playerOneWon)
             {
                 line = Singletons.Instance.Globals.MPStatement1;
-                l = new Logo(game.Content, "intro\\mp_1win",
+                logo = new Logo(game.Content, "intro\\mp_1win",
                     game.GetScreenRect(), 1.0f, new Vector2(0, -200f), true, false, null);
             }
             else
             {
                 line = Singletons.Instance.Globals.MPStatement2;
-                l = new Logo(game.Content, "intro\\mp_2win",
+                logo = new Logo(game.Content, "intro\\mp_2win",
                     game.GetScreenRect(), 1.0f, new Vector2(0, -200), true, false, null);
             }
 
@@ -36,7 +36,7 @@ namespace ProjAlpha
             menu[MP_returnToLabTab] = new MenuOption("Return to the Hub", new OnReturnToLab(null));
             menu[MP_restartLevel] = new MenuOption("Replay this Map", new JustRetryLevel(waiter));
             // Starts with option 0 selected.
-            Init(game, line, menu, 0, l, 100);
+            Init(game, line, menu, 0, logo, 100);
         }
     }
 }

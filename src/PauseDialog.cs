@@ -17,9 +17,8 @@ namespace ProjAlpha
             menu[3] = new MenuOption("Exit To Main Menu", new OnSelectReturnToMainMenuDialog(game, this));
             menu[4] = new MenuOption(Singletons.Instance.Globals.MainMenuExitString, new OnSelectExitDialog(game, this));
 
-            string line = "Paused";
             // Resume is preselected so a stray confirm press simply unpauses.
-            Init(game, line, menu, 0);
+            Init(game, "Paused", menu, 0);
         }
     }
 }

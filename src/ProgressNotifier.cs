@@ -26,19 +26,19 @@ namespace ProjAlpha
 
         Color m_color;
 
-        public ProgressNotifier(ContentManager m_contentManager, Vector2 startingPos)
+        public ProgressNotifier(ContentManager contentManager, Vector2 startingPos)
         {
             // Slot order: 0 controller, 1 robo buddy, 2 macrowaver.
             m_draw = new bool[3];
 
             m_startingPos = startingPos;
 
-            m_buttonATex = m_contentManager.Load<Texture2D>("gui\\xboxControllerButtonA");
-            m_buttonBTex = m_contentManager.Load<Texture2D>("gui\\xboxControllerButtonB");
-            m_buttonYTex = m_contentManager.Load<Texture2D>("gui\\xboxControllerButtonY");
-            m_controllerTex = m_contentManager.Load<Texture2D>("gui\\gui\\UIr");
-            m_waverTex = m_contentManager.Load<Texture2D>("gui\\gui\\UIh");
-            m_buddyTex = m_contentManager.Load<Texture2D>("gui\\gui\\UIs");
+            m_buttonATex = contentManager.Load<Texture2D>("gui\\xboxControllerButtonA");
+            m_buttonBTex = contentManager.Load<Texture2D>("gui\\xboxControllerButtonB");
+            m_buttonYTex = contentManager.Load<Texture2D>("gui\\xboxControllerButtonY");
+            m_controllerTex = contentManager.Load<Texture2D>("gui\\gui\\UIr");
+            m_waverTex = contentManager.Load<Texture2D>("gui\\gui\\UIh");
+            m_buddyTex = contentManager.Load<Texture2D>("gui\\gui\\UIs");
 
             m_color = new Color(1f, 1f, 1f, Singletons.Instance.Globals.RechargeBarAlpha);
         }

@@ -7,8 +7,8 @@ namespace ProjAlpha
         /// <summary>
         /// Offers only a cancel button, which hands control back to the dialog that opened it.
         /// </summary>
-        public WaitingForPlayerTwoToHitConfirm(string st, Game1 game, ActivateConfirmDialog suspendDialog)
-            : base(game, st, "Cancel", new OnCancelConfirmDialog(suspendDialog))
+        public WaitingForPlayerTwoToHitConfirm(string text, Game1 game, ActivateConfirmDialog suspendDialog)
+            : base(game, text, "Cancel", new OnCancelConfirmDialog(suspendDialog))
         { }
     }
 }

@@ -231,7 +231,6 @@ namespace ProjAlpha
             {
                 m_moveDown = false;
             }
-            List<Buttons> temp = new List<Buttons>();
             // The old current list becomes previous and a new list replaces current, so the two
             // never share a list.
             m_previousPressedButtons = m_currentPressedButtons;
