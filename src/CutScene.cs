@@ -17,7 +17,7 @@ namespace ProjAlpha
         private List<GuiTexture> m_cutSceneScreens;
         private int currentGameScreen;
         private int delay;
-        private int maxDelay;
+        private int startDelay;
 
         private Game1 m_game;
         private GuiTexture lastAddedScreen;
@@ -119,9 +119,9 @@ namespace ProjAlpha
                 #region This is the delayer
                 // Holds the first 60 updates still before scrolling starts; this wait happens once
                 // per CutScene.
-                if(maxDelay < 60)
+                if(startDelay < 60)
                 {
-                    maxDelay += 1;
+                    startDelay += 1;
                     return;
                 }
                 delay += 1;
