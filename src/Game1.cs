@@ -314,9 +314,9 @@ namespace ProjAlpha
         }
         //Getters End
 
-        public void RegisterPostFrameEvent(EventBase b)
+        public void RegisterPostFrameEvent(EventBase postFrameEvent)
         {
-            m_postFrameEvents.Add(b);
+            m_postFrameEvents.Add(postFrameEvent);
         }
         public Vector2 GetScreenDimensions()
         {
@@ -339,10 +339,10 @@ namespace ProjAlpha
 			m_overlayScreen = new OverlayScreen(m_fadeTime, false);
         }
 
-		public void FadeOutTrigger(EventBase t)
+		public void FadeOutTrigger(EventBase trigger)
 		{
 			
-			m_overlayScreen = new OverlayScreenWithTrigger(m_fadeTime, false, t);
+			m_overlayScreen = new OverlayScreenWithTrigger(m_fadeTime, false, trigger);
 		}
 		
         public void FadeIn()
@@ -567,9 +567,9 @@ namespace ProjAlpha
             return Content;
         }
 
-        public void QueueSoundToBePlayed(string soundName, int t)
+        public void QueueSoundToBePlayed(string soundName, int category)
         {
-            m_audioSystem.QueueSoundToBePlayed(soundName, t);
+            m_audioSystem.QueueSoundToBePlayed(soundName, category);
         }
 
         public void SetDialogText(string text)
@@ -908,9 +908,9 @@ namespace ProjAlpha
                                 effect.setKill(eManager.getEntity(towhat));
 
                                 bool alreadyhasit = false;
-                                foreach (Entity a in eManager.getEntitiesOfType(typeof(EffectEntity)))
+                                foreach (Entity existing in eManager.getEntitiesOfType(typeof(EffectEntity)))
                                 {
-                                    if (((EffectEntity)a).getKill() != null && ((EffectEntity)a).getKill().name.Equals(towhat))
+                                    if (((EffectEntity)existing).getKill() != null && ((EffectEntity)existing).getKill().name.Equals(towhat))
                                     {
                                         alreadyhasit = true;
                                     }
@@ -1102,8 +1102,7 @@ namespace ProjAlpha
                         m_guiManager.ClearDialogText();
 						
 						BlankEffectEntity overlayEntity = new BlankEffectEntity("effect");
-						OverlayTrigger_BlankEffectEntityTrigger trigger = new OverlayTrigger_BlankEffectEntityTrigger(overlayEntity);
-						FadeOutTrigger(trigger);
+						FadeOutTrigger(new OverlayTrigger_BlankEffectEntityTrigger(overlayEntity));
 						
 						eManager.sendMessage("pause");
 						overlayEntity.setTrigger("levelChange|"+newLevelName);
@@ -1219,29 +1218,29 @@ namespace ProjAlpha
 			
 			m_lastLevelName = m_currentLevel.GetName();
 
-			CompletionData dataForFirstLevel;
+			CompletionData dataForNewLevel;
 			bool haswatched = false;
 			if (m_saveData.ContainsKey(levelName))
 			{
-				dataForFirstLevel = getSaveDataForALevel(levelName, true);
-				if (dataForFirstLevel.OpenScene == true)
+				dataForNewLevel = getSaveDataForALevel(levelName, true);
+				if (dataForNewLevel.OpenScene == true)
 				{
 					haswatched = true;
 				}
 				
-				dataForFirstLevel.OpenScene = true;
-				m_saveData[levelName] = dataForFirstLevel;
+				dataForNewLevel.OpenScene = true;
+				m_saveData[levelName] = dataForNewLevel;
 			}
 			else
 			{
-				dataForFirstLevel = new CompletionData();
-				dataForFirstLevel.LevelID = levelName;
-				dataForFirstLevel.NumCalls = 0;
-				dataForFirstLevel.TotalLevelTime = 0.0f;
-				dataForFirstLevel.NumEnemiesKilled = 0;
-				dataForFirstLevel.OpenScene = true;
+				dataForNewLevel = new CompletionData();
+				dataForNewLevel.LevelID = levelName;
+				dataForNewLevel.NumCalls = 0;
+				dataForNewLevel.TotalLevelTime = 0.0f;
+				dataForNewLevel.NumEnemiesKilled = 0;
+				dataForNewLevel.OpenScene = true;
 				
-				m_saveData.Add(levelName, dataForFirstLevel);
+				m_saveData.Add(levelName, dataForNewLevel);
 			}
 
             Level newLevel;
@@ -1440,13 +1439,11 @@ namespace ProjAlpha
         protected void UpdateInput()
         {
 			InputManager.Instance.Update();
-            KeyboardState state = Keyboard.GetState();
-            if (state.IsKeyDown(Keys.F8))
+            if (Keyboard.GetState().IsKeyDown(Keys.F8))
             {
                 m_isGuiOn = false;
             }
-            KeyboardState state2 = Keyboard.GetState();
-            if (state2.IsKeyDown(Keys.F9))
+            if (Keyboard.GetState().IsKeyDown(Keys.F9))
             {
                 m_isGuiOn = true;
             }
@@ -1484,38 +1481,32 @@ namespace ProjAlpha
                     m_guiManager.Update();
                 }
 
-                KeyboardState state3 = Keyboard.GetState();
-                if (state3.IsKeyDown(Keys.D1))
+                if (Keyboard.GetState().IsKeyDown(Keys.D1))
                 {
                     m_guiManager.OnSpecialKeyDown(Keys.D1);
                 }
 
-                KeyboardState state4 = Keyboard.GetState();
-                if (state4.IsKeyDown(Keys.D2))
+                if (Keyboard.GetState().IsKeyDown(Keys.D2))
                 {
                     m_guiManager.OnSpecialKeyDown(Keys.D2);
                 }
 
-                KeyboardState state5 = Keyboard.GetState();
-                if (state5.IsKeyDown(Keys.D3))
+                if (Keyboard.GetState().IsKeyDown(Keys.D3))
                 {
                     m_guiManager.OnSpecialKeyDown(Keys.D3);
                 }
 
-                KeyboardState state6 = Keyboard.GetState();
-                if (state6.IsKeyDown(Keys.D4))
+                if (Keyboard.GetState().IsKeyDown(Keys.D4))
                 {
                     m_guiManager.OnSpecialKeyDown(Keys.D4);
                 }
 
-                KeyboardState state8 = Keyboard.GetState();
-                if (state8.IsKeyDown(Keys.D9))
+                if (Keyboard.GetState().IsKeyDown(Keys.D9))
                 {
                     m_guiManager.OnSpecialKeyDown(Keys.D9);
                 }
 
-                KeyboardState state9 = Keyboard.GetState();
-                if (state9.IsKeyDown(Keys.D0))
+                if (Keyboard.GetState().IsKeyDown(Keys.D0))
                 {
                     m_guiManager.OnSpecialKeyDown(Keys.D0);
                 }
@@ -1648,10 +1639,10 @@ namespace ProjAlpha
 		// and game logic. With GameSpeed_Slow (1/3), a 16.67 ms frame becomes about 5.56 ms.
 		// Overlay, input-override and credits updates still get the unscaled gameTime, so fades
 		// run at full speed.
-		GameTime gt2 = new GameTime(gameTime.TotalGameTime,
+		GameTime scaledGameTime = new GameTime(gameTime.TotalGameTime,
 									new TimeSpan(gameTime.ElapsedGameTime.Ticks * m_gameSpeedNominator / m_gameSpeedDenominator));
 		
-		UpdateAudioSystem(gt2);
+		UpdateAudioSystem(scaledGameTime);
 		
 		// Returns until the post-load frame budget runs out, so for FramesToSkipAfterLoadingLevel
 		// frames only audio, the save-device check and controller-disconnect handling run.
@@ -1689,26 +1680,26 @@ namespace ProjAlpha
 				{
 					CreateMainMenu();
 				}
-                m_menuSystem.Update(gt2);
+                m_menuSystem.Update(scaledGameTime);
             }
             else if (GameStates.RunningGame == m_gameState)
             {
-                UpdatePreFrame(gt2);
-                UpdateGameLogic(gt2);
+                UpdatePreFrame(scaledGameTime);
+                UpdateGameLogic(scaledGameTime);
             }
             else if (GameStates.WaitForDecision == m_gameState)
             {
-                UpdateWaitingForDecision(gt2);
+                UpdateWaitingForDecision(scaledGameTime);
             }
 			else if (GameStates.Paused == m_gameState)
 			{
 				//Continue game logic.
-				UpdateGameLogic(gt2);
+				UpdateGameLogic(scaledGameTime);
 			}
 		// Queued actions run after the state update. Level resets, level changes, menu returns and
 		// unpausing requested during this frame's event handling therefore happen only once that
 		// handling has finished with the current level.
-		UpdateGameQueue(gt2);
+		UpdateGameQueue(scaledGameTime);
 		// Post-frame events fire once and are then cleared. Events registered while this list is
 		// being enumerated would break the foreach.
 		UpdatePostFrameEvents();
@@ -1949,7 +1940,6 @@ namespace ProjAlpha
             {
                 if (!(e is PlayerEntityRepresentation))
                 {
-                    int x = (int)e.getPoint().X;
                     m_floorDimensions.X = System.Math.Min(m_floorDimensions.X, (int)e.getPoint().X);
                     m_floorDimensions.Y = System.Math.Min(m_floorDimensions.Y, (int)e.getPoint().Y);
                     m_floorDimensions.Width = System.Math.Max(m_floorDimensions.Width, (int)e.getPoint().X);
@@ -1977,11 +1967,10 @@ namespace ProjAlpha
             {
                 if (!(e is PlayerEntityRepresentation))
                 {
-                    int x = (int)e.getPoint().X;
-                    maxCoord.X = System.Math.Max(maxCoord.X, (int)(e.getDrawRectangle().X + e.getDrawRectangle().Width));
-                    maxCoord.Y = System.Math.Max(maxCoord.Y, (int)(e.getDrawRectangle().Y + e.getDrawRectangle().Height));
-                    minCoord.X = System.Math.Min(minCoord.X, (int)(e.getDrawRectangle().X));
-                    minCoord.Y = System.Math.Min(minCoord.Y, (int)(e.getDrawRectangle().Y));
+                    maxCoord.X = System.Math.Max(maxCoord.X, e.getDrawRectangle().X + e.getDrawRectangle().Width);
+                    maxCoord.Y = System.Math.Max(maxCoord.Y, e.getDrawRectangle().Y + e.getDrawRectangle().Height);
+                    minCoord.X = System.Math.Min(minCoord.X, e.getDrawRectangle().X);
+                    minCoord.Y = System.Math.Min(minCoord.Y, e.getDrawRectangle().Y);
 
                 }
             }
@@ -2257,8 +2246,7 @@ namespace ProjAlpha
 							{
 								while (fileStream.Position < fileStream.Length)
 								{
-                                    CompletionData data = new CompletionData();
-									data = (CompletionData)fileDeserializer.Deserialize(XmlReader.Create(fileStream));
+									CompletionData data = (CompletionData)fileDeserializer.Deserialize(XmlReader.Create(fileStream));
 									if (m_saveData.ContainsKey(data.LevelID))
 									{
 										// If the same LevelID turns up twice, the later file wins.
@@ -2436,8 +2424,8 @@ namespace ProjAlpha
             {
                 string filepath = System.IO.Path.Combine(containerName, "progressdata.sav");
                 System.IO.FileStream fileStream = System.IO.File.Open(filepath, System.IO.FileMode.Create);
-                System.Xml.Serialization.XmlSerializer fileDeserializer = new System.Xml.Serialization.XmlSerializer(typeof(ProgressData));
-                fileDeserializer.Serialize(fileStream, m_progressInfo);
+                System.Xml.Serialization.XmlSerializer fileSerializer = new System.Xml.Serialization.XmlSerializer(typeof(ProgressData));
+                fileSerializer.Serialize(fileStream, m_progressInfo);
                 fileStream.Close();
                 fileStream.Dispose();
 
@@ -2449,8 +2437,8 @@ namespace ProjAlpha
                 {
                     filepath = System.IO.Path.Combine(containerName, data.LevelID + "gamedata.sav");
                     fileStream = System.IO.File.Open(filepath, System.IO.FileMode.Create);
-                    fileDeserializer = new System.Xml.Serialization.XmlSerializer(typeof(CompletionData));
-                    fileDeserializer.Serialize(fileStream, data);
+                    fileSerializer = new System.Xml.Serialization.XmlSerializer(typeof(CompletionData));
+                    fileSerializer.Serialize(fileStream, data);
                     fileStream.Close();
                     fileStream.Dispose();
                 }
@@ -2458,13 +2446,13 @@ namespace ProjAlpha
 
                 if (m_lastLevelName != null)
                 {
-                    CompletionData dataTwo = m_saveData[m_lastLevelName];
-                    if (dataTwo != null)
+                    CompletionData lastLevelData = m_saveData[m_lastLevelName];
+                    if (lastLevelData != null)
                     {
-                        filepath = System.IO.Path.Combine(containerName, dataTwo.LevelID + "gamedata.sav");
+                        filepath = System.IO.Path.Combine(containerName, lastLevelData.LevelID + "gamedata.sav");
                         fileStream = System.IO.File.Open(filepath, System.IO.FileMode.Create);
-                        fileDeserializer = new System.Xml.Serialization.XmlSerializer(typeof(CompletionData));
-                        fileDeserializer.Serialize(fileStream, dataTwo);
+                        fileSerializer = new System.Xml.Serialization.XmlSerializer(typeof(CompletionData));
+                        fileSerializer.Serialize(fileStream, lastLevelData);
                         fileStream.Close();
                         fileStream.Dispose();
                     }
@@ -2514,10 +2502,10 @@ namespace ProjAlpha
         {
             int toReturn = 0;
 
-            foreach(KeyValuePair<string, CompletionData> cd in m_saveData)
+            foreach(KeyValuePair<string, CompletionData> entry in m_saveData)
             {
-                CompletionData cd2 = cd.Value;
-                if (cd2.LevelID != "" && cd2.NumCalls != 0 && lLibrary.getLevel(cd2.LevelID, false, false).GetWorldNum() == worldNum)
+                CompletionData data = entry.Value;
+                if (data.LevelID != "" && data.NumCalls != 0 && lLibrary.getLevel(data.LevelID, false, false).GetWorldNum() == worldNum)
                 {
                     toReturn++;
                 }
@@ -2529,13 +2517,13 @@ namespace ProjAlpha
 		/// Gives back a level's record only when it has a non-zero call count, unless the second
 		/// argument is true, in which case any stored record is returned. Otherwise null.
 		/// </summary>
-		public CompletionData getSaveDataForALevel(string levelName, bool whatever)
+		public CompletionData getSaveDataForALevel(string levelName, bool includeUncompleted)
 		{
 			if (m_saveData.ContainsKey(levelName) && levelName != null)
 			{
 				CompletionData data = m_saveData[levelName];
 				
-				if (data.NumCalls != 0 || whatever)
+				if (data.NumCalls != 0 || includeUncompleted)
 				{
 					return data;
 				}
@@ -2563,9 +2551,9 @@ namespace ProjAlpha
 			m_audioSystem.stopPlayingSong();
 		}
 
-        public Cue getCue(string cueName, int t)
+        public Cue getCue(string cueName, int category)
         {
-            return m_audioSystem.getCue(cueName, t);
+            return m_audioSystem.getCue(cueName, category);
         }
 
         public void killAllEntityCues()
