@@ -476,7 +476,7 @@ namespace ProjAlpha
 				else if (Keys.D8 == k) { str += "8"; }
 				else if (Keys.D9 == k) { str += "9"; }
 				else if (Keys.Enter == k) { ti.OnEnter(); }
-				else if (189 == (int)k)
+				else if (Keys.OemMinus == k)
 				{
 					//Dash!
 					if (state.IsKeyDown(Keys.LeftShift) || state.IsKeyDown(Keys.RightShift))
@@ -488,9 +488,9 @@ namespace ProjAlpha
 						str += "-";
 					}
 				}
-				else if (187 == (int)k) { str += "+"; }
+				else if (Keys.OemPlus == k) { str += "+"; }
 				else if (Keys.Space == k) { str += " "; }
-				else if (190 == (int)k) { str += "."; }
+				else if (Keys.OemPeriod == k) { str += "."; }
 				else if (Keys.A <= k && k <= Keys.Z)
 				{
 					// A letter key's enum name is its letter, lower-cased; other keys type
