@@ -52,7 +52,7 @@ namespace ProjAlpha
 
         public Box(Rectangle rect, Color[] borderColors, Color[] fillColors)
         {
-            Vector2 Position = new Vector2((float)rect.X, (float)rect.Y);
+            Vector2 Position = new Vector2(rect.X, rect.Y);
             Vector2 Dim = new Vector2(rect.Width, rect.Height);
             Init(Dim, Position, borderColors, fillColors);
         }

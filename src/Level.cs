@@ -763,7 +763,7 @@ namespace ProjAlpha
                 {
                     // Only the first level changer whose destination is the last level played is
                     // used. If none matches, the player stays at its loaded position.
-                    if (((LevelChangerEntity)levchan).GetLevelDestination().Equals(m_game.getLastLevelPlayed()))
+                    if (levchan.GetLevelDestination().Equals(m_game.getLastLevelPlayed()))
                     {
                         levchanpos = new Vector2(levchan.getPosition().X, levchan.getPosition().Y);
                         found = true;
@@ -803,7 +803,7 @@ namespace ProjAlpha
                         bool posAllocated = false;
                         for (int i = 0; i < offSets.Count; i++)
                         {
-                            Vector2 temp = (Vector2)offSets[i];
+                            Vector2 temp = offSets[i];
                             // The player is moved twice to the same position. Keep both calls
                             // until it is clear what moveToPosition does with the previous
                             // position.
@@ -988,14 +988,14 @@ namespace ProjAlpha
                 timer.getRepresentation().setZDepth(300);
                 // The timer is placed using global offsets measured from the bottom of the safe
                 // drawing area. The counter is measured from the bottom-right corner of that area.
-                timer.movePosition(new Vector2(((float)(Singletons.Instance.Globals.TimerX)), ((float)(r.Y + r.Height - Singletons.Instance.Globals.TimerY))));
+                timer.movePosition(new Vector2(Singletons.Instance.Globals.TimerX, r.Y + r.Height - Singletons.Instance.Globals.TimerY));
                 rManager.addRepresentation(timer.getRepresentation());
 
                 CallCounterEntity counter = new CallCounterEntity("counter");
                 counter.setRepresentation(new TextEntityRepresentation(font, m_game.Content.Load<Texture2D>("gui\\gui\\UIr")));
                 eManager.addEntity(counter);
                 counter.getRepresentation().setZDepth(300);
-                counter.movePosition(new Vector2(((float)(r.X + r.Width - Singletons.Instance.Globals.CounterX)), ((float)(r.Y + r.Height - Singletons.Instance.Globals.CounterY))));
+                counter.movePosition(new Vector2(r.X + r.Width - Singletons.Instance.Globals.CounterX, r.Y + r.Height - Singletons.Instance.Globals.CounterY));
                 rManager.addRepresentation(counter.getRepresentation());
             }
 
