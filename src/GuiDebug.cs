@@ -365,8 +365,7 @@ namespace ProjAlpha
             public override void OnClickEvent()
             {
                 // Throws on every click; only the Debug1 test button uses it.
-                System.OutOfMemoryException e = new System.OutOfMemoryException();
-                throw e;
+                throw new System.OutOfMemoryException();
             }
         }
 

@@ -932,10 +932,9 @@ namespace ProjAlpha
 
             foreach (PowerUnlockerEntity unlocker in powerUnlockers)
             {
-                int temp = unlocker.getPowerNum();
                 // Power numbers 1, 2 and 3 are mapped to progress flags. Any other number leaves
                 // the unlocker's locked state unchanged.
-                switch (temp)
+                switch (unlocker.getPowerNum())
                 {
                     case 1:
                         if (m_game.getProgress().ControllerUnlocked)

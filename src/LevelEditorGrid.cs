@@ -98,8 +98,7 @@ namespace ProjAlpha
             pos.X -= Singletons.Instance.Game.m_camera.pos.X;
             pos.Y -= Singletons.Instance.Game.m_camera.pos.Y;
             pos = TruncateScreenCoordsToBlockCoords(pos);
-            Entity e = m_entityManager.getEntityAtPosition(pos);
-            return e;
+            return m_entityManager.getEntityAtPosition(pos);
         }
 
 
@@ -167,8 +166,7 @@ namespace ProjAlpha
             // well.
             toAdd.moveToPosition(pos);
             m_entityManager.addEntity(toAdd);
-            EntityRepresentation rep = toAdd.getRepresentation();
-            m_representationManager.addRepresentation(rep);
+            m_representationManager.addRepresentation(toAdd.getRepresentation());
         }
 
         protected void OnCopyEntityAtPosition(Vector2 pos, Entity e)
