@@ -54,17 +54,17 @@ namespace ProjAlpha
             // For three buttons each slot is 33 pixels, and the button is drawn 2 pixels narrower
             // to leave a gap.
             buttonWidth /= m_count;
-            int temp = 0;
-            GuiButton temp2;
+            int imageIndex = 0;
+            GuiButton button;
             foreach (GuiButtonEvent gbe in m_onClickEvent)
             {
                 // The images array needs one entry per event, in the same order.
-                temp2 = new GuiButton(new Vector2(X, Y), 
-                    new Vector2(buttonWidth - 2, buttonHeight), Color.White, m_images[temp], gbe);
-                m_button.Add(temp2);
-                gw.AddChild(temp2);
+                button = new GuiButton(new Vector2(X, Y), 
+                    new Vector2(buttonWidth - 2, buttonHeight), Color.White, m_images[imageIndex], gbe);
+                m_button.Add(button);
+                gw.AddChild(button);
                 X += buttonWidth;
-                temp++;
+                imageIndex++;
             }
         }
     }

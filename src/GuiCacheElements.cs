@@ -293,12 +293,12 @@ namespace ProjAlpha
 		public void InitPointArray()
 		{
 			//Draw 2 simple lines
-			float val = 1.0f;
+			float depth = 1.0f;
 
 			//Init points
 			m_points = new VertexPositionColor[2];
-			m_points[0] = new VertexPositionColor(new Vector3(0.0f, 1.0f, val), Color.White);
-			m_points[1] = new VertexPositionColor(new Vector3(0.0f, 0.0f, val), Color.White);
+			m_points[0] = new VertexPositionColor(new Vector3(0.0f, 1.0f, depth), Color.White);
+			m_points[1] = new VertexPositionColor(new Vector3(0.0f, 0.0f, depth), Color.White);
 
 			//Init indicies
 			m_indicies = new short[2];

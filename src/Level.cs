@@ -803,12 +803,12 @@ namespace ProjAlpha
                         bool posAllocated = false;
                         for (int i = 0; i < offSets.Count; i++)
                         {
-                            Vector2 temp = offSets[i];
+                            Vector2 spot = offSets[i];
                             // The player is moved twice to the same position. Keep both calls
                             // until it is clear what moveToPosition does with the previous
                             // position.
-                            p.moveToPosition(temp);
-                            p.moveToPosition(temp);
+                            p.moveToPosition(spot);
+                            p.moveToPosition(spot);
                             // Pickups that unlock powers and empty blocks do not count as
                             // obstacles. Anything else that overlaps the player rules that spot
                             // out.

@@ -28,11 +28,11 @@ namespace ProjAlpha
             m_string = str;
             m_pages = pages;
 
-            int x = 0;
+            int count = 0;
             foreach (string pageString in pages)
-                x++;
+                count++;
 
-            m_count = x;
+            m_count = count;
             m_page = 0;
             m_onFinish = onFinish;
 
@@ -91,13 +91,13 @@ namespace ProjAlpha
         /// </summary>
         public string GetCurrentPageText()
         {
-            int x = 0;
+            int index = 0;
             foreach (string pageString in m_pages)
             {
-                if (x == m_page)
+                if (index == m_page)
                     return pageString;
 
-                x++;
+                index++;
             }
 
             return "";
