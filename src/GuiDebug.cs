@@ -195,18 +195,18 @@ namespace ProjAlpha
             // First pass counts tabs only: the line position grows by buttonImageSize + 10 = 22
             // per name, and a new tab starts once it passes lineStart - 104 = 496.
             int currentLine = 0;
-            int pages = 0;
+            int row = 0;
             int tabs = 1;
             foreach ( string str in representationList )
             {
-                currentLine = ( pages + 1 ) * ( buttonImageSize + 10 );
+                currentLine = ( row + 1 ) * ( buttonImageSize + 10 );
                 if ( currentLine > lineStart - 104 )
                 {
                     tabs++;
                     currentLine = 0;
-                    pages = 0;
+                    row = 0;
                 }
-                pages++;
+                row++;
             }
             // Adds one extra tab on top of the counted ones, so the last page may be short or
             // empty.
@@ -220,24 +220,24 @@ namespace ProjAlpha
 
                 GuiWindow vertWindow = new GuiWindow( position, size, Color.White, white );
                 {
-                    pages = 0;
+                    row = 0;
                     List<GuiCheckBox> radioBoxList = new List<GuiCheckBox>();
                     currentLine = 0;
                     // Rows sit at (row + 1) * uiLines, so row 0 is at Y 32, row 1 at Y 64, and so
                     // on.
-                    currentLine = ( pages + 1 ) * uiLines;
+                    currentLine = ( row + 1 ) * uiLines;
                     GuiText rt = new GuiText( "Representations: Page " + ( j + 1 ) + "/" + ( tabs ) );
                     rt.SetPosition( new Vector2( 54, currentLine ) );
                     vertWindow.AddChild( rt );
-                    pages++;
-                    currentLine = ( pages + 1 ) * uiLines;
+                    row++;
+                    currentLine = ( row + 1 ) * uiLines;
 
                     GuiButton prevBtn = new GuiButton( new Vector2( 10, currentLine ), arrowButtonSize, Color.White, null, new PreviousPageButtonEvent( paginator ) );
                     GuiButton nextBtn = new GuiButton( new Vector2( 80, currentLine ), arrowButtonSize, Color.White, null, new NextPageButtonEvent( paginator ) );
                     vertWindow.AddChild( prevBtn );
                     vertWindow.AddChild( nextBtn );
 
-                    pages++;
+                    row++;
                     for ( int i = cIndx; i < representationList.Count; i++ )
                     {
 
@@ -246,7 +246,7 @@ namespace ProjAlpha
                         string name = representationList[ cIndx ];
                         cIndx++;
 
-                        currentLine = ( pages + 1 ) * uiLines;
+                        currentLine = ( row + 1 ) * uiLines;
                         GuiCheckBox checkBox = new GuiCheckBox( new Vector2( 10, currentLine + 2 ), arrowButtonSize, Color.White, null, new GuiChangeActiveRepresentation( name, grid ) );
                         radioBoxList.Add( checkBox );
                         vertWindow.AddChild( checkBox );
@@ -272,7 +272,7 @@ namespace ProjAlpha
                         {
                             break;
                         }
-                        pages++;
+                        row++;
                     }
 
                     // Every box on a page shares one list, so the boxes act as a radio group
