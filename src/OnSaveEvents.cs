@@ -526,13 +526,13 @@ namespace ProjAlpha
         int m_i;
         int m_whichType;
         Entity m_e;
-        public OnSaveCollisionRect(Game1 game, int index, Entity ee, EntityRepresentation e, int value)
+        public OnSaveCollisionRect(Game1 game, int index, Entity entity, EntityRepresentation rep, int whichType)
         {
-            m_rep = e;
+            m_rep = rep;
             m_game = game;
             m_i = index;
-            m_whichType = value;
-            m_e = ee;
+            m_whichType = whichType;
+            m_e = entity;
         }
         public override void OnSave(string value)
         {
@@ -561,11 +561,11 @@ namespace ProjAlpha
         EntityRepresentation m_rep;
         Game1 m_game;
         Entity m_e;
-        public OnSaveFramerateScale(Game1 game, Entity ee, EntityRepresentation e)
+        public OnSaveFramerateScale(Game1 game, Entity entity, EntityRepresentation rep)
         {
-            m_rep = e;
+            m_rep = rep;
             m_game = game;
-            m_e = ee;
+            m_e = entity;
         }
         public override void OnSave(string value)
         {
@@ -578,11 +578,11 @@ namespace ProjAlpha
         EntityRepresentation m_rep;
         Game1 m_game;
         Entity m_e;
-        public OnSaveRepresentationIsMeltable(Game1 game, Entity ee, EntityRepresentation e)
+        public OnSaveRepresentationIsMeltable(Game1 game, Entity entity, EntityRepresentation rep)
         {
-            m_rep = e;
+            m_rep = rep;
             m_game = game;
-            m_e = ee;
+            m_e = entity;
         }
         public override void OnSave(string value)
         {
@@ -614,11 +614,11 @@ namespace ProjAlpha
         EntityRepresentation m_rep;
         Game1 m_game;
         Entity m_e;
-        public OnSaveRepresentationMeltsIntoRep(Game1 game, Entity ee, EntityRepresentation e)
+        public OnSaveRepresentationMeltsIntoRep(Game1 game, Entity entity, EntityRepresentation rep)
         {
-            m_rep = e;
+            m_rep = rep;
             m_game = game;
-            m_e = ee;
+            m_e = entity;
         }
         public override void OnSave(string value)
         {
@@ -631,11 +631,11 @@ namespace ProjAlpha
         EntityRepresentation m_rep;
         Game1 m_game;
         Entity m_e;
-        public OnSaveRepresentationMeltsIntoBehavior(Game1 game, Entity ee, EntityRepresentation e)
+        public OnSaveRepresentationMeltsIntoBehavior(Game1 game, Entity entity, EntityRepresentation rep)
         {
-            m_rep = e;
+            m_rep = rep;
             m_game = game;
-            m_e = ee;
+            m_e = entity;
         }
         public override void OnSave(string value)
         {
@@ -697,13 +697,13 @@ namespace ProjAlpha
             {
                 // An unknown name leaves the flip effect unchanged and lists the accepted names,
                 // one per line.
-                string p = "Invalid flip direction.  Options are :\n";
+                string message = "Invalid flip direction.  Options are :\n";
                 foreach (string s in d.Keys)
                 {
-                    p += s;
-                    p += "\n";
+                    message += s;
+                    message += "\n";
                 }
-                m_game.SetDialogText(p);
+                m_game.SetDialogText(message);
             }
         }
     }
