@@ -30,7 +30,7 @@ namespace ProjAlpha
             OnChangePage( m_currentPage + 1 );
         }
 
-        public void LastPage()
+        public void PreviousPage()
         {
             OnChangePage( m_currentPage - 1 );
         }
@@ -116,7 +116,7 @@ namespace ProjAlpha
 
         public override void OnClickEvent()
         {
-            m_paginator.LastPage();
+            m_paginator.PreviousPage();
         }
 
     }
