@@ -756,10 +756,10 @@ namespace ProjAlpha
             // players or several, the positions from the file are kept as they are.
             if (p != null && numPlayers == 1)
             {
-                List<Entity> loads = m_game.GetEntityManager().getEntitiesOfType(typeof(LevelChangerEntity));
+                List<Entity> levelChangers = m_game.GetEntityManager().getEntitiesOfType(typeof(LevelChangerEntity));
                 Vector2 levchanpos = new Vector2();
                 bool found = false;
-                foreach (LevelChangerEntity levchan in loads)
+                foreach (LevelChangerEntity levchan in levelChangers)
                 {
                     // Only the first level changer whose destination is the last level played is
                     // used. If none matches, the player stays at its loaded position.
