@@ -756,14 +756,14 @@ namespace ProjAlpha
             // players or several, the positions from the file are kept as they are.
             if (p != null && numPlayers == 1)
             {
-                List<Entity> loads = m_game.GetEntityManager().getEntitiesOfType(typeof(LevelChangerEntity));
+                List<Entity> levelChangers = m_game.GetEntityManager().getEntitiesOfType(typeof(LevelChangerEntity));
                 Vector2 levchanpos = new Vector2();
                 bool found = false;
-                foreach (LevelChangerEntity levchan in loads)
+                foreach (LevelChangerEntity levchan in levelChangers)
                 {
                     // Only the first level changer whose destination is the last level played is
                     // used. If none matches, the player stays at its loaded position.
-                    if (((LevelChangerEntity)levchan).GetLevelDestination().Equals(m_game.getLastLevelPlayed()))
+                    if (levchan.GetLevelDestination().Equals(m_game.getLastLevelPlayed()))
                     {
                         levchanpos = new Vector2(levchan.getPosition().X, levchan.getPosition().Y);
                         found = true;
@@ -803,12 +803,12 @@ namespace ProjAlpha
                         bool posAllocated = false;
                         for (int i = 0; i < offSets.Count; i++)
                         {
-                            Vector2 temp = (Vector2)offSets[i];
+                            Vector2 spot = offSets[i];
                             // The player is moved twice to the same position. Keep both calls
                             // until it is clear what moveToPosition does with the previous
                             // position.
-                            p.moveToPosition(temp);
-                            p.moveToPosition(temp);
+                            p.moveToPosition(spot);
+                            p.moveToPosition(spot);
                             // Pickups that unlock powers and empty blocks do not count as
                             // obstacles. Anything else that overlaps the player rules that spot
                             // out.
@@ -932,10 +932,9 @@ namespace ProjAlpha
 
             foreach (PowerUnlockerEntity unlocker in powerUnlockers)
             {
-                int temp = unlocker.getPowerNum();
                 // Power numbers 1, 2 and 3 are mapped to progress flags. Any other number leaves
                 // the unlocker's locked state unchanged.
-                switch (temp)
+                switch (unlocker.getPowerNum())
                 {
                     case 1:
                         if (m_game.getProgress().ControllerUnlocked)
@@ -988,14 +987,14 @@ namespace ProjAlpha
                 timer.getRepresentation().setZDepth(300);
                 // The timer is placed using global offsets measured from the bottom of the safe
                 // drawing area. The counter is measured from the bottom-right corner of that area.
-                timer.movePosition(new Vector2(((float)(Singletons.Instance.Globals.TimerX)), ((float)(r.Y + r.Height - Singletons.Instance.Globals.TimerY))));
+                timer.movePosition(new Vector2(Singletons.Instance.Globals.TimerX, r.Y + r.Height - Singletons.Instance.Globals.TimerY));
                 rManager.addRepresentation(timer.getRepresentation());
 
                 CallCounterEntity counter = new CallCounterEntity("counter");
                 counter.setRepresentation(new TextEntityRepresentation(font, m_game.Content.Load<Texture2D>("gui\\gui\\UIr")));
                 eManager.addEntity(counter);
                 counter.getRepresentation().setZDepth(300);
-                counter.movePosition(new Vector2(((float)(r.X + r.Width - Singletons.Instance.Globals.CounterX)), ((float)(r.Y + r.Height - Singletons.Instance.Globals.CounterY))));
+                counter.movePosition(new Vector2(r.X + r.Width - Singletons.Instance.Globals.CounterX, r.Y + r.Height - Singletons.Instance.Globals.CounterY));
                 rManager.addRepresentation(counter.getRepresentation());
             }
 

@@ -293,12 +293,12 @@ namespace ProjAlpha
 		public void InitPointArray()
 		{
 			//Draw 2 simple lines
-			float val = 1.0f;
+			float depth = 1.0f;
 
 			//Init points
 			m_points = new VertexPositionColor[2];
-			m_points[0] = new VertexPositionColor(new Vector3(0.0f, 1.0f, val), Color.White);
-			m_points[1] = new VertexPositionColor(new Vector3(0.0f, 0.0f, val), Color.White);
+			m_points[0] = new VertexPositionColor(new Vector3(0.0f, 1.0f, depth), Color.White);
+			m_points[1] = new VertexPositionColor(new Vector3(0.0f, 0.0f, depth), Color.White);
 
 			//Init indicies
 			m_indicies = new short[2];
@@ -476,7 +476,7 @@ namespace ProjAlpha
 				else if (Keys.D8 == k) { str += "8"; }
 				else if (Keys.D9 == k) { str += "9"; }
 				else if (Keys.Enter == k) { ti.OnEnter(); }
-				else if (189 == (int)k)
+				else if (Keys.OemMinus == k)
 				{
 					//Dash!
 					if (state.IsKeyDown(Keys.LeftShift) || state.IsKeyDown(Keys.RightShift))
@@ -488,9 +488,9 @@ namespace ProjAlpha
 						str += "-";
 					}
 				}
-				else if (187 == (int)k) { str += "+"; }
+				else if (Keys.OemPlus == k) { str += "+"; }
 				else if (Keys.Space == k) { str += " "; }
-				else if (190 == (int)k) { str += "."; }
+				else if (Keys.OemPeriod == k) { str += "."; }
 				else if (Keys.A <= k && k <= Keys.Z)
 				{
 					// A letter key's enum name is its letter, lower-cased; other keys type
