@@ -868,17 +868,17 @@ namespace ProjAlpha
 
         /*
         * Function: setLevel
-        * Usage: level.setLevel(eManager, rManager, data, reload);
+        * Usage: level.setLevel(eManager, rManager, data, skipReload);
         * Purpose: Fills the managers with the level's initial entities and sets up the player, enemies and power unlockers.
         * Assumptions: None
         */
-        public void setLevel(EntityManager eManager, RepresentationManager rManager, ProgressData data, bool reload)
+        public void setLevel(EntityManager eManager, RepresentationManager rManager, ProgressData data, bool skipReload)
         {
             eManager.clearAll();
             rManager.clearAll();
-            // Despite its name, a reload flag of false is what reloads the file, which rebuilds
-            // the initial entities from scratch.
-            if (!reload)
+            // Unless skipReload is set, the file is reloaded, which rebuilds the initial entities
+            // from scratch.
+            if (!skipReload)
             {
                 // The managers are cleared before this, so the old entities are dropped no matter
                 // what the flag is.
@@ -972,9 +972,9 @@ namespace ProjAlpha
             }
         }
 
-        public void setLevel(EntityManager eManager, RepresentationManager rManager, GameTime startTime, SpriteFont font, ProgressData data, bool checkReload)
+        public void setLevel(EntityManager eManager, RepresentationManager rManager, GameTime startTime, SpriteFont font, ProgressData data, bool skipReload)
         {
-            setLevel(eManager, rManager, data, checkReload);
+            setLevel(eManager, rManager, data, skipReload);
             
             //add the timer for levels that need one
             if (m_numToRescue > 0 && Singletons.Instance.Game.GetGameMode() == GameModes.Single)
