@@ -210,26 +210,26 @@ namespace ProjAlpha
             m_currentThumbX = GamePad.GetState(this.m_player).ThumbSticks.Left.X;
             m_currentThumbY = GamePad.GetState(this.m_player).ThumbSticks.Left.Y;
 
-            // Reads PlayerIndex.One regardless of m_player; nothing shown reads m_moveUp or
+            // Reads PlayerIndex.One regardless of m_player; nothing reads m_moveUp or
             // m_moveDown.
             GamePadState controllerState;
             controllerState = GamePad.GetState(PlayerIndex.One);
             GamePadThumbSticks thumbSticks = controllerState.ThumbSticks;
             if (thumbSticks.Left.Y < -.5f)
             {
-                m_moveUp = true;
-            }
-            else
-            {
-                m_moveUp = false;
-            }
-            if (GamePad.GetState(PlayerIndex.One).ThumbSticks.Left.Y > .5f)
-            {
                 m_moveDown = true;
             }
             else
             {
                 m_moveDown = false;
+            }
+            if (GamePad.GetState(PlayerIndex.One).ThumbSticks.Left.Y > .5f)
+            {
+                m_moveUp = true;
+            }
+            else
+            {
+                m_moveUp = false;
             }
             // The old current list becomes previous and a new list replaces current, so the two
             // never share a list.
