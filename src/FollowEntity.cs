@@ -252,7 +252,7 @@ namespace ProjAlpha
         // The distance is in blocks, so it is only meaningful once the block size has been set to
         // a nonzero value.
         dir = Vector2.Divide(dir, Convert.ToSingle(eManager.getBlockSize()));
-        if (Math.Abs(Math.Round((double)dir.X)) > Math.Abs(Math.Round((double)dir.Y)))
+        if (Math.Abs(Math.Round(dir.X)) > Math.Abs(Math.Round(dir.Y)))
         {
 
           myRepresentation.setConfused(false);
@@ -265,7 +265,7 @@ namespace ProjAlpha
             representation.changeAnimation("right");
           }
         }
-        if (Math.Abs(Math.Round((double)dir.X)) < Math.Abs(Math.Round((double)dir.Y)))
+        if (Math.Abs(Math.Round(dir.X)) < Math.Abs(Math.Round(dir.Y)))
         {
 
           myRepresentation.setConfused(false);
@@ -278,7 +278,7 @@ namespace ProjAlpha
             representation.changeAnimation("down");
           }
         }
-        if (Math.Abs(Math.Round((double)dir.X)) == Math.Abs(Math.Round((double)dir.Y)))
+        if (Math.Abs(Math.Round(dir.X)) == Math.Abs(Math.Round(dir.Y)))
         {
           myRepresentation.setConfused(true);
         }

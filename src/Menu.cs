@@ -43,8 +43,8 @@ namespace ProjAlpha
 
                 // This shift uses the size before it is shrunk to 80%. That is what keeps the
                 // centre fixed: 10% + 80% + 10% = 100%.
-                x += (int)((float)width * (borderPercent));
-                y += (int)((float)height * (borderPercent));
+                x += (int)(width * (borderPercent));
+                y += (int)(height * (borderPercent));
 
                 height = (int)(height * scalePercent);
                 width = (int)(width * scalePercent);
@@ -850,8 +850,8 @@ namespace ProjAlpha
             {
                 m_promptBox = new DialogBox(cm, screenSpace, padding, promptColor, false);
                 m_promptRect = screenSpace;
-                m_unselectedColor.A = (byte)(255);
-                m_selectedColor.A = (byte)(255);
+                m_unselectedColor.A = 255;
+                m_selectedColor.A = 255;
             }
 
             // render new box here.
